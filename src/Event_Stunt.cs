@@ -1,0 +1,47 @@
+using UnityEngine;
+
+public class Event_Stunt : BaseEvent
+{
+	VehicleStunting vs;
+	int startScore;
+
+	public override void EventStart()
+	{
+		this.timeLeft = 120f;
+		vs = GameManager.I.GetPlayer().GetComponent<VehicleStunting>();
+		vs.EndSequence();
+		vs.stuntScoreMultiplier = 1f;
+		startScore = vs.score;
+		SetupSingleplayer(10000, 2500, Language.Get("RACE", "EventGoal"));
+	}
+
+	public override void EventUpdate()
+	{
+		score = vs.GetRealtimeScore() - startScore;
+		if (IsSingleplayer()) {
+			EventGUI.I.SetEventText(Language.Get("EVENT_SCORE", "EventGoal") + " " + singleplayerGoal.ToString("0") + "/" + Language.Get("EVENT_SCORE2", "EventGoal") + " " + Language.Get("EVENT_TIMELEFT", "EventGoal") + "<br>", (int)this.timeLeft);
+		} else {
+			EventGUI.I.SetEventText(Language.Get("EVENT_STUNT_TEXT", "EventGoal") + " " + Language.Get("EVENT_TIMELEFT", "EventGoal") + "<br>", (int)this.timeLeft);
+		}
+	}
+
+	public override void EventEnd(PhotonPlayer winner)
+	{
+		CheckSPWin((int)score);
+		vs.EndSequence();
+		EventUpdate();
+		EventGUI.I.SetEventText(Language.Get("EVENT_VICTORY", "EventGoal"));
+		EventGUI.I.SetEventAnnouncement(Language.Get("EVENT_STUNT_VICTORY", "EventAnnouncer") + " " + score.ToString("0"), -1f);
+		if (EventManager.I.playerPlace == 1 && (!IsSingleplayer () || WonSingleplayer ())) {
+			AudioManager.I.PlaySound("mpSingleplayerWon");
+		} else {
+			AudioManager.I.PlaySound("Singleplayer_Failed");
+		}
+	}
+
+	public override int GetPlayerReward()
+	{
+		int MP = ((int)score) / 10000;
+		return MP * 1000;
+	}
+}

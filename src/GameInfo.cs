@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class GameInfo : MonoBehaviour
+{
+	/// <summary>
+	/// Static, so one value shared everywhere and not serialized.
+	/// </summary>
+	public static int A = 5;
+}
