@@ -1,0 +1,73 @@
+// Stand-in for UnityEngine.Bounds: an axis-aligned box as Unity defines it.
+namespace UnityEngine
+{
+	public struct Bounds
+	{
+		Vector3 m_Center;
+		Vector3 m_Extents;
+
+		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
+
+		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+		public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
+		public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
+		public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
+		public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
+
+		public void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
+		public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
+		public void Encapsulate(Bounds bounds) { Encapsulate(bounds.min); Encapsulate(bounds.max); }
+		public void Expand(float amount) { m_Extents += new Vector3(amount, amount, amount) * 0.5f; }
+		public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
+
+		public bool Contains(Vector3 point)
+		{
+			Vector3 lo = min, hi = max;
+			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
+		}
+
+		public bool Intersects(Bounds bounds)
+		{
+			Vector3 lo = min, hi = max, blo = bounds.min, bhi = bounds.max;
+			return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
+		}
+
+		public float SqrDistance(Vector3 point)
+		{
+			Vector3 lo = min, hi = max, d = Vector3.zero;
+			for (int i = 0; i < 3; i++) d[i] = point[i] < lo[i] ? lo[i] - point[i] : (point[i] > hi[i] ? point[i] - hi[i] : 0f);
+			return d.sqrMagnitude;
+		}
+
+		public bool IntersectRay(Ray ray) { float distance; return IntersectRay(ray, out distance); }
+
+		// Slab test: distance along the ray to where it enters the box (0 when it starts inside).
+		public bool IntersectRay(Ray ray, out float distance)
+		{
+			Vector3 lo = min, hi = max, o = ray.origin, d = ray.direction;
+			float tmin = 0f, tmax = float.MaxValue;
+			distance = 0f;
+			for (int i = 0; i < 3; i++)
+			{
+				if (Mathf.Abs(d[i]) < 1E-08f)
+				{
+					if (o[i] < lo[i] || o[i] > hi[i]) return false;
+					continue;
+				}
+				float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
+				if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
+				tmin = Mathf.Max(tmin, t1);
+				tmax = Mathf.Min(tmax, t2);
+				if (tmin > tmax) return false;
+			}
+			distance = tmin;
+			return true;
+		}
+
+		public static bool operator ==(Bounds lhs, Bounds rhs) { return lhs.center == rhs.center && lhs.extents == rhs.extents; }
+		public static bool operator !=(Bounds lhs, Bounds rhs) { return !(lhs == rhs); }
+		public override bool Equals(object other) { return other is Bounds && center.Equals(((Bounds)other).center) && extents.Equals(((Bounds)other).extents); }
+		public override int GetHashCode() { return center.GetHashCode() ^ extents.GetHashCode() << 2; }
+		public override string ToString() { return string.Format("Center: {0}, Extents: {1}", m_Center, m_Extents); }
+	}
+}
