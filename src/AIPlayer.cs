@@ -86,14 +86,14 @@ public class AIPlayer : MonoBehaviour
 
     void Update()
     {
-        if (EventGUI.singleton.eventOver == true)
+        if (EventGUI.A.akm == true)
         {
             return;
         }
 
         // Rewritten every frame so the scoreboard reads current values. timeHeld is only seeded
         // with 0 when absent, so an existing value is kept. The streak property carries frag.
-        AIPlayerRef.customProperties[PhotonPlayer.scoreProp] = score;
+        AIPlayerRef.customProperties[PhotonPlayerPropKeys.EVENT_SCORE] = score;
 
         if (AIPlayerRef.customProperties.ContainsKey(PhotonPlayer.timeHeldProp) == false)
         {
@@ -109,7 +109,7 @@ public class AIPlayer : MonoBehaviour
         int numGroundedWheels = 0;
         foreach (Wheel w in GetComponent<VehiclePhysics>().wheels)
         {
-            if (w.grounded)
+            if (w.isGrounded)
             {
                 numGroundedWheels++;
             }
@@ -172,7 +172,7 @@ public class AIPlayer : MonoBehaviour
 
                     // One random player is tested per tick, skipping the bot itself. The pick
                     // chance rises from 0 at 200 units to 1 at contact; 50 units gives 0.75.
-                    GameObject randomPlayer = GameManager.singleton.GetAllPlayers()[Random.Range(0, GameManager.singleton.GetAllPlayers().Length)];
+                    GameObject randomPlayer = GameManager.A.GetAllPlayers()[Random.Range(0, GameManager.A.GetAllPlayers().Length)];
                     if (randomPlayer != gameObject)
                     {
                         float distance = Vector3.Distance(randomPlayer.transform.position, transform.position);
@@ -229,7 +229,7 @@ public class AIPlayer : MonoBehaviour
 
     void FixedUpdate()
     {
-        if (EventGUI.singleton.eventOver == true)
+        if (EventGUI.A.akm == true)
         {
             return;
         }

@@ -111,7 +111,7 @@ public class EventGUI : MonoBehaviour
     private IEnumerator Do()
     {
         yield return new WaitForSeconds(1f);
-        if (PlayerManager.A.bmz)
+        if (PlayerManager.A.isSFX)
         {
             this.audio.Play();
         }
@@ -137,7 +137,7 @@ public class EventGUI : MonoBehaviour
             }
         }
         this.audio.Stop();
-        if (PlayerManager.A.bmz)
+        if (PlayerManager.A.isSFX)
         {
             this.audio.PlayOneShot(this.akl);
         }
@@ -202,7 +202,7 @@ public class EventGUI : MonoBehaviour
             GameGUI.A.aop.gameObject.SetActive(!show);
             if (!show)
             {
-                MobileGUI.A.OnDisable();
+                MobileGUI.instance.OnDisable();
             }
         }
         GameGUI.apl = show;
@@ -272,9 +272,9 @@ public class EventGUI : MonoBehaviour
         this.i.text = level.ToString();
         this.J.text = (level + 1f) + string.Empty;
         // This is an exact type match, so subclasses of Event_TankBattle are not matched.
-        if (EventManager.A.ale != null && EventManager.A.ale.GetType() == typeof(Event_TankBattle))
+        if (EventManager.A.eventBehaviour != null && EventManager.A.eventBehaviour.GetType() == typeof(Event_TankBattle))
         {
-            Event_TankBattle tankBattle = (Event_TankBattle) EventManager.A.ale;
+            Event_TankBattle tankBattle = (Event_TankBattle) EventManager.A.eventBehaviour;
             this.j.text = Language.Get("Team", "Score") + "\n" + Language.Get("Thor", "Code") + "\n" + Language.Get("Loki", "Code") + "\n" + Language.Get("Boss", "Code") + "\n" + Language.Get("Frostvite", "Code") + "\n" + Language.Get("Boss2", "Code");
             this.K.text = (PlayerManager.A.GetCash() - tankBattle.g) + "\n" + tankBattle.c + "\n" + tankBattle.D + "\n" + tankBattle.d + "\n" + tankBattle.E + "\n" + tankBattle.e;
             this.k.text = Language.Get("Asist Kill", "Code") + "\n" + Language.Get("Time", "Code") + "\n" + Language.Get("Damage", "Code") + "\n" + Language.Get("Stars", "Code") + "\n" + Language.Get("Boss Killed", "Code") + "\n" + Language.Get("Score", "Code");
@@ -284,7 +284,7 @@ public class EventGUI : MonoBehaviour
 
     public void UpdateScoreboard(PhotonPlayer[] players, int[] rankings)
     {
-        bool noEvent = EventManager.A.ale == null;
+        bool noEvent = EventManager.A.eventBehaviour == null;
         string names = string.Empty;
         string scores = string.Empty;
         string levels = string.Empty;
@@ -297,9 +297,9 @@ public class EventGUI : MonoBehaviour
                 masterTag = (!player.isMasterClient) ? string.Empty : " (MASTER)";
             }
             string color = (!player.isLocal) ? "[ffffff]" : "[d8d30b]";
-            if (EventManager.A.alx == player)
+            if (EventManager.A.eventPlayer == player)
             {
-                // This colour overrides both the local and the remote colour for the alx player.
+                // This colour overrides both the local and the remote colour for the eventPlayer.
                 color = "[BC59D6]";
             }
             // The level stays 1 when the property is missing.
@@ -329,7 +329,7 @@ public class EventGUI : MonoBehaviour
             }
             else
             {
-                scores = scores + color + EventManager.A.ale.FormatScore((float) player.customProperties["kill"]) + "[-]\n";
+                scores = scores + color + EventManager.A.eventBehaviour.FormatScore((float) player.customProperties["kill"]) + "[-]\n";
             }
             levels = levels + level + "\n";
         }

@@ -32,6 +32,7 @@ public class EventManager : Photon.MonoBehaviour {
 	public GameObject eventCheckpoint;
 	public GameObject eventOffScreenIndicator;
 	public GameObject[] eventCheckpoints;
+	public GameObject tagObjectsRoot;
 	public bool onCountDownWarmUpFinished = false;
 
 	// Reward
@@ -255,7 +256,7 @@ public class EventManager : Photon.MonoBehaviour {
 					timeToNextEvent = eventDuration;
 					
 					//Time event
-					PlayerManager.A.timesEvent++;
+					PlayerManager.A.matches++;
 
 					if(GameUtils.IsInTankMode())
 						PlayerManager.A.tankBattleTimesEvent++;
@@ -340,15 +341,15 @@ public class EventManager : Photon.MonoBehaviour {
 		if (myRank == 0 || !HasAScore())
 			return;
 		
-		LevelManager.info.AddStatEventsDone ();
+		LevelManager.instance.AddStatEventsDone ();
 
 		MINEVELAnalyticsLayer.TrackEvent ("Events", "EventRank", myRank + string.Empty);
 		
 		if (myRank == 1) {
-			PlayerManager.A.timesEventWon++;
-			PlayerManager.A.timesEventWonPrevious++;
-			LevelManager.info.AddEventWon();
-			Achievements.A.CheckEventsWon(PlayerManager.A.timesEventWonPrevious);
+			PlayerManager.A.wins++;
+			PlayerManager.A.lifetimeWins++;
+			LevelManager.instance.AddEventWon();
+			Achievements.instance.CheckEventsWon(PlayerManager.A.lifetimeWins);
 			ExitGames.Client.Photon.Hashtable setPlayerProps = PhotonNetwork.player.customProperties;
 			
 			// The win count is stored as a float property and unboxed as float, so any other
@@ -396,7 +397,7 @@ public class EventManager : Photon.MonoBehaviour {
 
 		}
 
-		Achievements.A.CheckAchievement(Achievement.WIN_RACE_AGAINST_3, myRank == 1 && beat >= 3 && eventType == GameEventType.Race);
+		Achievements.instance.CheckAchievement(Achievement.WIN_RACE_AGAINST_3, myRank == 1 && beat >= 3 && eventType == GameEventType.Race);
 
 		
 		// With no cash, the behaviour's completion text is shown only for a lost single-player
@@ -504,7 +505,7 @@ public class EventManager : Photon.MonoBehaviour {
 			setPropT [PhotonPlayerPropKeys.EVENT_SCORE] = null;
 		}
 		setPropT [PhotonPlayerPropKeys.EVENT_READY_TO_START] = null;
-		setPropT [PhotonPropKeys.SkipEvent] = null;
+		setPropT [PhotonPlayerPropKeys.SKIP_EVENT] = null;
 
 		PhotonNetwork.SetPlayerCustomProperties (setPropT);
 
@@ -700,7 +701,7 @@ public class EventManager : Photon.MonoBehaviour {
 		// client's level type.
 		if (this.eventType == GameEventType.TankBattle && PhotonNetwork.room != null &&
 		    PhotonNetwork.room.customProperties.ContainsKey (PhotonRoomPropKeys.EVENT_RASTER_CHANGED) &&
-		    GameManager.A.levelType != (int)PhotonNetwork.room.customProperties [PhotonRoomPropKeys.EVENT_RASTER_CHANGED]) 
+		    GameManager.A.C != (int)PhotonNetwork.room.customProperties [PhotonRoomPropKeys.EVENT_RASTER_CHANGED]) 
 		{
 			GameManager.A.RespawnVehicle();
 		}
@@ -755,11 +756,11 @@ public class EventManager : Photon.MonoBehaviour {
 		
 			RaceCheckpoint nextPointAfter = null;
 		
-			// Positive tracks run toward next0, negative ones toward next1.
+			// Positive tracks run toward reverseCheckpoint, negative ones toward nextCheckpoint.
 			if (raceTrack > 0) {
-				nextPointAfter = startPoint.next0;
+				nextPointAfter = startPoint.reverseCheckpoint;
 			} else {
-				nextPointAfter = startPoint.next1;
+				nextPointAfter = startPoint.nextCheckpoint;
 			}
 
 			Quaternion newRotation = Quaternion.LookRotation(nextPointAfter.transform.position - startPoint.transform.position);
@@ -821,7 +822,7 @@ public class EventManager : Photon.MonoBehaviour {
 		else if(type == GameEventType.FindTheGap)
 			return "Event_FindTheGap";
 		else if(type == GameEventType.PassTheBomb)
-			return "Event_PassTheBomb";
+			return "Event_KingOfTheCrown";
 		else if(type == GameEventType.Tag)
 			return "Event_Tag";
 		else if(type == GameEventType.TankBattle)
@@ -862,7 +863,7 @@ public class EventManager : Photon.MonoBehaviour {
 			
 			if(g.GetComponent<AIPlayer>())
 			{
-				PhotonPlayer p = g.GetComponent<AIPlayer>().aiPlayer;
+				PhotonPlayer p = g.GetComponent<AIPlayer>().AIPlayerRef;
 				if(p.customProperties[postFix] != null)
 					hasScoreL.Add(p);
 				else

@@ -12,7 +12,7 @@ public class Event_KingOfTheCrown : BaseEvent
 	public override void EventStart()
 	{
 		startTime = Time.realtimeSinceStartup;
-		EventGUI.I.SetScoreTabText(Language.Get("EVENT_KINGOFTHECROWN_SCORE_TAB", "EventScore"));
+		EventGUI.A.SetScoreTabText(Language.Get("EVENT_KINGOFTHECROWN_SCORE_TAB", "EventScore"));
 		score = 0;
 		scoreSent = false;
 
@@ -32,7 +32,7 @@ public class Event_KingOfTheCrown : BaseEvent
 
 	void OnDisconnectedFromPhoton()
 	{
-		EventManager.I.ForceEventStop();
+		EventManager.A.ForceEventStop();
 	}
 
 	void OnPhotonPlayerDisconnected(PhotonPlayer disconnected)
@@ -60,17 +60,17 @@ public class Event_KingOfTheCrown : BaseEvent
 			}
 		}
 
-		EventManager.I.crownTarget = newTarget;
+		EventManager.A.eventPlayer = newTarget;
 
 		if (newTarget == null) {
 			Debug.LogError("Player on other team joined?");
 		} else if (newTarget == PhotonNetwork.player) {
-			EventGUI.I.ShowFeedback(Language.Get("EVENT_KINGOFTHECROWN_NEWTARGET_MYSELF", "EventFeedback"), Color.green, 0.75f);
+			EventGUI.A.ShowFeedback(Language.Get("EVENT_KINGOFTHECROWN_NEWTARGET_MYSELF", "EventFeedback"), Color.green, 0.75f);
 		} else {
 			if (target == PhotonNetwork.player) {
-				EventGUI.I.ShowFeedback(Language.Get("EVENT_KINGOFTHECROWN_NEWTARGET_LOST", "EventFeedback"), Color.red, 1f);
+				EventGUI.A.ShowFeedback(Language.Get("EVENT_KINGOFTHECROWN_NEWTARGET_LOST", "EventFeedback"), Color.red, 1f);
 			} else {
-				EventGUI.I.ShowFeedback("<b>" + GameManager.I.GetName(newTarget) + "</b> " + Language.Get("EVENT_KINGOFTHECROWN_NEWTARGET", "EventFeedback"), Color.white, 1f);
+				EventGUI.A.ShowFeedback("<b>" + GameManager.A.GetName(newTarget) + "</b> " + Language.Get("EVENT_KINGOFTHECROWN_NEWTARGET", "EventFeedback"), Color.white, 1f);
 			}
 		}
 
@@ -81,7 +81,7 @@ public class Event_KingOfTheCrown : BaseEvent
 	public override void EventFixedUpdate()
 	{
 		if (target == null) return;
-		GameObject obj = GameManager.I.GetCarFromPlayer(target);
+		GameObject obj = GameManager.A.GetCarFromPlayer(target);
 		if (obj != null) {
 			crownEffect.transform.position = obj.transform.position + obj.transform.up * 4f;
 			crownEffect.transform.rotation = obj.transform.rotation;
@@ -100,32 +100,32 @@ public class Event_KingOfTheCrown : BaseEvent
 			}
 		}
 		if (target == PhotonNetwork.player) {
-			GameObject playerObject = GameManager.I.GetPlayer();
+			GameObject playerObject = GameManager.A.GetPlayer();
 			playerObject.GetComponent<PlayerController>().hasCrown = true;
 			float previousScore = score;
 			score += Time.deltaTime;
 			if (score > timeToWin) {
 				score = timeToWin;
 			}
-			EventGUI.I.SetEventText(Language.Get("EVENT_KINGOFTHECROWN_TEXT_CROWNED", "EventGoal") + ": " + Language.Get("EVENT_TIMELEFT", "EventGoal") + "<br>", (timeToWin - score).ToString("00"));
+			EventGUI.A.SetEventText(Language.Get("EVENT_KINGOFTHECROWN_TEXT_CROWNED", "EventGoal") + ": " + Language.Get("EVENT_TIMELEFT", "EventGoal") + "<br>", (timeToWin - score).ToString("00"));
 			if (timeToWin - previousScore > 3f && timeToWin - score <= 3f) {
-				EventGUI.I.ShowFeedback("LESS3_TO_WIN", Color.red, 0.25f);
+				EventGUI.A.ShowFeedback("LESS3_TO_WIN", Color.red, 0.25f);
 			}
 			if (timeToWin - previousScore > 2f && timeToWin - score <= 2f) {
-				EventGUI.I.ShowFeedback("LESS2_TO_WIN", Color.red, 0.25f);
+				EventGUI.A.ShowFeedback("LESS2_TO_WIN", Color.red, 0.25f);
 			}
 			if (timeToWin - previousScore > 1f && timeToWin - score <= 1f) {
-				EventGUI.I.ShowFeedback("LESS1_TO_WIN", Color.red, 0.25f);
+				EventGUI.A.ShowFeedback("LESS1_TO_WIN", Color.red, 0.25f);
 			}
 		} else {
-			GameObject playerObject = GameManager.I.GetPlayer();
+			GameObject playerObject = GameManager.A.GetPlayer();
 			playerObject.GetComponent<PlayerController>().hasCrown = false;
-			EventGUI.I.SetEventText(Language.Get("EVENT_KINGOFTHECROWN_TEXT", "EventGoal"));
+			EventGUI.A.SetEventText(Language.Get("EVENT_KINGOFTHECROWN_TEXT", "EventGoal"));
 		}
 		foreach (PhotonPlayer player in PhotonNetwork.playerList) {
-			if (player.customProperties[PhotonPlayerProperty.score] == null) continue;
-			if ((float)player.customProperties[PhotonPlayerProperty.score] >= timeToWin) {
-				if (player.customProperties[PhotonPlayerProperty.team] == null) {
+			if (player.customProperties[PhotonPlayerPropKeys.EVENT_SCORE] == null) continue;
+			if ((float)player.customProperties[PhotonPlayerPropKeys.EVENT_SCORE] >= timeToWin) {
+				if (player.customProperties[PhotonPlayerPropKeys.TEAM] == null) {
 					Debug.LogError("Event ended with DC but not respawned?");
 					continue;
 				}
@@ -139,27 +139,27 @@ public class Event_KingOfTheCrown : BaseEvent
 
 	public override void EventEnd(PhotonPlayer winner)
 	{
-		GameObject playerObject = GameManager.I.GetPlayer();
+		GameObject playerObject = GameManager.A.GetPlayer();
 		if (playerObject != null) {
 			playerObject.GetComponent<PlayerController>().hasCrown = false;
 		}
 		enabled = false;
 		if (crownEffect != null) {
-			EffectsManager.I.SpawnEffect("TheBombExplosion", crownEffect.transform.position);
-			AudioManager.I.PlaySound("explosion", null, false, 1f, true, 1f).transform.position = crownEffect.transform.position;
+			EffectsManager.A.SpawnEffect("TheBombExplosion", crownEffect.transform.position);
+			AudioManager.A.PlaySound("explosion", null, false, 1f, true, 1f).transform.position = crownEffect.transform.position;
 			Destroy(crownEffect);
 		}
 		if (score >= timeToWin) {
-			Achievements.I.CheckAchievement(Achievement.EXPLODED_BOMB, true);
-			EventGUI.I.SetEventAnnouncement(Language.Get("EVENT_KINGOFTHECROWN_VICTORY", "EventAnnouncer"), -1f);
-			AudioManager.I.PlaySound("mpSingleplayerWon");
+			Achievements.instance.CheckAchievement(Achievement.EXPLODED_BOMB, true);
+			EventGUI.A.SetEventAnnouncement(Language.Get("EVENT_KINGOFTHECROWN_VICTORY", "EventAnnouncer"), -1f);
+			AudioManager.A.PlaySound("mpSingleplayerWon");
 		} else {
 			if (winner != null) {
-				EventGUI.I.SetEventAnnouncement(GameManager.I.GetName(winner) + string.Empty + Language.Get("EVENT_KINGOFTHECROWN_VICTORY_OTHER", "EventAnnouncer"), -1f);
+				EventGUI.A.SetEventAnnouncement(GameManager.A.GetName(winner) + string.Empty + Language.Get("EVENT_KINGOFTHECROWN_VICTORY_OTHER", "EventAnnouncer"), -1f);
 			} else {
-				EventGUI.I.SetEventAnnouncement(Language.Get("EVENT_KINGOFTHECROWN_VICTORY_NONE", "EventAnnouncer"), -1f);
+				EventGUI.A.SetEventAnnouncement(Language.Get("EVENT_KINGOFTHECROWN_VICTORY_NONE", "EventAnnouncer"), -1f);
 			}
-			AudioManager.I.PlaySound("Singleplayer_Failed");
+			AudioManager.A.PlaySound("Singleplayer_Failed");
 		}
 	}
 
@@ -200,10 +200,10 @@ public class Event_KingOfTheCrown : BaseEvent
 	public override Vector3 GetIndicatorTarget()
 	{
 		if (target != null && target != PhotonNetwork.player) {
-			if (GameManager.I.GetCarFromPlayer(target) == null) {
+			if (GameManager.A.GetCarFromPlayer(target) == null) {
 				return Vector3.zero;
 			}
-			return GameManager.I.GetCarFromPlayer(target).transform.position;
+			return GameManager.A.GetCarFromPlayer(target).transform.position;
 		} else {
 			return Vector3.zero;
 		}

@@ -13,11 +13,11 @@ public class Event_Race : BaseEvent
 
 	public override void EventStart()
 	{
-		EventGUI.I.SetScoreTabText(Language.Get("SCORE_TIME", "EventScore"));
-		firstCheckpoint = EventManager.I.GetRaceFirstCheckpoint();
+		EventGUI.A.SetScoreTabText(Language.Get("SCORE_TIME", "EventScore"));
+		firstCheckpoint = EventManager.A.GetRaceFirstCheckpoint();
 		firstCheckpoint.SetAllColors(0);
 		previousCheckpoint = firstCheckpoint;
-		if (EventManager.I.raceReversed > 0) {
+		if (EventManager.A.raceTrack > 0) {
 			nextCheckpoint = previousCheckpoint.reverseCheckpoint;
 		} else {
 			nextCheckpoint = previousCheckpoint.nextCheckpoint;
@@ -38,11 +38,11 @@ public class Event_Race : BaseEvent
 			float previousTimePassed = timePassed;
 			timePassed += Time.deltaTime;
 			if (IsSingleplayer()) {
-				EventGUI.I.SetEventText(Language.Get("EVENT_TIMELEFT", "EventGoal") + "<br>", (int)this.timeLeft);
+				EventGUI.A.SetEventText(Language.Get("EVENT_TIMELEFT", "EventGoal") + "<br>", (int)this.timeLeft);
 			} else {
-				EventGUI.I.SetEventText(Language.Get("EVENT_RACE_TEXT_TIME", "EventGoal") + "<br>", (int)timePassed);
+				EventGUI.A.SetEventText(Language.Get("EVENT_RACE_TEXT_TIME", "EventGoal") + "<br>", (int)timePassed);
 			}
-			Vector3 deltaPos = GameManager.I.GetPlayer().transform.position - previousCheckpoint.transform.position;
+			Vector3 deltaPos = GameManager.A.GetPlayer().transform.position - previousCheckpoint.transform.position;
 			Vector3 trackDiff = nextCheckpoint.transform.position - previousCheckpoint.transform.position;
 			float sqrTrackDiffMag = trackDiff.magnitude;
 			Vector3 dirTrackDiffMag = trackDiff / sqrTrackDiffMag;
@@ -51,16 +51,16 @@ public class Event_Race : BaseEvent
 			score = checkpointsPassed + traveled;
 			float raceTimeoutAjusted = 20f;
 			foreach (PhotonPlayer player in PhotonNetwork.playerList) {
-				if (player.customProperties[PhotonPlayerProperty.score] == null) continue;
-				if ((float)player.customProperties[PhotonPlayerProperty.score] > 5000f) {
-					float playerTimeTaken = 10000f - (float)player.customProperties[PhotonPlayerProperty.score];
+				if (player.customProperties[PhotonPlayerPropKeys.EVENT_SCORE] == null) continue;
+				if ((float)player.customProperties[PhotonPlayerPropKeys.EVENT_SCORE] > 5000f) {
+					float playerTimeTaken = 10000f - (float)player.customProperties[PhotonPlayerPropKeys.EVENT_SCORE];
 					if (playerTimeTaken + raceTimeoutAjusted < raceTimeout) {
 						raceTimeout = playerTimeTaken + raceTimeoutAjusted;
 					}
 				}
 			}
 			if (previousTimePassed < raceTimeout - 10f && timePassed >= raceTimeout - 10f) {
-				EventGUI.I.SetEventAnnouncement(Language.Get("EVENT_RACE_FINISH", "EventAnnouncer"), -1f);
+				EventGUI.A.SetEventAnnouncement(Language.Get("EVENT_RACE_FINISH", "EventAnnouncer"), -1f);
 			}
 			if (timePassed > raceTimeout) {
 				score = 4500f;  // Timeout
@@ -71,8 +71,8 @@ public class Event_Race : BaseEvent
 		} else {
 			bool notYet = true;
 			foreach (PhotonPlayer player in PhotonNetwork.playerList) {
-				if (player.customProperties[PhotonPlayerProperty.score] == null) continue;
-				if ((float)player.customProperties[PhotonPlayerProperty.score] < 4000f) {
+				if (player.customProperties[PhotonPlayerPropKeys.EVENT_SCORE] == null) continue;
+				if ((float)player.customProperties[PhotonPlayerPropKeys.EVENT_SCORE] < 4000f) {
 					notYet = false;
 				}
 			}
@@ -86,11 +86,11 @@ public class Event_Race : BaseEvent
 	{
 		CheckSPWin((int)timePassed);
 		enabled = false;
-		EventGUI.I.SetEventText(Language.Get("EVENT_VICTORY", "EventGoal"));
-		if (EventManager.I.playerPlace == 1 && (!IsSingleplayer () || WonSingleplayer ())) {
-			AudioManager.I.PlaySound("mpSingleplayerWon");
+		EventGUI.A.SetEventText(Language.Get("EVENT_VICTORY", "EventGoal"));
+		if (EventManager.A.myRank == 1 && (!IsSingleplayer () || WonSingleplayer ())) {
+			AudioManager.A.PlaySound("mpSingleplayerWon");
 		} else {
-			AudioManager.I.PlaySound("Singleplayer_Failed");
+			AudioManager.A.PlaySound("Singleplayer_Failed");
 		}
 		firstCheckpoint.SetAllColors(-1);
 	}
@@ -102,15 +102,15 @@ public class Event_Race : BaseEvent
 		}
 		nextCheckpoint.SetColor(-1);
 		if (nextCheckpoint.isLast) {
-			EventManager.I.StopEventMusic();
-			EventGUI.I.SetEventAnnouncement(Language.Get("EVENT_RACE_WIN", "EventAnnouncer") + " " + timePassed.ToString("00"), -1f);
+			EventManager.A.StopEventMusic();
+			EventGUI.A.SetEventAnnouncement(Language.Get("EVENT_RACE_WIN", "EventAnnouncer") + " " + timePassed.ToString("00"), -1f);
 			score = 10000f - timePassed;
 			hasFinished = true;
 			nextCheckpoint = null;
 		} else {
 			checkpointsPassed++;
 			previousCheckpoint = nextCheckpoint;
-			if (EventManager.I.raceReversed > 0) {
+			if (EventManager.A.raceTrack > 0) {
 				nextCheckpoint = previousCheckpoint.reverseCheckpoint;
 			} else {
 				nextCheckpoint = previousCheckpoint.nextCheckpoint;
@@ -119,7 +119,7 @@ public class Event_Race : BaseEvent
 			if (nextCheckpoint.isLast) {
 				nextCheckpoint.SetColor(2);
 			}
-			AudioManager.I.PlaySound("Event_RaceCheckpoint");
+			AudioManager.A.PlaySound("Event_RaceCheckpoint");
 		}
 	}
 

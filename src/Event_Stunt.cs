@@ -8,7 +8,7 @@ public class Event_Stunt : BaseEvent
 	public override void EventStart()
 	{
 		this.timeLeft = 120f;
-		vs = GameManager.I.GetPlayer().GetComponent<VehicleStunting>();
+		vs = GameManager.A.GetPlayer().GetComponent<VehicleStunting>();
 		vs.EndSequence();
 		vs.stuntScoreMultiplier = 1f;
 		startScore = vs.score;
@@ -19,9 +19,9 @@ public class Event_Stunt : BaseEvent
 	{
 		score = vs.GetRealtimeScore() - startScore;
 		if (IsSingleplayer()) {
-			EventGUI.I.SetEventText(Language.Get("EVENT_SCORE", "EventGoal") + " " + singleplayerGoal.ToString("0") + "/" + Language.Get("EVENT_SCORE2", "EventGoal") + " " + Language.Get("EVENT_TIMELEFT", "EventGoal") + "<br>", (int)this.timeLeft);
+			EventGUI.A.SetEventText(Language.Get("EVENT_SCORE", "EventGoal") + " " + singleplayerGoal.ToString("0") + "/" + Language.Get("EVENT_SCORE2", "EventGoal") + " " + Language.Get("EVENT_TIMELEFT", "EventGoal") + "<br>", (int)this.timeLeft);
 		} else {
-			EventGUI.I.SetEventText(Language.Get("EVENT_STUNT_TEXT", "EventGoal") + " " + Language.Get("EVENT_TIMELEFT", "EventGoal") + "<br>", (int)this.timeLeft);
+			EventGUI.A.SetEventText(Language.Get("EVENT_STUNT_TEXT", "EventGoal") + " " + Language.Get("EVENT_TIMELEFT", "EventGoal") + "<br>", (int)this.timeLeft);
 		}
 	}
 
@@ -30,12 +30,12 @@ public class Event_Stunt : BaseEvent
 		CheckSPWin((int)score);
 		vs.EndSequence();
 		EventUpdate();
-		EventGUI.I.SetEventText(Language.Get("EVENT_VICTORY", "EventGoal"));
-		EventGUI.I.SetEventAnnouncement(Language.Get("EVENT_STUNT_VICTORY", "EventAnnouncer") + " " + score.ToString("0"), -1f);
-		if (EventManager.I.playerPlace == 1 && (!IsSingleplayer () || WonSingleplayer ())) {
-			AudioManager.I.PlaySound("mpSingleplayerWon");
+		EventGUI.A.SetEventText(Language.Get("EVENT_VICTORY", "EventGoal"));
+		EventGUI.A.SetEventAnnouncement(Language.Get("EVENT_STUNT_VICTORY", "EventAnnouncer") + " " + score.ToString("0"), -1f);
+		if (EventManager.A.myRank == 1 && (!IsSingleplayer () || WonSingleplayer ())) {
+			AudioManager.A.PlaySound("mpSingleplayerWon");
 		} else {
-			AudioManager.I.PlaySound("Singleplayer_Failed");
+			AudioManager.A.PlaySound("Singleplayer_Failed");
 		}
 	}
 

@@ -15,16 +15,16 @@ public class Event_Tag : BaseEvent
 
 	public override void EventStart()
 	{
-		EventGUI.I.SetScoreTabText(Language.Get("EVENT_TAG_SCORE_TAB", "EventScore"));
+		EventGUI.A.SetScoreTabText(Language.Get("EVENT_TAG_SCORE_TAB", "EventScore"));
 		this.timeLeft = 180f;
-		vs = GameManager.I.GetPlayer().GetComponent<VehicleStunting>();
+		vs = GameManager.A.GetPlayer().GetComponent<VehicleStunting>();
 		SetupSingleplayer(6, 2, Language.Get("RACE", "EventGoal"));
 		ResetStats();
 	}
 
 	void ResetStats()
 	{
-		Renderer[] allRenderers = EventManager.I.tagObjectsRoot.GetComponentsInChildren<Renderer>();
+		Renderer[] allRenderers = EventManager.A.tagObjectsRoot.GetComponentsInChildren<Renderer>();
 		objectCount = allRenderers.Length;
 		tagObjects = new List<Transform>();
 		objectScores = new float[objectCount];
@@ -47,11 +47,11 @@ public class Event_Tag : BaseEvent
 			}
 		}
 		if (IsSingleplayer()) {
-			EventGUI.I.SetEventText(Language.Get("EVENT_SCORE", "EventGoal") + " " + singleplayerGoal + "/" + Language.Get("EVENT_TAG_SCORE", "EventGoal") + " " + Language.Get("EVENT_TIMELEFT", "EventGoal") + "<br>", (int)this.timeLeft);
+			EventGUI.A.SetEventText(Language.Get("EVENT_SCORE", "EventGoal") + " " + singleplayerGoal + "/" + Language.Get("EVENT_TAG_SCORE", "EventGoal") + " " + Language.Get("EVENT_TIMELEFT", "EventGoal") + "<br>", (int)this.timeLeft);
 		} else {
-			EventGUI.I.SetEventText(Language.Get("EVENT_TAG", "EventGoal") + " " + Language.Get("EVENT_TIMELEFT", "EventGoal") + "<br>", (int)this.timeLeft);
+			EventGUI.A.SetEventText(Language.Get("EVENT_TAG", "EventGoal") + " " + Language.Get("EVENT_TIMELEFT", "EventGoal") + "<br>", (int)this.timeLeft);
 		}
-		Achievements.I.CheckAchievement(Achievement.TAGGED_25_OBJECTS, (score >= 25f));
+		Achievements.instance.CheckAchievement(Achievement.TAGGED_25_OBJECTS, (score >= 25f));
 	}
 
 	public void ComboEnded(int comboScore)
@@ -95,8 +95,8 @@ public class Event_Tag : BaseEvent
 			if (numObjectsLostByMe > 0) {
 				feedback += ", " + numObjectsLostByMe + " " + Language.Get("EVENT_TAG_FEEDBACK_TAKEN", "EventFeedback") + " <color='#FF0000'>!</color>";
 			}
-			EventGUI.I.ShowFeedback(feedback, new Color(0.5f, 1f, 0f), 3f);
-			AudioManager.I.PlaySound("Event_Tag2");
+			EventGUI.A.ShowFeedback(feedback, new Color(0.5f, 1f, 0f), 3f);
+			AudioManager.A.PlaySound("Event_Tag2");
 
 			int[] propsList = claimedObjectIndexList.ToArray();
 			if (PhotonNetwork.connected) {
@@ -104,7 +104,7 @@ public class Event_Tag : BaseEvent
 			}
 		} else {
 			if (numObjectsIgnoredByMe > 0) {
-				EventGUI.I.ShowFeedback(Language.Get("EVENT_TAG_FEEDBACK_WASTE", "EventFeedback") + " " + avoidedScore.ToString("0") + " " + Language.Get("EVENT_TAG_FEEDBACK_WASTE2", "EventFeedback"), new Color(0.95f, 0.1f, 0.1f), 4.5f);
+				EventGUI.A.ShowFeedback(Language.Get("EVENT_TAG_FEEDBACK_WASTE", "EventFeedback") + " " + avoidedScore.ToString("0") + " " + Language.Get("EVENT_TAG_FEEDBACK_WASTE2", "EventFeedback"), new Color(0.95f, 0.1f, 0.1f), 4.5f);
 			}
 		}
 	}
@@ -130,8 +130,8 @@ public class Event_Tag : BaseEvent
 		}
 		if (peshChange > 0) {
 			score -= peshChange;
-			EventGUI.I.ShowFeedback(GameManager.I.GetName(info.sender) + " " + Language.Get("EVENT_TAG_FEEDBACK_OTHER", "EventFeedback") + " " + peshChange + " " + Language.Get("EVENT_TAG_FEEDBACK_TAKEN2", "EventFeedback"), new Color(0.95f, 0.1f, 0.1f), 3f);
-			AudioManager.I.PlaySound("Event_Tag");
+			EventGUI.A.ShowFeedback(GameManager.A.GetName(info.sender) + " " + Language.Get("EVENT_TAG_FEEDBACK_OTHER", "EventFeedback") + " " + peshChange + " " + Language.Get("EVENT_TAG_FEEDBACK_TAKEN2", "EventFeedback"), new Color(0.95f, 0.1f, 0.1f), 3f);
+			AudioManager.A.PlaySound("Event_Tag");
 		}
 	}
 
@@ -146,15 +146,15 @@ public class Event_Tag : BaseEvent
 		} else {
 			Debug.LogError("No vs?");
 		}
-		EventGUI.I.SetEventText(Language.Get("EVENT_VICTORY", "EventGoal"));
-		EventGUI.I.SetEventAnnouncement(Language.Get("EVENT_STUNT_VICTORY", "EventAnnouncer") + " " + score, -1f);
+		EventGUI.A.SetEventText(Language.Get("EVENT_VICTORY", "EventGoal"));
+		EventGUI.A.SetEventAnnouncement(Language.Get("EVENT_STUNT_VICTORY", "EventAnnouncer") + " " + score, -1f);
 		foreach (Transform allObject in tagObjects) {
 			SetColorOfObject(allObject, Color.white);
 		}
-		if (EventManager.I.playerPlace == 1 && (!IsSingleplayer () || WonSingleplayer ())) {
-			AudioManager.I.PlaySound("mpSingleplayerWon");
+		if (EventManager.A.myRank == 1 && (!IsSingleplayer () || WonSingleplayer ())) {
+			AudioManager.A.PlaySound("mpSingleplayerWon");
 		} else {
-			AudioManager.I.PlaySound("Singleplayer_Failed");
+			AudioManager.A.PlaySound("Singleplayer_Failed");
 		}
 	}
 

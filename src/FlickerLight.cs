@@ -56,7 +56,7 @@ public class FlickerLight : MonoBehaviour {
 	// Update is called once per frame
 	void LateUpdate () 
 	{
-		// Once a Timer has reached its end, a new Timer starts on every frame.
+		// Once a Timer has reached its end, the next Timer starts.
 		if (isOnTimeEnabled)
 		{
 			StartCoroutine(Timer());
@@ -80,7 +80,7 @@ public class FlickerLight : MonoBehaviour {
 	IEnumerator Timer ()
 	{
 		// Picks three sets of targets, minAndMaxOffTime seconds apart.
-		isOffTimeEnabled = false; 
+		isOffTimeEnabled = isOnTimeEnabled = false; 
 		
 		//alternate between these two for create a natural alternating flicker
 		_intensityTarget = Random.Range(minIntensity,maxIntensity);

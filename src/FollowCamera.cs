@@ -119,7 +119,7 @@ public class FollowCamera : MonoBehaviour {
 			
 			_idealPosition += props.zAmount*target.right*-_rightSide*5;
 			
-			_baseRot *= Quaternion.Euler(0,0,targetVehiclePhysics.input.horz*1);
+			_baseRot *= Quaternion.Euler(0,0,targetVehiclePhysics.input.steering*1);
 			
 			Quaternion _tempQ = QuaternionSmooth(transform.rotation,_baseRot,props.reboundHeight*Time.fixedDeltaTime*props.smoothFactor);
 			Vector3 _tempV = Vector3.Lerp(transform.position,_idealPosition,props.idealPositionMax*Time.fixedDeltaTime*props.idealPositionMin);
@@ -172,7 +172,7 @@ public class FollowCamera : MonoBehaviour {
 			
 			if (targetVehiclePhysics.input.isFiring)
 			{
-				_baseRot2 *= Quaternion.Euler(0,0,targetVehiclePhysics.input.horz*0.75f);
+				_baseRot2 *= Quaternion.Euler(0,0,targetVehiclePhysics.input.steering*0.75f);
 			}
 			
 			Quaternion _tempQ2 = QuaternionSmooth(transform.rotation,_baseRot2,props.continuousMovement*Time.fixedDeltaTime);
@@ -227,7 +227,7 @@ public class FollowCamera : MonoBehaviour {
 			
 			float _maxFOV = Mathf.Lerp(60,100,_quality);
 			
-			if (targetVehiclePhysics.state.isSprinting)
+			if (targetVehiclePhysics.boost.isBoosting)
 			{
 				_maxFOV = _maxFOV+10;
 			}
@@ -250,7 +250,7 @@ public class FollowCamera : MonoBehaviour {
 			float _timeDilate = Mathf.Lerp(0.0f,1.75f,_amp);
 			
 			
-			if (targetVehiclePhysics.state.isSprinting)
+			if (targetVehiclePhysics.boost.isBoosting)
 			{
 				_timeDilate += 0.25f;
 			}

@@ -46,7 +46,7 @@ public class FreeCreditsGUI : MonoBehaviour
 			MainMenu.A.bae = PopUpState.None;
 			if (GameUtils.HasJoystick())
 			{
-				UICamera.selectedObject = MainMenuGUI.A.bbs;
+				UICamera.selectedObject = MainMenuGUI.instance.backBtn;
 			}
 		}
 	}
@@ -67,21 +67,21 @@ public class FreeCreditsGUI : MonoBehaviour
 		// leaving just "+ ".
 		item.transform.Find("Reward").GetComponent<UILabel>().text = (!flag) ? ("+ " + reward.ToString("###,###,###")) : "  " + Language.Get("free_credit_reward_gift", "freecredits");
 		item.transform.Find("Content").GetComponent<UILabel>().text = ((!flag) ? string.Empty : "- ") + text + "  ";
-		item.transform.Find("Button").GetComponent<UIButtonMessage>().bzb = function;
-		item.transform.Find("Button").GetComponent<UIButtonMessage>().A = target;
+		item.transform.Find("Button").GetComponent<UIButtonMessage>().functionName = function;
+		item.transform.Find("Button").GetComponent<UIButtonMessage>().target = target;
 		item.transform.Find("Icon").GetComponent<UISprite>().spriteName = icon;
 		var uIButtonKeys = item.transform.Find("Button").GetComponent<UIButtonKeys>();
 		// Chains this row's keys to the previous row's, or to the close button's for the first
 		// row, so the list forms one chain.
 		if (itemButtonKeys.Count == 0)
 		{
-			uIButtonKeys.a = closeButtonKeys;
+			uIButtonKeys.selectOnUp = closeButtonKeys;
 		}
 		else
 		{
-			uIButtonKeys.a = itemButtonKeys[itemButtonKeys.Count - 1];
-			uIButtonKeys.B = closeButtonKeys;
-			itemButtonKeys[itemButtonKeys.Count - 1].B = uIButtonKeys;
+			uIButtonKeys.selectOnUp = itemButtonKeys[itemButtonKeys.Count - 1];
+			uIButtonKeys.selectOnDown = closeButtonKeys;
+			itemButtonKeys[itemButtonKeys.Count - 1].selectOnDown = uIButtonKeys;
 		}
 		itemButtonKeys.Add(uIButtonKeys);
 	}
@@ -129,8 +129,8 @@ public class FreeCreditsGUI : MonoBehaviour
 			isFilled = true;
 		}
 		// Three rows are always added above, so the list is never empty here.
-		closeButtonKeys.a = itemButtonKeys[itemButtonKeys.Count - 1];
-		closeButtonKeys.B = itemButtonKeys[0];
+		closeButtonKeys.selectOnUp = itemButtonKeys[itemButtonKeys.Count - 1];
+		closeButtonKeys.selectOnDown = itemButtonKeys[0];
 	}
 	void OnPress_WatchSubscribeEVTENIX()
 	{

@@ -115,9 +115,9 @@ public class GUIUtils : MonoBehaviour {
 		if (!Application.isWebPlayer) return;
 		if (popUpTab.activeInHierarchy) return;
 
-		if (PlayerManager.instance == null) return;
-		if (!PlayerManager.instance.playerAllowedManualSteamPage) return;
-		if (PlayerManager.instance.GetPlayerLevel() < 2) return;
+		if (PlayerManager.A == null) return;
+		if (!PlayerManager.A.playerAllowedManualSteamPage) return;
+		if (PlayerManager.A.GetPlayerLevel() < 2) return;
 
 		string[] steamDevArray = MobBot.STEAM_DEV_ARRAY.Split(';');
 
@@ -140,12 +140,12 @@ public class GUIUtils : MonoBehaviour {
 
 		// The popup shows at most once per player level. The level is saved before showing, so a
 		// repeat call at the same level returns here.
-		if( PlayerPrefs.GetInt(MobBot.STEAM_TUTORIAL_LEVEL_STILLPLAYED, 1) == PlayerManager.instance.GetPlayerLevel() ) return;
+		if( PlayerPrefs.GetInt(MobBot.STEAM_TUTORIAL_LEVEL_STILLPLAYED, 1) == PlayerManager.A.GetPlayerLevel() ) return;
 
 		if (steamTutorialPlayed && steamPlayed >= 2 &&
-			PlayerManager.instance.GetPlayerLevel() % (steamPlayed + 1) == 0) return;
+			PlayerManager.A.GetPlayerLevel() % (steamPlayed + 1) == 0) return;
 
-		PlayerPrefs.SetInt(MobBot.STEAM_TUTORIAL_LEVEL_STILLPLAYED, PlayerManager.instance.GetPlayerLevel());
+		PlayerPrefs.SetInt(MobBot.STEAM_TUTORIAL_LEVEL_STILLPLAYED, PlayerManager.A.GetPlayerLevel());
 
 		ShowPopup("STEAM_TUTORIAL_TITLE", "STEAM_TUTORIAL_DESCRIPTION", "STEAM_TUTORIAL_BUTTON");
 		steamGreenlightObject.SetActive(true);

@@ -105,16 +105,16 @@ public class GameGUI : MonoBehaviour
 
 	void SetLevelProgress()
 	{
-		int level = LevelManager.axk.B;
-		float levelProgress = LevelManager.axk.GetLevelProgress(level);
+		int level = LevelManager.instance.B;
+		float levelProgress = LevelManager.instance.GetLevelProgress(level);
 		// Goals are shown only while the level is unfinished and a level is set; otherwise the
 		// goals block is hidden.
 		if(levelProgress < 1f && level != -1) {
 			int target = 0;
 			int value = 0;
 			
-			target = LevelManager.axk.axm[level];
-			value = LevelManager.axk.axn[level];
+			target = LevelManager.instance.axm[level];
+			value = LevelManager.instance.axn[level];
 			F.text = value + rd.cA() + target;
 			// A zero target gives an infinite or NaN ratio rather than an exception. Colour
 			// changes only above half: at 0.75 red is (1 - 0.75) * 255 * 2 = 127 and green is 255.
@@ -123,16 +123,16 @@ public class GameGUI : MonoBehaviour
 			int fG = F100Percentage <= 0.5f ? ((int)(F100Percentage * 2 * 255)) : 255;
 			if(F100Percentage > 0.5f) { F.color = new Color(fR, fG, 0, 255); }
 			
-			target = LevelManager.axk.GetLevelTargetEventsWon(level);
-			value = LevelManager.axk.axs[level];
+			target = LevelManager.instance.GetLevelTargetEventsWon(level);
+			value = LevelManager.instance.axs[level];
 			f.text = value + rd.cA() + target;
 			float PASSPercentage = (float)value / target;
 			int pR = PASSPercentage <= 0.5f ? 255 : ((int)((1 - PASSPercentage) * 255 * 2));
 			int pG = PASSPercentage <= 0.5f ? ((int)(PASSPercentage * 2 * 255)) : 255;
 			if(PASSPercentage > 0.5f) { f.color = new Color(pR, pG, 0, 255); }
 
-			target = LevelManager.axk.GetLevelTargetScore(level);
-			value = LevelManager.axk.b[level];
+			target = LevelManager.instance.GetLevelTargetScore(level);
+			value = LevelManager.instance.b[level];
 			e.text = value.ToString(rd.hE()) + rd.cA() + target.ToString(rd.hE());
 			float scorePercentage = (float)value / target;
 			int r = scorePercentage <= 0.5f ? 255 : ((int)((1 - scorePercentage) * 255 * 2));
@@ -154,15 +154,15 @@ public class GameGUI : MonoBehaviour
 	{
 		// Car data is unusable until the player manager reports ready, so this waits frame by
 		// frame.
-		while(!PlayerManager.A.bmr) {
+		while(!PlayerManager.A.refreshPlayerStats) {
 			yield return 0;
 		}
 		
 		int numNewCars = 0;
-		CarInfo[] cars = PlayerManager.A.bmj;
+		CarInfo[] cars = PlayerManager.A.cars;
 		for(int i = 0; i < cars.Length; ++i) {
 			CarInfo car = cars[i];
-			if(car.ade && car.isNew) {
+			if(car.justUnlocked && car.isNew) {
 				numNewCars++;
 			}
 		}
@@ -174,7 +174,7 @@ public class GameGUI : MonoBehaviour
 	
 	void Update ()
 	{
-		if(PlayerManager.A.bmr) {
+		if(PlayerManager.A.refreshPlayerStats) {
 			D.text = PlayerManager.A.GetCash().ToString(rd.hE());
 			
 			if(!GameUtils.IsInTankMode()) {
@@ -249,18 +249,18 @@ public class GameGUI : MonoBehaviour
 				C.text = Language.Get(rd.iL(), rd.IK());
 				aod.sliderValue = 0;
 				
-				if(EventManager.A.ale) {
+				if(EventManager.A.eventBehaviour) {
 					// The exact type is compared, so a subclass of Event_TankBattle does not drive
 					// these bars.
-					if(EventManager.A.ale.GetType() == typeof(Event_TankBattle) && EventManager.A.ale.enabled) {
-						Event_TankBattle evT = (Event_TankBattle)EventManager.A.ale;
+					if(EventManager.A.eventBehaviour.GetType() == typeof(Event_TankBattle) && EventManager.A.eventBehaviour.enabled) {
+						Event_TankBattle evT = (Event_TankBattle)EventManager.A.eventBehaviour;
 						float tankCount = evT.ajs;
 						int yourtanks = evT.a;
 						float oppotanks = 0;
 						// Opponent tanks stay 0 while the first entry has no such property. The
 						// float divisor keeps 3 of 5 tanks at 0.6 rather than 0.
-						if(EventManager.A.alq[0].customProperties[rd.IG()] != null) {
-							oppotanks = (float)EventManager.A.alq[0].customProperties[rd.IG()];
+						if(EventManager.A.playerRankings[0].customProperties[rd.IG()] != null) {
+							oppotanks = (float)EventManager.A.playerRankings[0].customProperties[rd.IG()];
 						}
 						aoe.sliderValue = oppotanks / tankCount;
 						aod.sliderValue = yourtanks / tankCount;
@@ -272,8 +272,8 @@ public class GameGUI : MonoBehaviour
 
 	public void DisableMobileButtons()
 	{
-		if(MobileGUI.A != null)
-			MobileGUI.A.OnDisable();
+		if(MobileGUI.instance != null)
+			MobileGUI.instance.OnDisable();
 		aop.gameObject.SetActive(false);
 		
 		aoq.transform.localPosition = new Vector3(aoq.transform.localPosition.x, 175.3572f, aoq.transform.localPosition.z);
@@ -288,8 +288,8 @@ public class GameGUI : MonoBehaviour
 	public IEnumerator FadeToGame ()
 	{
 		yield return new WaitForSeconds(2f);
-		TweenAlpha.Begin(aog.gameObject, 3f, 0f).cnl = UITweener.Method.EaseInOut;
-		GUIUtils.aue.Deactivate(aog.gameObject, 2.1f);
+		TweenAlpha.Begin(aog.gameObject, 3f, 0f).method = UITweener.Method.EaseInOut;
+		GUIUtils.instance.Deactivate(aog.gameObject, 2.1f);
 
 		if(GameUtils.IsInTankMode()) {
 			if(!Tutorial.DoneTankTutorial()) {
@@ -422,7 +422,7 @@ public class GameGUI : MonoBehaviour
 	{
 		apl = true;
 		aoj.gameObject.SetActive(false);
-		MobileGUI.A.OnDisable();
+		MobileGUI.instance.OnDisable();
 		aop.gameObject.SetActive(false);
 		aol.gameObject.SetActive(true);
 		aok.gameObject.SetActive(true);
@@ -433,8 +433,8 @@ public class GameGUI : MonoBehaviour
 		if(GameUtils.IsInTankMode()) {
 			apj.gameObject.SetActive(false);
 			// The hidden button is removed from key navigation by linking its neighbours directly.
-			apf.B = apg;
-			apg.a = apf;
+			apf.selectOnDown = apg;
+			apg.selectOnUp = apf;
 		}
 
 		// Status priority: ping when online, then blocked, then not permitted, then the default
@@ -483,8 +483,8 @@ public class GameGUI : MonoBehaviour
 		
 		PlayerManager.A.SaveInfo();
 		// The network name is reassigned only when it differs from the saved one.
-		if(PhotonNetwork.playerName != PlayerManager.A.bmq) {
-			PhotonNetwork.playerName = PlayerManager.A.bmq;
+		if(PhotonNetwork.playerName != PlayerManager.A.playerName) {
+			PhotonNetwork.playerName = PlayerManager.A.playerName;
 		}
 		
 		if(GameUtils.HasJoystick()) {
@@ -532,7 +532,7 @@ public class GameGUI : MonoBehaviour
 		}
 
 		if(!active)
-			MobileGUI.A.OnDisable();
+			MobileGUI.instance.OnDisable();
 
 		Screen.showCursor = active;
 		apl = Screen.showCursor;
@@ -551,7 +551,7 @@ public class GameGUI : MonoBehaviour
 		if(ShadyDealerStart.shouldWinShadyDealer) {
 			ShadyDealerStart.A.StartRace();
 		} else {
-			GUIUtils.aue.ShowPopupYesNo(Language.Get(rd.iO(), rd.IS()), Language.Get(rd.io(), rd.IS()), Language.Get(rd.iP(), rd.IS()), Language.Get(rd.ip(), rd.IS()), new System.Action<bool>(ShadyDealerStart.A.ShadyButtonClicked));
+			GUIUtils.instance.ShowPopupYesNo(Language.Get(rd.iO(), rd.IS()), Language.Get(rd.io(), rd.IS()), Language.Get(rd.iP(), rd.IS()), Language.Get(rd.ip(), rd.IS()), new System.Action<bool>(ShadyDealerStart.A.ShadyButtonClicked));
 		}
 	}
 }

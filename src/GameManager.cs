@@ -80,13 +80,13 @@ public class GameManager : Photon.MonoBehaviour
 	{
 		M2HSPIL.A.CheckShowInterstitialAd (5);
 		
-		// PlayerManager data is read below, so wait until bmr is set.
-		while (!PlayerManager.A.bmr)
+		// PlayerManager data is read below, so wait until refreshPlayerStats is set.
+		while (!PlayerManager.A.refreshPlayerStats)
 		{
 			yield return null;
 		}
 		
-		PhotonNetwork.playerName	=PlayerManager.A.bmq;
+		PhotonNetwork.playerName	=PlayerManager.A.playerName;
 		
 		StartCoroutine(GameGUI.A.FadeToGame ());
 		
@@ -137,12 +137,12 @@ public class GameManager : Photon.MonoBehaviour
 		// property and the stored value go back to 0.
 		if (PlayerManager.A.bmu == PhotonNetwork.room.name)
 		{
-			playerProps["skin"] = (float)PlayerManager.A.H;
+			playerProps["skin"] = (float)PlayerManager.A.lastSelectedSkin;
 		}
 		else
 		{
 			playerProps["skin"] = 0.0f;
-			PlayerManager.A.H = 0;
+			PlayerManager.A.lastSelectedSkin = 0;
 		}
 		playerProps["playerLevel"] = PlayerManager.A.GetPlayerLevel ();
 		playerProps["battleLevel"] = PlayerManager.A.GetPlayerBattleLevel ();
@@ -606,12 +606,12 @@ public class GameManager : Photon.MonoBehaviour
 		}
 		
 		//count time
-		if (PlayerManager.A.bmr)
+		if (PlayerManager.A.refreshPlayerStats)
 		{
-			PlayerManager.A.bmv		+=Time.deltaTime;
+			PlayerManager.A.playTime		+=Time.deltaTime;
 			if (GameUtils.IsInTankMode ())
 			{
-				PlayerManager.A.bmy	+=Time.deltaTime;
+				PlayerManager.A.playTimeTank	+=Time.deltaTime;
 			}
 		}
 	}
@@ -623,9 +623,9 @@ public class GameManager : Photon.MonoBehaviour
 	
 	void OnPress_Shop ()
 	{
-		if (!OptionsGUI.bic.bid)
+		if (!OptionsGUI.s_Instance.bOpen)
 		{
-			Shop.A.OpenShop ();
+			Shop.instance.OpenShop ();
 		}
 	}
 	void OnPress_OpenMenu ()
@@ -634,7 +634,7 @@ public class GameManager : Photon.MonoBehaviour
 	}
 	void OnPress_CloseMenu ()
 	{
-		if (!OptionsGUI.bic.bid)
+		if (!OptionsGUI.s_Instance.bOpen)
 		{
 			GameGUI.A.CloseMenu ();
 		}
@@ -643,7 +643,7 @@ public class GameManager : Photon.MonoBehaviour
 	{
 		Debug.Log ("On Press Quit");
 		
-		if (!OptionsGUI.bic.bid)
+		if (!OptionsGUI.s_Instance.bOpen)
 		{
 			GameGUI.A.StartFadeOut ();
 		}
@@ -655,7 +655,7 @@ public class GameManager : Photon.MonoBehaviour
 	}
 	void OnPress_OpenGarage ()
 	{
-		if (!OptionsGUI.bic.bid)
+		if (!OptionsGUI.s_Instance.bOpen)
 		{
 			if (PhotonNetwork.connected)
 			{
@@ -684,7 +684,7 @@ public class GameManager : Photon.MonoBehaviour
 	
 	void OnPress_OpenOptions ()
 	{
-		OptionsGUI.bic.OpenOptionsPopUp ();
+		OptionsGUI.s_Instance.OpenOptionsPopUp ();
 	}
 	void OnPress_CloseOptions ()
 	{
@@ -884,7 +884,7 @@ public class GameManager : Photon.MonoBehaviour
 		
 		foreach (SpawnPoint s in apu)
 		{
-			if (s.levelArea == C)
+			if (s.spawnIndex == C)
 			{
 				areaSpawnPoints.Add (s);
 			}
@@ -899,13 +899,13 @@ public class GameManager : Photon.MonoBehaviour
 		// Whichever point is returned is marked used.
 		int i = Random.Range (0, areaSpawnPoints.Count);
 		
-		if (areaSpawnPoints [i].used && tryNumber < 25) 
+		if (areaSpawnPoints [i].isOccupied && tryNumber < 25) 
 		{
 			return GetSpawnPointRecursiveChecked (++tryNumber, areaSpawnPoints);
 		}
 		else
 		{
-			areaSpawnPoints [i].used = true;
+			areaSpawnPoints [i].isOccupied = true;
 			return areaSpawnPoints [i];
 		}
 	}
@@ -919,7 +919,7 @@ public class GameManager : Photon.MonoBehaviour
 		
 		if (_teleportType == -1)
 		{
-			if (!ShadyDealerStart.a)
+			if (!ShadyDealerStart.spawningDummy)
 			{
 				Debug.LogError ("GI 1x0x0");
 			}
@@ -990,7 +990,7 @@ public class GameManager : Photon.MonoBehaviour
 			if ((!player.isMasterClient) && (!_racersMet.Contains (player.name)))
 			{
 				_racersMet.Add (player.name);
-				LevelManager.axk.AddStatRacerMet ();
+				LevelManager.instance.AddStatRacerMet ();
 			}
 		}
 	}

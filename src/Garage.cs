@@ -23,19 +23,19 @@ public class Garage : MonoBehaviour
 	
 	IEnumerator Start()
 	{			
-		// Waits until PlayerManager sets bmr, since everything below reads its vehicle indices and
+		// Waits until PlayerManager sets refreshPlayerStats, since everything below reads its vehicle indices and
 		// arrays.
-		while (!PlayerManager.A.bmr)
+		while (!PlayerManager.A.refreshPlayerStats)
 			yield return 0;
 		// Taken before the arn override so that leaving the garage restores the car the player
 		// came in with.
-		savedCarIndex = PlayerManager.A.G;
+		savedCarIndex = PlayerManager.A.selectedCar;
 		// One-shot flag: it is cleared at once, so only the next garage visit opens on car index
 		// 29.
 		if (arn) 
 		{
 			arn = false;
-			PlayerManager.A.G = 29;
+			PlayerManager.A.selectedCar = 29;
 		}
 		if (GameUtils.IsInTankMode())
 			SpawnTank();
@@ -58,7 +58,7 @@ public class Garage : MonoBehaviour
 	void OnSwipeRight()
 	{
 		OnPress_PrevCar();
-		if (PlayerManager.A.bmz) 
+		if (PlayerManager.A.isSFX) 
 		{
 			GetComponent<AudioSource>().PlayOneShot(b);
 		}
@@ -67,7 +67,7 @@ public class Garage : MonoBehaviour
 	void OnSwipeLeft()
 	{
 		OnPress_NextCar();
-		if (PlayerManager.A.bmz) 
+		if (PlayerManager.A.isSFX) 
 		{
 			GetComponent<AudioSource>().PlayOneShot(b);
 		}
@@ -82,22 +82,22 @@ public class Garage : MonoBehaviour
 		
 		if (GameUtils.IsInTankMode())
 		{
-			PlayerManager.A.B++;
+			PlayerManager.A.selectedTank++;
 			// The wrap assumes a step of exactly one. With a length of 30, index 29 goes to 30 and
 			// then back to 0.
-			if (PlayerManager.A.B == PlayerManager.A.bmk.Length) 
+			if (PlayerManager.A.selectedTank == PlayerManager.A.tankResources.Length) 
 			{
-				PlayerManager.A.B -= PlayerManager.A.bmk.Length;
+				PlayerManager.A.selectedTank -= PlayerManager.A.tankResources.Length;
 			}
 			
 			SpawnTank();
 		}
 		else
 		{
-			PlayerManager.A.G++;
-			if (PlayerManager.A.G == PlayerManager.A.bmg.Length) 
+			PlayerManager.A.selectedCar++;
+			if (PlayerManager.A.selectedCar == PlayerManager.A.carResources.Length) 
 			{
-				PlayerManager.A.G -= PlayerManager.A.bmg.Length;
+				PlayerManager.A.selectedCar -= PlayerManager.A.carResources.Length;
 			}
 			
 			SpawnCar();
@@ -111,21 +111,21 @@ public class Garage : MonoBehaviour
 
 		if (GameUtils.IsInTankMode())
 		{
-			PlayerManager.A.B--;
+			PlayerManager.A.selectedTank--;
 			// Stepping back from 0 gives -1, and adding the length turns it into the last index.
-			if (PlayerManager.A.B < 0) 
+			if (PlayerManager.A.selectedTank < 0) 
 			{
-				PlayerManager.A.B += PlayerManager.A.bmk.Length;
+				PlayerManager.A.selectedTank += PlayerManager.A.tankResources.Length;
 			}
 			
 			SpawnTank();
 		}
 		else
 		{
-			PlayerManager.A.G--;
-			if (PlayerManager.A.G < 0) 
+			PlayerManager.A.selectedCar--;
+			if (PlayerManager.A.selectedCar < 0) 
 			{
-				PlayerManager.A.G += PlayerManager.A.bmg.Length;
+				PlayerManager.A.selectedCar += PlayerManager.A.carResources.Length;
 			}
 			
 			SpawnCar();
@@ -141,29 +141,29 @@ public class Garage : MonoBehaviour
 			Destroy (currentVehicle);
 		}
 		
-		currentVehicle = GameUtils.SpawnVehicle(PlayerManager.A.G, ark);
+		currentVehicle = GameUtils.SpawnVehicle(PlayerManager.A.selectedCar, ark);
 		
 		CarInfo carInfo = PlayerManager.A.GetCarInfo();
-		int armor = GameUtils.GetLevelFromCounter(carInfo.acz, PlayerManager.bmf, PlayerManager.a);
-		int speed = GameUtils.GetLevelFromCounter(carInfo.a, PlayerManager.bmf, PlayerManager.a);
-		int accel = GameUtils.GetLevelFromCounter(carInfo.b, PlayerManager.bmf, PlayerManager.a);
-		int cool = GameUtils.GetLevelFromCounter(carInfo.B, PlayerManager.bmf, PlayerManager.a);
+		int armor = GameUtils.GetLevelFromCounter(carInfo.topSpeed, PlayerManager.BASE_LEVEL_POINTS, PlayerManager.LEVEL_POINTS_SCALING);
+		int speed = GameUtils.GetLevelFromCounter(carInfo.acceleration, PlayerManager.BASE_LEVEL_POINTS, PlayerManager.LEVEL_POINTS_SCALING);
+		int accel = GameUtils.GetLevelFromCounter(carInfo.carExperience, PlayerManager.BASE_LEVEL_POINTS, PlayerManager.LEVEL_POINTS_SCALING);
+		int cool = GameUtils.GetLevelFromCounter(carInfo.dragMultiplier, PlayerManager.BASE_LEVEL_POINTS, PlayerManager.LEVEL_POINTS_SCALING);
 		
 		float carLevel = GameUtils.GetCarLevel();
 		
 		GarageGUI.A.SetCarStats(carLevel, armor, speed, accel, cool);
-		GarageGUI.A.SetBaseStats(currentVehicle.GetComponent<VehicleStatsModifier>().A);
+		GarageGUI.A.SetBaseStats(currentVehicle.GetComponent<VehicleStatsModifier>().baseLevel);
 		
-		string vehicleName = GameUtils.GetVehicleName(PlayerManager.A.G);
+		string vehicleName = GameUtils.GetVehicleName(PlayerManager.A.selectedCar);
 		// Shown numbers start at 1, so index 0 is labelled "1".
-		GarageGUI.A.SetVehicleName((PlayerManager.A.G+1) + LocKeys.LJ() + vehicleName);
+		GarageGUI.A.SetVehicleName((PlayerManager.A.selectedCar+1) + rd.LJ() + vehicleName);
 		
 		GarageGUI.A.SetUnlockInfo(carInfo);
 		
 		
 		// Locked vehicles are drawn black. Renderer.materials returns per-renderer instances, so
 		// the shared materials are left alone.
-		if (!carInfo.acy) 
+		if (!carInfo.unlocked) 
 		{
 			Renderer[] renderers = currentVehicle.GetComponentsInChildren<Renderer>();
 			foreach (Renderer rend in renderers) 
@@ -172,7 +172,7 @@ public class Garage : MonoBehaviour
 				foreach (Material mat in materials) 
 				{
 					mat.color = Color.black;
-					mat.shader = Shader.Find(LocKeys.LA());
+					mat.shader = Shader.Find(rd.LA());
 				}
 			}
 		}
@@ -185,36 +185,36 @@ public class Garage : MonoBehaviour
 			Destroy (currentVehicle);
 		}
 		
-		currentVehicle = GameUtils.SpawnVehicle(PlayerManager.A.B, ark);
+		currentVehicle = GameUtils.SpawnVehicle(PlayerManager.A.selectedTank, ark);
 
 		// Tanks have no stored CarInfo. This one is built only so SetUnlockInfo can show lock
 		// state and price.
 		CarInfo carInfo = new CarInfo();
-		carInfo.adc = true;
+		carInfo.hasUsedCar = true;
 		
-		carInfo.acy = PlayerManager.A.bml[PlayerManager.A.B];
-		carInfo.ada = PlayerManager.A.c;
+		carInfo.unlocked = PlayerManager.A.tanksUnlocked[PlayerManager.A.selectedTank];
+		carInfo.price = PlayerManager.A.cashLimitMax;
 		
-		int bas = currentVehicle.GetComponent<TankStatsModifier>().B;
-		int stelf = currentVehicle.GetComponent<TankStatsModifier>().A;
-		int dist = currentVehicle.GetComponent<TankStatsModifier>().a;
+		int bas = currentVehicle.GetComponent<TankStatsModifier>().weight;
+		int stelf = currentVehicle.GetComponent<TankStatsModifier>().fireRate;
+		int dist = currentVehicle.GetComponent<TankStatsModifier>().firePower;
 		
-		int armor = currentVehicle.GetComponent<VehicleStatsModifier>().a;
-		int speed = currentVehicle.GetComponent<VehicleStatsModifier>().B;
-		int accel = currentVehicle.GetComponent<VehicleStatsModifier>().C;
-		int cool = currentVehicle.GetComponent<VehicleStatsModifier>().b;
+		int armor = currentVehicle.GetComponent<VehicleStatsModifier>().topSpeedLevel;
+		int speed = currentVehicle.GetComponent<VehicleStatsModifier>().accelerationLevel;
+		int accel = currentVehicle.GetComponent<VehicleStatsModifier>().boostLevel;
+		int cool = currentVehicle.GetComponent<VehicleStatsModifier>().handlingLevel;
 		
-		int maxBas = PlayerManager.A.bmo[PlayerManager.A.B];
-		int maxStelf = PlayerManager.A.bmp[PlayerManager.A.B];
+		int maxBas = PlayerManager.A.tanksTimeTotal[PlayerManager.A.selectedTank];
+		int maxStelf = PlayerManager.A.tanksTimeLeft[PlayerManager.A.selectedTank];
 		
 		GarageGUI.A.SetTankStats(bas,stelf,dist,armor,speed,accel,cool, maxBas, maxStelf);
 		
-		string vehicleName = GameUtils.GetTankName(PlayerManager.A.B);
-		GarageGUI.A.SetVehicleName((PlayerManager.A.B+1) + LocKeys.LJ() + vehicleName);
+		string vehicleName = GameUtils.GetTankName(PlayerManager.A.selectedTank);
+		GarageGUI.A.SetVehicleName((PlayerManager.A.selectedTank+1) + rd.LJ() + vehicleName);
 		
 		GarageGUI.A.SetUnlockInfo(carInfo);
 		
-		if (!carInfo.acy) 
+		if (!carInfo.unlocked) 
 		{
 			Renderer[] renderers = currentVehicle.GetComponentsInChildren<Renderer>();
 			foreach (Renderer rend in renderers) 
@@ -226,7 +226,7 @@ public class Garage : MonoBehaviour
 					foreach (Material mat in materials) 
 					{
 						mat.color = Color.black;
-						mat.shader = Shader.Find(LocKeys.LA());
+						mat.shader = Shader.Find(rd.LA());
 					}
 				}
 			}
@@ -244,7 +244,7 @@ public class Garage : MonoBehaviour
 	void BackToMain()
 	{		
 		// Browsed indices are discarded unless a purchase updated savedCarIndex.
-		PlayerManager.A.G = savedCarIndex;
+		PlayerManager.A.selectedCar = savedCarIndex;
 		GUIUtils.EnableLoadingWheel();
 		if (GameUtils.IsInTankMode())
 			Application.LoadLevel(1);	
@@ -258,11 +258,11 @@ public class Garage : MonoBehaviour
 		{
 			// A car can be selected only when it is unlocked and the player level is at least its
 			// adb.
-			if (PlayerManager.A.GetCarInfo().acy && PlayerManager.A.GetPlayerLevel() >= PlayerManager.A.GetCarInfo().adb) 
+			if (PlayerManager.A.GetCarInfo().unlocked && PlayerManager.A.GetPlayerLevel() >= PlayerManager.A.GetCarInfo().levelNeeded) 
 			{							
 				Tutorial.NextTut();
 				// If the first advance lands on GarageBought, that state is stepped over as well.
-				if (Tutorial.A == TutorialState.GarageBought) 
+				if (Tutorial.tutorial_state == TutorialState.GarageBought) 
 				{
 					Tutorial.NextTut();
 				}
@@ -279,14 +279,14 @@ public class Garage : MonoBehaviour
 	
 	void PlayLevel()
 	{		
-		Debug.Log(LocKeys.Lj());
+		Debug.Log(rd.Lj());
 		int levelIndex = 8;
 		StartCoroutine(DoPlayLevel(levelIndex));
 	}
 	
 	IEnumerator DoPlayLevel(string level)
 	{
-		MINEVELAnalyticsLayer.TrackEvent(LocKeys.qc(), LocKeys.mv(), level+string.Empty);
+		MINEVELAnalyticsLayer.TrackEvent(rd.qc(), rd.mv(), level+string.Empty);
 		// Polls once per frame until the scene can be loaded.
 		while (!Application.CanStreamedLevelBeLoaded(level)) 
 		{
@@ -299,7 +299,7 @@ public class Garage : MonoBehaviour
 	
 	IEnumerator DoPlayLevel(int l)
 	{
-		MINEVELAnalyticsLayer.TrackEvent(LocKeys.qc(), LocKeys.mv(), l+string.Empty);
+		MINEVELAnalyticsLayer.TrackEvent(rd.qc(), rd.mv(), l+string.Empty);
 		while (!Application.CanStreamedLevelBeLoaded(l)) 
 		{
 			yield return 0;
@@ -311,24 +311,24 @@ public class Garage : MonoBehaviour
 	
 	void OnPress_Amazon()
 	{
-		GameUtils.OpenURL(LocKeys.jA());
+		GameUtils.OpenURL(rd.jA());
 	}
 	
 	void OnPress_Google()
 	{
-		GameUtils.OpenURL(LocKeys.ja());
+		GameUtils.OpenURL(rd.ja());
 	}
 	
 	void OnPress_iPhone()
 	{
-		GameUtils.OpenURL(LocKeys.jB());
+		GameUtils.OpenURL(rd.jB());
 	}
 	
 	void OnPress_Color1()
 	{
-		PlayerManager.A.D ++;
+		PlayerManager.A.selectedTankColor ++;
 		// The modulo wraps the index. With 8 colours, index 7 becomes 0.
-		PlayerManager.A.D %= PlayerManager.A.bmm.Length;
+		PlayerManager.A.selectedTankColor %= PlayerManager.A.colors.Length;
 		PlayerManager.A.SaveInfo();
 		GarageGUI.A.UpdateColors();
 		
@@ -340,8 +340,8 @@ public class Garage : MonoBehaviour
 	
 	void OnPress_Color2()
 	{
-		PlayerManager.A.d ++;
-		PlayerManager.A.d %= PlayerManager.A.bmm.Length;
+		PlayerManager.A.selectedColor ++;
+		PlayerManager.A.selectedColor %= PlayerManager.A.colors.Length;
 		PlayerManager.A.SaveInfo();
 		GarageGUI.A.UpdateColors();
 
@@ -353,8 +353,8 @@ public class Garage : MonoBehaviour
 	
 	void OnPress_Camo()
 	{
-		PlayerManager.A.E ++;
-		PlayerManager.A.E %= PlayerManager.A.bmn.Length;
+		PlayerManager.A.lastSelectedSkin ++;
+		PlayerManager.A.lastSelectedSkin %= PlayerManager.A.colorTextures.Length;
 		PlayerManager.A.SaveInfo();
 		GarageGUI.A.UpdateColors();
 		
@@ -375,7 +375,7 @@ public class Garage : MonoBehaviour
 	{				
 		if (!GameUtils.IsInTankMode()) 
 		{
-			if (Tutorial.A == TutorialState.Garage) 
+			if (Tutorial.tutorial_state == TutorialState.Garage) 
 			{
 				Tutorial.NextTut();
 			}
@@ -383,22 +383,22 @@ public class Garage : MonoBehaviour
 			CarInfo carInfo = PlayerManager.A.GetCarInfo();
 			
 			// Already unlocked cars also fall through to the failure sound and the shop.
-			if (!carInfo.acy && carInfo.ada <= PlayerManager.A.GetCash()) 
+			if (!carInfo.unlocked && carInfo.price <= PlayerManager.A.GetCash()) 
 			{								
-				MINEVELAnalyticsLayer.TrackEvent(LocKeys.LK(), LocKeys.Lk(), PlayerManager.A.G + string.Empty);
+				MINEVELAnalyticsLayer.TrackEvent(rd.LK(), rd.Lk(), PlayerManager.A.selectedCar + string.Empty);
 				
-				savedCarIndex = PlayerManager.A.G;
+				savedCarIndex = PlayerManager.A.selectedCar;
 				
 				// Cash is checked first, so this deduction never exceeds the balance. It is saved
 				// before the respawn so the redraw shows the car unlocked.
-				PlayerManager.A.GiveCash(-carInfo.ada);
-				carInfo.acy = true;
+				PlayerManager.A.GiveCash(-carInfo.price);
+				carInfo.unlocked = true;
 				PlayerManager.A.SaveInfo();
 				SpawnCar();
 				GarageGUI.A.UpdateCash();
-				Achievements.A.CheckUnlockedCars();
+				Achievements.instance.CheckUnlockedCars();
 				
-				if (PlayerManager.A.bmz) 
+				if (PlayerManager.A.isSFX) 
 				{
 					GetComponent<AudioSource>().PlayOneShot(arm);
 				}
@@ -410,11 +410,11 @@ public class Garage : MonoBehaviour
 			}
 			else 
 			{
-				if (PlayerManager.A.bmz) 
+				if (PlayerManager.A.isSFX) 
 				{
 					GetComponent<AudioSource>().PlayOneShot(B);
 				}
-				Shop.A.OpenShop();
+				Shop.instance.OpenShop();
 			}
 		}
 		else 
@@ -422,16 +422,16 @@ public class Garage : MonoBehaviour
 			// Every tank costs the same fixed amount.
 			int tankPrice = 25000;
 			
-			bool tankUnlocked = PlayerManager.A.bml[PlayerManager.A.B];
+			bool tankUnlocked = PlayerManager.A.tanksUnlocked[PlayerManager.A.selectedTank];
 
 			if (!tankUnlocked && tankPrice <= PlayerManager.A.GetCash()) 
 			{								
-				MINEVELAnalyticsLayer.TrackEvent(LocKeys.LK(), LocKeys.LL(), PlayerManager.A.B + string.Empty);
+				MINEVELAnalyticsLayer.TrackEvent(rd.LK(), rd.LL(), PlayerManager.A.selectedTank + string.Empty);
 				
-				savedCarIndex = PlayerManager.A.B;
+				savedCarIndex = PlayerManager.A.selectedTank;
 				
 				PlayerManager.A.GiveCash(-tankPrice);
-				PlayerManager.A.bml[PlayerManager.A.B] = true;
+				PlayerManager.A.tanksUnlocked[PlayerManager.A.selectedTank] = true;
 				PlayerManager.A.SaveInfo();
 				SpawnTank();
 				GarageGUI.A.UpdateCash();
@@ -441,18 +441,18 @@ public class Garage : MonoBehaviour
 					UICamera.selectedObject = GarageGUI.A.aso;
 				}
 				
-				if (PlayerManager.A.bmz) 
+				if (PlayerManager.A.isSFX) 
 				{
 					GetComponent<AudioSource>().PlayOneShot(arm);
 				}
 			}
 			else 
 			{
-				if (PlayerManager.A.bmz) 
+				if (PlayerManager.A.isSFX) 
 				{
 					GetComponent<AudioSource>().PlayOneShot(B);
 				}
-				Shop.A.OpenShop();
+				Shop.instance.OpenShop();
 			}
 		}
 	}
@@ -460,7 +460,7 @@ public class Garage : MonoBehaviour
 	void OnPress_Shop()
 	{
 		Debug.Log(Application.levelCount);
-		Shop.A.OpenShop();
+		Shop.instance.OpenShop();
 	}
 	
 	void OnPress_MaxCar()
@@ -470,31 +470,31 @@ public class Garage : MonoBehaviour
 		// A shortfall plays the failure sound, opens the shop and changes nothing.
 		if (carInfo.buyMaxLevelCost > PlayerManager.A.GetCash()) 
 		{
-			if (PlayerManager.A.bmz) 
+			if (PlayerManager.A.isSFX) 
 			{
 				GetComponent<AudioSource>().PlayOneShot(B);
 			}
-			Shop.A.OpenShop();
+			Shop.instance.OpenShop();
 			return;
 		}
 		else 
 		{
-			if (PlayerManager.A.bmz) 
+			if (PlayerManager.A.isSFX) 
 			{
 				GetComponent<AudioSource>().PlayOneShot(a);
 			}
 		}
 		
-		MINEVELAnalyticsLayer.TrackEvent(LocKeys.Ll(), LocKeys.Lk(), PlayerManager.A.G + string.Empty);
+		MINEVELAnalyticsLayer.TrackEvent(rd.Ll(), rd.Lk(), PlayerManager.A.selectedCar + string.Empty);
 		
 		PlayerManager.A.GiveCash(-carInfo.buyMaxLevelCost);
 		GarageGUI.A.UpdateCash();
 		// All four stat counters are set to the max-level XP, so each stat level is at its cap.
-		carInfo.B = GameUtils.GetXPForMaxLevel();
-		carInfo.b = GameUtils.GetXPForMaxLevel();
-		carInfo.a = GameUtils.GetXPForMaxLevel();
-		carInfo.acz = GameUtils.GetXPForMaxLevel();
-		Achievements.A.CheckMaxedOutCars();
+		carInfo.dragMultiplier = GameUtils.GetXPForMaxLevel();
+		carInfo.carExperience = GameUtils.GetXPForMaxLevel();
+		carInfo.acceleration = GameUtils.GetXPForMaxLevel();
+		carInfo.topSpeed = GameUtils.GetXPForMaxLevel();
+		Achievements.instance.CheckMaxedOutCars();
 		PlayerManager.A.SaveInfo();
 		SpawnCar();
 		
@@ -506,11 +506,11 @@ public class Garage : MonoBehaviour
 	
 	void OnPress_ShareFacebook()
 	{
-		SocialManager.A.DoFacebookShare();
+		SocialManager.instance.DoFacebookShare();
 	}
 	
 	void OnPress_ShareTwitter()
 	{
-		SocialManager.A.DoTwitterShare();
+		SocialManager.instance.DoTwitterShare();
 	}
 }

@@ -81,8 +81,8 @@ public class GarageGUI : MonoBehaviour
             if (GameUtils.HasJoystick())
             {
                 UICamera.selectedObject = A.asn;
-                asy.a = null;
-                aso.GetComponent<UIButtonKeys>().b = null;
+                asy.selectOnUp = null;
+                aso.GetComponent<UIButtonKeys>().selectOnLeft = null;
             }
         }
     }
@@ -91,7 +91,7 @@ public class GarageGUI : MonoBehaviour
     {
         // Waits one frame at a time until PlayerManager reports ready, since everything below
         // reads its data.
-        while (!PlayerManager.A.bmr)
+        while (!PlayerManager.A.refreshPlayerStats)
             yield return 0;
         UpdateCash();
         UpdateColors();
@@ -106,10 +106,10 @@ public class GarageGUI : MonoBehaviour
             // Only x changes; y and z are kept.
             ash.localPosition = new Vector3(-258.5024f, ash.localPosition.y, ash.localPosition.z);
         }
-        foreach (var car in PlayerManager.A.bmj)
+        foreach (var car in PlayerManager.A.cars)
         {
-            // Only cars flagged both ade and isNew are tracked as new for this visit.
-            if (car.ade && car.isNew)
+            // Only cars flagged both justUnlocked and isNew are tracked as new for this visit.
+            if (car.justUnlocked && car.isNew)
                 newCars.Add(car);
         }
 
@@ -117,7 +117,7 @@ public class GarageGUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Counts tracked cars still flagged ade. Cars whose A is below PlayerManager.A.G count as old,
+    /// Counts tracked cars still flagged justUnlocked. Cars whose index is below PlayerManager.A.selectedCar count as old,
     /// above as new, and equal counts as neither. A badge is hidden when its count is zero.
     /// </summary>
     void SetNewCars()
@@ -129,13 +129,13 @@ public class GarageGUI : MonoBehaviour
         int newInstantly = 0;
         foreach (var car in newCars)
         {
-            if (car.ade)
+            if (car.justUnlocked)
             {
-                if (car.A < PlayerManager.A.G)
+                if (car.index < PlayerManager.A.selectedCar)
                 {
                     oldInstantly++;
                 }
-                else if (car.A > PlayerManager.A.G)
+                else if (car.index > PlayerManager.A.selectedCar)
                 {
                     newInstantly++;
                 }
@@ -233,7 +233,7 @@ public class GarageGUI : MonoBehaviour
         float accuracy = 0;
         // Hits as a percentage of shots, 0 with no shots; 45 of 180 gives 25.
         if (PlayerManager.A.l != 0)
-            accuracy = PlayerManager.A.M * 100f / PlayerManager.A.l;
+            accuracy = PlayerManager.A.tankModeHits * 100f / PlayerManager.A.l;
 
         float kd = 0;
         if (PlayerManager.A.L != 0)
@@ -256,13 +256,13 @@ public class GarageGUI : MonoBehaviour
             Language.Get(Symbols.Shots_fired, Symbols.M),
             coloredNumber + PlayerManager.A.l + coloredNumberEnd,
             Language.Get(Symbols.Hits, Symbols.M),
-            coloredNumber + PlayerManager.A.M + coloredNumberEnd,
+            coloredNumber + PlayerManager.A.tankModeHits + coloredNumberEnd,
             Language.Get(Symbols.Accuracy, Symbols.M),
             coloredNumber + accuracy.ToString(Symbols.zero_point_zero_zero) + Symbols.percent + coloredNumberEnd,
             Language.Get(Symbols.Collected, Symbols.M),
             coloredNumber + PlayerManager.A.m + coloredNumberEnd,
             Language.Get(Symbols.Games_played, Symbols.Level),
-            coloredNumber + PlayerManager.A.O + coloredNumberEnd,
+            coloredNumber + PlayerManager.A.tankBattleTimesEvent + coloredNumberEnd,
             Language.Get(Symbols.Play_time_lower_case, Symbols.Level),
             coloredNumber + PlayerManager.A.GetTankPlayTime() + coloredNumberEnd,
             Language.Get(Symbols.Captures, Symbols.M),
@@ -280,16 +280,16 @@ public class GarageGUI : MonoBehaviour
     {
         if (Tutorial.DoingTutorial() && !GameUtils.HasJoystick())
         {
-            asf.SetActive(PlayerManager.A.G != 0);
+            asf.SetActive(PlayerManager.A.selectedCar != 0);
         }
         ask.SetActive(false);
 
-        // Badge counts are refreshed before ade is cleared, so they still include this car until
+        // Badge counts are refreshed before justUnlocked is cleared, so they still include this car until
         // the next refresh.
         if (newCars.Contains(info))
         {
             SetNewCars();
-            info.ade = false;
+            info.justUnlocked = false;
             asg.gameObject.SetActive(true);
             // Places the badge to the right of the name's printed width and 20 units below it.
             asg.localPosition = new Vector3(F.transform.localPosition.x + F.font.CalculatePrintedSize(F.text, true, UIFont.SymbolStyle.None).x * 50, F.transform.localPosition.y - 20, F.transform.localPosition.z);
@@ -299,16 +299,16 @@ public class GarageGUI : MonoBehaviour
             asg.gameObject.SetActive(false);
         }
 
-        var special = info.adf != CarSpecialUnlockType.none;
-        var web = Application.isWebPlayer && info.adg;
-        var starter = info.A == 5 && (Application.isWebPlayer && !Branding.IsA10Site());
+        var special = info.specialUnlockType != CarSpecialUnlockType.none;
+        var web = Application.isWebPlayer && info.standardCarUnlocked;
+        var starter = info.index == 5 && (Application.isWebPlayer && !Branding.IsA10Site());
         var level = PlayerManager.A.GetPlayerLevel();
-        // adc alone makes the car available; otherwise it needs no special unlock, a high enough
+        // hasUsedCar alone makes the car available; otherwise it needs no special unlock, a high enough
         // level, and no web or starter restriction.
-        var canLock = info.adc || (!special && level >= info.adb && !web && !starter);
-        // Availability plus acy shows the owned-car panel; availability without acy shows the
+        var canLock = info.hasUsedCar || (!special && level >= info.levelNeeded && !web && !starter);
+        // Availability plus unlocked shows the owned-car panel; availability without unlocked shows the
         // unlock button.
-        var capAndLock = canLock && info.acy;
+        var capAndLock = canLock && info.unlocked;
 
         if (GameUtils.IsInTankMode())
         {
@@ -317,51 +317,51 @@ public class GarageGUI : MonoBehaviour
         else if (capAndLock)
         {
             // Slides the panel to x 0 in 0.25 seconds and links gamepad navigation to aso.
-            TweenPosition.Begin(arx, 0.25f, new Vector3(0, arx.transform.localPosition.y, 0)).cnl = UITweener.Method.EaseOut;
-            asz.a = aso.GetComponent<UIButtonKeys>();
+            TweenPosition.Begin(arx, 0.25f, new Vector3(0, arx.transform.localPosition.y, 0)).method = UITweener.Method.EaseOut;
+            asz.selectOnUp = aso.GetComponent<UIButtonKeys>();
             if (Tutorial.DoingTutorial())
             {
-                asy.a = aso.GetComponent<UIButtonKeys>();
+                asy.selectOnUp = aso.GetComponent<UIButtonKeys>();
             }
-            asx.GetComponent<UIButtonKeys>().C = aso.GetComponent<UIButtonKeys>();
+            asx.GetComponent<UIButtonKeys>().selectOnRight = aso.GetComponent<UIButtonKeys>();
         }
         else
         {
             // Slides the panel out to x 750 and unlinks its navigation.
-            TweenPosition.Begin(arx, 0.25f, new Vector3(750, arx.transform.localPosition.y, 0)).cnl = UITweener.Method.EaseOut;
+            TweenPosition.Begin(arx, 0.25f, new Vector3(750, arx.transform.localPosition.y, 0)).method = UITweener.Method.EaseOut;
             if (Tutorial.DoingTutorial())
             {
-                asz.a = null;
+                asz.selectOnUp = null;
             }
             else
             {
-                asz.a = asx.GetComponent<UIButtonKeys>();
+                asz.selectOnUp = asx.GetComponent<UIButtonKeys>();
             }
-            asx.GetComponent<UIButtonKeys>().C = null;
+            asx.GetComponent<UIButtonKeys>().selectOnRight = null;
         }
 
-        var unlock = canLock && !info.acy;
+        var unlock = canLock && !info.unlocked;
 
         if (unlock)
         {
-            // The unlock button becomes the B target of both navigation keys.
-            asy.B = arw.GetComponent<UIButtonKeys>();
-            asz.B = arw.GetComponent<UIButtonKeys>();
+            // The unlock button becomes the selectOnDown target of both navigation keys.
+            asy.selectOnDown = arw.GetComponent<UIButtonKeys>();
+            asz.selectOnDown = arw.GetComponent<UIButtonKeys>();
             if (GameUtils.IsInTankMode())
             {
-                asz.C = null;
+                asz.selectOnRight = null;
             }
             arw.gameObject.SetActive(true);
-            B.text = GameUtils.GetColoredMoneyString(info.ada);
+            B.text = GameUtils.GetColoredMoneyString(info.price);
             f.text = string.Empty;
         }
         else
         {
-            asy.B = null;
-            asz.B = null;
+            asy.selectOnDown = null;
+            asz.selectOnDown = null;
             if (GameUtils.IsInTankMode())
             {
-                asz.C = aso.GetComponent<UIButtonKeys>();
+                asz.selectOnRight = aso.GetComponent<UIButtonKeys>();
             }
             arw.gameObject.SetActive(false);
         }
@@ -372,13 +372,13 @@ public class GarageGUI : MonoBehaviour
         }
         else
         {
-            // Runs after the unlock branch, so when shown it takes over the B navigation targets.
+            // Runs after the unlock branch, so when shown it takes over the selectOnDown navigation targets.
             var shopLevel = capAndLock && GameUtils.GetCarLevel() < 1 && !Tutorial.DoingTutorial();
             asl.SetActive(shopLevel);
             if (shopLevel)
             {
-                asy.B = asl.GetComponent<UIButtonKeys>();
-                asz.B = asl.GetComponent<UIButtonKeys>();
+                asy.selectOnDown = asl.GetComponent<UIButtonKeys>();
+                asz.selectOnDown = asl.GetComponent<UIButtonKeys>();
             }
             if (GameUtils.GetCarLevel() < 1)
             {
@@ -402,9 +402,9 @@ public class GarageGUI : MonoBehaviour
             asj.SetActive(true);
             f.text = Language.Get(Symbols.cant_be_bought_in_web_player, Symbols.GET_PREFIX);
         }
-        else if (special && !info.adc)
+        else if (special && !info.hasUsedCar)
         {
-            if (info.adf == CarSpecialUnlockType.socialmedia)
+            if (info.specialUnlockType == CarSpecialUnlockType.socialmedia)
             {
                 f.text = string.Empty;
                 ask.SetActive(true);
@@ -417,13 +417,13 @@ public class GarageGUI : MonoBehaviour
         {
             // Reached only when level is below adb, so this is at least 1; level 3 against adb 7
             // gives 4.
-            var remainingLevels = info.adb - PlayerManager.A.GetPlayerLevel();
-            f.text = Language.Get(Symbols.unlocked_on_level_prefix, Symbols.GET_PREFIX) + Symbols.multspace + info.adb + Symbols.multspace +
+            var remainingLevels = info.levelNeeded - PlayerManager.A.GetPlayerLevel();
+            f.text = Language.Get(Symbols.unlocked_on_level_prefix, Symbols.GET_PREFIX) + Symbols.multspace + info.levelNeeded + Symbols.multspace +
                      Language.Get(Symbols.or_after, Symbols.GET_PREFIX) + Symbols.multspace + remainingLevels + Symbols.multspace +
                      Language.Get(Symbols.battles_prefix, Symbols.GET_PREFIX);
         }
 
-        if (info.acy)
+        if (info.unlocked)
         {
             // An owned, available car shows no lock reason.
             if (canLock)
@@ -456,8 +456,8 @@ public class GarageGUI : MonoBehaviour
 
         // Paint colours and flag come from PlayerManager's palettes by the stored indices, and
         // only in tank mode.
-        ast.color = PlayerManager.A.bmm[PlayerManager.A.D];
-        asu.color = PlayerManager.A.bmm[PlayerManager.A.d];
-        asv.spriteName = PlayerManager.A.bmn[PlayerManager.A.E].name;
+        ast.color = PlayerManager.A.colors[PlayerManager.A.selectedTankColor];
+        asu.color = PlayerManager.A.colors[PlayerManager.A.selectedColor];
+        asv.spriteName = PlayerManager.A.colorTextures[PlayerManager.A.lastSelectedSkin].name;
     }
 }

@@ -12,7 +12,7 @@ public class M2HIAP : MonoBehaviour
     /// &amp;&amp; binds tighter than ||. Apple platforms and Amazon always qualify; Google Play and
     /// Ouya qualify only after isAndroidBillingSetup.
     /// </summary>
-    public static bool canBuyCredits { get { return (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.OSXEditor || GameUtils.get_buildSettings().IsGooglePlay() && isAndroidBillingSetup || GameUtils.get_buildSettings().IsAmazon() || GameUtils.get_buildSettings().IsOuya() && isAndroidBillingSetup || GameUtils.get_buildSettings().IsOuya() && isAndroidBillingSetup); } }
+    public static bool canBuyCredits { get { return (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.OSXEditor || GameUtils.buildSettings.IsGooglePlay() && isAndroidBillingSetup || GameUtils.buildSettings.IsAmazon() || GameUtils.buildSettings.IsOuya() && isAndroidBillingSetup || GameUtils.buildSettings.IsOuya() && isAndroidBillingSetup); } }
     public static bool isAndroidBillingSetup = false;
     public static bool isPurchaseInProgress = false;
 
@@ -89,6 +89,7 @@ public class M2HIAP : MonoBehaviour
         // productIdentifiers[buyPack] throws for an index outside 0 to count-1.
         Google.atl.logPageView("unityIAP/pack/" + buyPack);
         Google.atl.logEvent("IAP", "unityIAP", "IAP_MANUAL_BUY_ATTEMPT", productIdentifiers[buyPack]);
+        Billing.Purchase(productIdentifiers[buyPack], BoughtProduct);
     }
 
     void OnEnable()
@@ -137,7 +138,7 @@ public class M2HIAP : MonoBehaviour
         // Product 13 shows no thank-you popup; it marks the shady dealer game as won instead.
         if (pnr != 13)
         {
-            GUIUtils.aue.ShowPopup(Language.Get("bought", "Shop"), Language.Get("thanks", "Shop"), Language.Get("ok", "Main"));
+            GUIUtils.instance.ShowPopup(Language.Get("bought", "Shop"), Language.Get("thanks", "Shop"), Language.Get("ok", "Main"));
         }
 
         // Numbers 7 to 12 add 1 or 7 days of boost; 11 and 12 add both cash and XP.
@@ -171,7 +172,7 @@ public class M2HIAP : MonoBehaviour
         {
             ShadyDealerStart.shouldWinShadyDealer = true;
             if (ShadyDealer.A != null)
-                ShadyDealer.A.wonCurrentGame = true;
+                ShadyDealer.A.playerWillWin = true;
         }
     }
 

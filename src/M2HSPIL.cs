@@ -23,15 +23,17 @@ public class M2HSPIL : MonoBehaviour
 
     public static void ShowChartboost()
     {
+        Chartboost.showInterstitial();
     }
 
     public static void ShowMoreGames()
     {
+        Chartboost.showMoreApps();
     }
     public static void WebMoreGames()
     {
-        if(SpilGamesAPI.A != null)
-            SpilGamesAPI.A.ShowSpilMoreGames();
+        if(SpilGamesAPI.instance != null)
+            SpilGamesAPI.instance.ShowSpilMoreGames();
         else
         {
             GameUtils.OpenURL(Branding.GetA10URL());
@@ -82,9 +84,9 @@ public class M2HSPIL : MonoBehaviour
                 return false;
             else if (GameUtils.IsMobile ()) {
                 ShowChartboost ();
-            } else if (GameUtils.IsWeb() && SpilGamesAPI.A != null) {
+            } else if (GameUtils.IsWeb() && SpilGamesAPI.instance != null) {
                 Debug.Log("Spilgames break");
-                SpilGamesAPI.A.GameBreak();
+                SpilGamesAPI.instance.GameBreak();
             } else {
 				Debug.Log ("No real interstitial");
 				return false;

@@ -19,6 +19,11 @@ public class MINEVELLeaderBoards : MonoBehaviour
     [NonSerialized]
     public int weeklyTopHighscore = 100;
 
+    [NonSerialized]
+    public bool azg;
+
+    public static readonly string LEADERBOARD_WORLD = rd.Jw(), LEADERBOARD_FRIENDS = rd.JX(), LEADERBOARD_LOCAL = "LEADERBOARD_LOCAL";
+
     public bool isWindows;
 
     void Awake()
@@ -34,10 +39,18 @@ public class MINEVELLeaderBoards : MonoBehaviour
     }
 
     public void RetrieveHighscores()
-    {}
+    {
+        highscores = new List<LeaderboardsItem>();
+        weeklyHighscores = new List<LeaderboardsItem>();
+        foreach (KeyValuePair<string, int> row in LeaderboardServer.Top(weeklyTopHighscore, false))
+            highscores.Add(new LeaderboardsItem { name = row.Key, score = row.Value.ToString() });
+        foreach (KeyValuePair<string, int> row in LeaderboardServer.Top(weeklyTopHighscore, true))
+            weeklyHighscores.Add(new LeaderboardsItem { name = row.Key, score = row.Value.ToString() });
+        azg = true;
+    }
 
     public void PostHighScore(string name, int score)
     {
-        
+        LeaderboardServer.PostScore(name == string.Empty ? PlayerManager.A.playerName : name, score);
     }
 }

@@ -95,7 +95,7 @@ public partial class MINEVELSteamworks : Photon.MonoBehaviour
 		SteamUserStats.RequestCurrentStats ();
 
 		if(PlayerManager.A.isUsingDefaultName){//use their steam name as defauult account name
-			PlayerManager.A.name = SteamFriends.GetPersonaName();
+			PlayerManager.A.playerName = SteamFriends.GetPersonaName();
 		}
 
 		var arguments = Environment.GetCommandLineArgs();

@@ -62,27 +62,27 @@ public class MainMenu : MonoBehaviour {
 	{
 		if(GameUtils.buildSettings.B)
 		{
-			PlayerManager.A.g = 4;
+			PlayerManager.A.level = 4;
 		}
 		M2HSPIL.A.CheckShowInterstitialAd(5);
 		
 		GameUtils.AskForReview();
 		
-		// Everything below reads player data, so it waits until bmr is set.
-		while(!PlayerManager.A.bmr)
+		// Everything below reads player data, so it waits until refreshPlayerStats is set.
+		while(!PlayerManager.A.refreshPlayerStats)
 		{
 			yield return 0;
 		}
 
 		CheckWelcomeBackReward();
 
-		MainMenuGUI.A.SetPlayerLevel(PlayerManager.A.GetPlayerLevelFloat());
-		MainMenuGUI.A.SelectLevel(PlayerManager.A.g, true);
+		MainMenuGUI.instance.SetPlayerLevel(PlayerManager.A.GetPlayerLevelFloat());
+		MainMenuGUI.instance.SelectLevel(PlayerManager.A.level, true);
 	
 		SwitchLevel();
 		
-		Achievements.A.CheckMaxedOutCars();
-		Achievements.A.CheckUnlockedCars();
+		Achievements.instance.CheckMaxedOutCars();
+		Achievements.instance.CheckUnlockedCars();
 		
 		// Checks run only while no quality level 0 has been stored.
 		if( PlayerPrefs.GetInt( "QualityLevel", -1 ) != 0 )
@@ -182,7 +182,7 @@ public class MainMenu : MonoBehaviour {
 	
 	void DoWelcomePopup()
 	{
-		GUIUtils.aue.ShowPopup(Language.Get("Welcome Back!"), Language.Get("You've had free credits waiting for you. You've gotten") + " $" + welcomeBackCash, Language.Get("Yes!"));
+		GUIUtils.instance.ShowPopup(Language.Get("Welcome Back!"), Language.Get("You've had free credits waiting for you. You've gotten") + " $" + welcomeBackCash, Language.Get("Yes!"));
 	}
 	
 	
@@ -230,7 +230,7 @@ public class MainMenu : MonoBehaviour {
 	{
 		if(!achievementsSet)
 		{
-		int achievements = Achievements.A.GetTotalAchievements();
+		int achievements = Achievements.instance.GetTotalAchievements();
 		
 		// n counts only the rows shown, so skipped achievements leave no gaps in the popup.
 		int n = 0;
@@ -251,7 +251,7 @@ public class MainMenu : MonoBehaviour {
 				continue;
 			}
 			
-			MainMenuGUI.A.SetAchievement(Achievements.A.GetAchievTitle(achiev, "Title"), Achievements.A.GetAchievTitle(achiev, "Desc"), Achievements.A.GetAchievTitle(achiev, ""), Achievements.GotAchievement(achiev), n);
+			MainMenuGUI.instance.SetAchievement(Achievements.instance.GetAchievTitle(achiev, "Title"), Achievements.instance.GetAchievTitle(achiev, "Desc"), Achievements.instance.GetAchievTitle(achiev, ""), Achievements.GotAchievement(achiev), n);
 			n++;
 		}
 		
@@ -262,7 +262,7 @@ public class MainMenu : MonoBehaviour {
 			achievements -= 8; //For Title is the number of ACTUAL achievements, not ones hidden
 		}
 		
-		MainMenuGUI.A.SetAchievementTitle(Achievements.A.GetUnlockedAchievments(), achievements);
+		MainMenuGUI.instance.SetAchievementTitle(Achievements.instance.GetUnlockedAchievments(), achievements);
 		
 		achievementsSet = true;
 		}
@@ -270,7 +270,7 @@ public class MainMenu : MonoBehaviour {
 	
 	IEnumerator SetLeaderboards()
 	{			
-		MainMenuGUI.A.SwitchLeaderboards(MINEVELLeaderBoards.LEADERBOARD_WORLD);
+		MainMenuGUI.instance.SwitchLeaderboards(MINEVELLeaderBoards.LEADERBOARD_WORLD);
 		
 		if(!leaderboardsSet)
 		{
@@ -280,19 +280,19 @@ public class MainMenu : MonoBehaviour {
 				yield return 0;
 			}
 			
-			// Both lists are checked separately, because either may hold fewer than aze entries.
-			for(int i = 1; i <= MINEVELLeaderBoards.A.aze; i++)
+			// Both lists are checked separately, because either may hold fewer than weeklyTopHighscore entries.
+			for(int i = 1; i <= MINEVELLeaderBoards.A.weeklyTopHighscore; i++)
 			{
-				if(i <= MINEVELLeaderBoards.A.azf.Count)
-					MainMenuGUI.A.SetLeaderboards(i + ". " + MINEVELLeaderBoards.A.azf[i-1].A, i - 1, MINEVELLeaderBoards.A.azf[i-1].a, MINEVELLeaderBoards.LEADERBOARD_WORLD);
+				if(i <= MINEVELLeaderBoards.A.highscores.Count)
+					MainMenuGUI.instance.SetLeaderboards(i + ". " + MINEVELLeaderBoards.A.highscores[i-1].name, i - 1, MINEVELLeaderBoards.A.highscores[i-1].score, MINEVELLeaderBoards.LEADERBOARD_WORLD);
 					
-				if(i <= MINEVELLeaderBoards.A.a.Count)
-					MainMenuGUI.A.SetLeaderboards(i + ". " + MINEVELLeaderBoards.A.a[i-1].A, i - 1, MINEVELLeaderBoards.A.a[i-1].a, MINEVELLeaderBoards.LEADERBOARD_FRIENDS);
+				if(i <= MINEVELLeaderBoards.A.weeklyHighscores.Count)
+					MainMenuGUI.instance.SetLeaderboards(i + ". " + MINEVELLeaderBoards.A.weeklyHighscores[i-1].name, i - 1, MINEVELLeaderBoards.A.weeklyHighscores[i-1].score, MINEVELLeaderBoards.LEADERBOARD_FRIENDS);
 			}
 			
 			leaderboardsSet = true;
 			
-			MainMenuGUI.A.SwitchLeaderboards(MINEVELLeaderBoards.LEADERBOARD_WORLD);
+			MainMenuGUI.instance.SwitchLeaderboards(MINEVELLeaderBoards.LEADERBOARD_WORLD);
 		}
 		
 		yield return 0;
@@ -307,8 +307,8 @@ public class MainMenu : MonoBehaviour {
 		if(bae == PopUpState.None)
 		{
 		bad = MainMenuState.LevelSelect;
-		LevelSelectGUI.A.enabled = true;
-		MainMenuGUI.A.TransitionToLevelSelect();
+		LevelSelectGUI.instance.enabled = true;
+		MainMenuGUI.instance.TransitionToLevelSelect();
 		}
 		}
 		
@@ -332,11 +332,11 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_PlayLevel()
 	{
-		if(LevelManager.axk.CanPlayLevel(PlayerManager.A.g) && bae == PopUpState.None)
+		if(LevelManager.instance.CanPlayLevel(PlayerManager.A.level) && bae == PopUpState.None)
 		{
 		Tutorial.NextTut();
 			
-		MainMenuGUI.A.PlayFade();
+		MainMenuGUI.instance.PlayFade();
 		}
 	}
 	
@@ -344,7 +344,7 @@ public class MainMenu : MonoBehaviour {
 	void PlayLevel()
 	{
 		// The debug line below expects 5 to 9. Inside a room, 7 is replaced by 8.
-		int l = Application.loadedLevel + PlayerManager.A.g + 2;
+		int l = Application.loadedLevel + PlayerManager.A.level + 2;
 		
 		if(PhotonNetwork.room != null && l == 7)
 		{
@@ -378,7 +378,7 @@ public class MainMenu : MonoBehaviour {
 		{
 		Tutorial.NextTut();
 		
-		MainMenuGUI.A.GarageFade();
+		MainMenuGUI.instance.GarageFade();
 		}
 	}
 	
@@ -428,7 +428,7 @@ public class MainMenu : MonoBehaviour {
 	{
 		if(bae == PopUpState.None)
 		{
-		Shop.A.OpenShop();
+		Shop.instance.OpenShop();
 		}
 	}
 	
@@ -436,7 +436,7 @@ public class MainMenu : MonoBehaviour {
 	{
 		if(bae == PopUpState.None)
 		{
-		OptionsGUI.bic.OpenOptionsPopUp();
+		OptionsGUI.s_Instance.OpenOptionsPopUp();
 		bae = PopUpState.Options;
 		}
 	}
@@ -446,14 +446,14 @@ public class MainMenu : MonoBehaviour {
 		// Marking a popup as open makes the other menu buttons ignore presses until it closes.
 		bae = PopUpState.Options;
 		
-		MainMenuGUI.A.H.gameObject.SetActive(true);
-		MainMenuGUI.A.bbu.text = title;
-		MainMenuGUI.A.bbv.text = text;
+		MainMenuGUI.instance.exitPopupHolder.gameObject.SetActive(true);
+		MainMenuGUI.instance.bbu.text = title;
+		MainMenuGUI.instance.bbv.text = text;
 		// An empty button text hides that button. The error popup therefore shows no buttons.
-		MainMenuGUI.A.bbw.transform.gameObject.SetActive(yes != string.Empty);
-		MainMenuGUI.A.bbw.text = yes;
-		MainMenuGUI.A.bbx.transform.gameObject.SetActive(no != string.Empty);
-		MainMenuGUI.A.bbx.text = no;
+		MainMenuGUI.instance.bbw.transform.gameObject.SetActive(yes != string.Empty);
+		MainMenuGUI.instance.bbw.text = yes;
+		MainMenuGUI.instance.bbx.transform.gameObject.SetActive(no != string.Empty);
+		MainMenuGUI.instance.bbx.text = no;
 	}
 	
 	MinorPopups currentPopup = MinorPopups.none;
@@ -487,7 +487,7 @@ public class MainMenu : MonoBehaviour {
 	{
 		if(currentPopup == MinorPopups.message)
 		{
-			MainMenuGUI.A.H.gameObject.SetActive(false);
+			MainMenuGUI.instance.exitPopupHolder.gameObject.SetActive(false);
 			bae = PopUpState.None;
 			return;
 		}
@@ -504,7 +504,7 @@ public class MainMenu : MonoBehaviour {
 		}
 		else if(currentPopup == MinorPopups.message)
 		{
-			MainMenuGUI.A.H.gameObject.SetActive(false);
+			MainMenuGUI.instance.exitPopupHolder.gameObject.SetActive(false);
 			bae = PopUpState.None;
 		}
 	}
@@ -531,7 +531,7 @@ public class MainMenu : MonoBehaviour {
 				return;
 			}
 			
-		MainMenuGUI.A.OpenLeaderboardsPopUp();
+		MainMenuGUI.instance.OpenLeaderboardsPopUp();
 		
 		StartCoroutine(SetLeaderboards());
 		
@@ -562,7 +562,7 @@ public class MainMenu : MonoBehaviour {
 	{
 		if(bae == PopUpState.None)
 		{
-		MainMenuGUI.A.OpenAchievementsPopUp();
+		MainMenuGUI.instance.OpenAchievementsPopUp();
 		
 		SetAchievements();
 		
@@ -574,7 +574,7 @@ public class MainMenu : MonoBehaviour {
 	{
 		if(bae == PopUpState.None)
 		{
-		MainMenuGUI.A.OpenCreditsPopUp();
+		MainMenuGUI.instance.OpenCreditsPopUp();
 		
 		bae = PopUpState.Credits;
 		}
@@ -583,19 +583,19 @@ public class MainMenu : MonoBehaviour {
 	void OnPress_CloseLeaderboards()
 	{
 		bae = PopUpState.None;
-		MainMenuGUI.A.CloseLeaderboardsPopUp();
+		MainMenuGUI.instance.CloseLeaderboardsPopUp();
 	}
 
 	void OnPress_CloseAchievements()
 	{
 		bae = PopUpState.None;
-		MainMenuGUI.A.CloseAchievementsPopUp();
+		MainMenuGUI.instance.CloseAchievementsPopUp();
 	}
 	
 	void OnPress_CloseCredits()
 	{
 		bae = PopUpState.None;
-		MainMenuGUI.A.CloseCreditsPopUp();
+		MainMenuGUI.instance.CloseCreditsPopUp();
 	}
 	
 	void OnPress_QuitGame()
@@ -621,9 +621,9 @@ public class MainMenu : MonoBehaviour {
 			return false;
 		}
 		
-		// The first ask comes once bmv exceeds 7200 and the second once it exceeds 14400. The
+		// The first ask comes once playTime exceeds 7200 and the second once it exceeds 14400. The
 		// counter stops asking after two.
-		if(PlayerManager.A.bmv > 2 * 3600 * (askReviewCount + 1))
+		if(PlayerManager.A.playTime > 2 * 3600 * (askReviewCount + 1))
 		{
 			PlayerPrefs.SetInt("AskReviewCount", askReviewCount + 1);
 			return true;
@@ -646,9 +646,9 @@ public class MainMenu : MonoBehaviour {
 		{
 		if(bae == PopUpState.None)
 		{
-		LevelSelectGUI.A.enabled = false;
+		LevelSelectGUI.instance.enabled = false;
 		bad = MainMenuState.Main;
-		MainMenuGUI.A.TransitionBackToMain();
+		MainMenuGUI.instance.TransitionBackToMain();
 		}
 		}
 	}
@@ -657,17 +657,17 @@ public class MainMenu : MonoBehaviour {
 	{
 		if(bae == PopUpState.None)
 		{
-			MainMenuGUI.A.NextLevel();
+			MainMenuGUI.instance.NextLevel();
 			
-			PlayerManager.A.g--;
+			PlayerManager.A.level--;
 			
 			// Wraps to the last level, so with GameInfo.A = 5, going back from 0 selects 4.
-			if(PlayerManager.A.g < 0)
+			if(PlayerManager.A.level < 0)
 			{
-				PlayerManager.A.g = GameInfo.A - 1;
+				PlayerManager.A.level = GameInfo.A - 1;
 			}
 			
-			MainMenuGUI.A.SelectLevel(PlayerManager.A.g, false);
+			MainMenuGUI.instance.SelectLevel(PlayerManager.A.level, false);
 		}
 	}
 	
@@ -675,13 +675,13 @@ public class MainMenu : MonoBehaviour {
 	{
 		if(bae == PopUpState.None)
 		{
-			MainMenuGUI.A.NextLevel();
+			MainMenuGUI.instance.NextLevel();
 			
-			PlayerManager.A.g++;
+			PlayerManager.A.level++;
 			// Wraps to the first level, so with GameInfo.A = 5, going forward from 4 selects 0.
-			PlayerManager.A.g %= GameInfo.A;
+			PlayerManager.A.level %= GameInfo.A;
 				
-			MainMenuGUI.A.SelectLevel(PlayerManager.A.g, true);
+			MainMenuGUI.instance.SelectLevel(PlayerManager.A.level, true);
 		}
 	}
 	
@@ -689,14 +689,14 @@ public class MainMenu : MonoBehaviour {
 	{
 		PlayerPrefs.SetInt("FirstTime", 1);
 		
-		MainMenuGUI.A.CloseWelcome();
+		MainMenuGUI.instance.CloseWelcome();
 	}
 	
 	void OnPress_OpenFreeCredits()
 	{
 		if(bae == PopUpState.None)
 		{
-			FreeCreditsGUI.A.OpenFreeCredits();
+			FreeCreditsGUI.Instance.OpenFreeCredits();
 			
 			bae = PopUpState.FreeCredits;
 		}
@@ -704,7 +704,7 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_CloseFreeCredits()
 	{
-		FreeCreditsGUI.A.CloseFreeCredits();
+		FreeCreditsGUI.Instance.CloseFreeCredits();
 		bae = PopUpState.None;
 	}
 	
@@ -712,7 +712,7 @@ public class MainMenu : MonoBehaviour {
 	{
 		if(bae == PopUpState.None)
 		{
-			MainMenuGUI.A.OpenFriendJoin();
+			MainMenuGUI.instance.OpenFriendJoin();
 			
 			bae = PopUpState.FriendJoin;
 		}
@@ -720,7 +720,7 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_CloseFriendJoin()
 	{
-		MainMenuGUI.A.CloseFriendJoin();
+		MainMenuGUI.instance.CloseFriendJoin();
 		bae = PopUpState.None;
 	}
 	
@@ -729,7 +729,7 @@ public class MainMenu : MonoBehaviour {
 		// Set before the request, so the wait below lasts until OnUpdatedFriendList clears it.
 		waitingForFriendList = true;
 		
-		string friend = MainMenuGUI.A.bdh.text;
+		string friend = MainMenuGUI.instance.friendNameInput.text;
 		
 		PhotonNetwork.FindFriends(new string[] {friend});
 		
@@ -743,7 +743,7 @@ public class MainMenu : MonoBehaviour {
 		
 		// The level is computed as g + 3, with 7 replaced by 8, and must equal the room's "L"
 		// property for the join to go ahead.
-		int currentLevel = (PlayerManager.A.g + 3);
+		int currentLevel = (PlayerManager.A.level + 3);
 		if(currentLevel == 7)
 		{
 			currentLevel = 8;
@@ -796,7 +796,7 @@ public class MainMenu : MonoBehaviour {
 		
 		Debug.Log("We could not find a suitable game for you to join.");
 		
-		MainMenuGUI.A.SetFriendNotFound(friend, notEnoughPlayers, differentServer);
+		MainMenuGUI.instance.SetFriendNotFound(friend, notEnoughPlayers, differentServer);
 	}
 	
 	private bool waitingForFriendList = true;
@@ -834,17 +834,17 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_SetWorldLeaderboard()
 	{
-		MainMenuGUI.A.SwitchLeaderboards(MINEVELLeaderBoards.LEADERBOARD_WORLD);
+		MainMenuGUI.instance.SwitchLeaderboards(MINEVELLeaderBoards.LEADERBOARD_WORLD);
 	}
 	
 	void OnPress_SetFriendsLeaderboard()
 	{
-		MainMenuGUI.A.SwitchLeaderboards(MINEVELLeaderBoards.LEADERBOARD_FRIENDS);
+		MainMenuGUI.instance.SwitchLeaderboards(MINEVELLeaderBoards.LEADERBOARD_FRIENDS);
 	}
 	
 	void OnPress_SetLocalLeaderboard()
 	{
-		MainMenuGUI.A.SwitchLeaderboards(MINEVELLeaderBoards.LEADERBOARD_LOCAL);
+		MainMenuGUI.instance.SwitchLeaderboards(MINEVELLeaderBoards.LEADERBOARD_LOCAL);
 	}
 	
 	void SwitchLevel()
@@ -852,7 +852,7 @@ public class MainMenu : MonoBehaviour {
 		DisableAllLevels();
 		
 		// bai is indexed by the selected level, so it must hold at least GameInfo.A entries.
-		bai[PlayerManager.A.g].SetActive(true);
+		bai[PlayerManager.A.level].SetActive(true);
 		
 		RespawnVehicle();
 	}
@@ -863,11 +863,11 @@ public class MainMenu : MonoBehaviour {
 		if(bah)
 			Destroy(bah);
 		
-		int currentVechiel = PlayerManager.A.G;
+		int currentVechiel = PlayerManager.A.selectedCar;
 		
 		if(GameUtils.IsInTankMode())
 		{
-			currentVechiel = PlayerManager.A.B;
+			currentVechiel = PlayerManager.A.selectedTank;
 		}
 		
 		bah = GameUtils.SpawnVehicle(currentVechiel, bag);

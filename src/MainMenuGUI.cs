@@ -19,6 +19,11 @@ public class MainMenuGUI : MonoBehaviour {
 	public UILabel totalPlayerLeveles;
     public UIPanel welcome;
     public UIPanel exitPopupHolder;
+    // Title, text, yes and no labels of the minor popup (exitPopupHolder) that MainMenu.OpenMinorPopup fills.
+    public UILabel bbu;
+    public UILabel bbv;
+    public UILabel bbw;
+    public UILabel bbx;
 	public UIPanel playerLevelsHolder;
     public UIPanel free_credits_popup;
     public UIPanel join_friend;
@@ -267,11 +272,11 @@ public class MainMenuGUI : MonoBehaviour {
 
 	IEnumerator Start() {
 
-		if (PlayerManager.instance.statsLoaded) {
+		if (PlayerManager.A.refreshPlayerStats) {
             if (GameUtils.IsSteam())
             {
                 // On Steam the level-up panel stays hidden until play time reaches 2700.
-                if (PlayerManager.instance.playTime < 2700)
+                if (PlayerManager.A.playTime < 2700)
                 {
                     levelUpHolder.gameObject.SetActive(false);
                 }
@@ -286,7 +291,7 @@ public class MainMenuGUI : MonoBehaviour {
 
             // Needs at least 30 entries in carInfoList. The co-op button appears only from player
             // level 2, outside web and Steam builds.
-            if (!PlayerManager.instance.carInfoList[29].IsVehicleAvailable && PlayerManager.instance.GetPlayerLevel() >= 2 && GameUtils.IsWeb() == false && GameUtils.IsSteam() == false)
+            if (!PlayerManager.A.cars[29].hasUsedCar && PlayerManager.A.GetPlayerLevel() >= 2 && GameUtils.IsWeb() == false && GameUtils.IsSteam() == false)
             {
                 coopBtn.SetActive(true);
             }
@@ -297,9 +302,9 @@ public class MainMenuGUI : MonoBehaviour {
 
 			int newCarCount = 0;
 				
-				CarInfo[] allCars = PlayerManager.instance.carInfoList;
+				CarInfo[] allCars = PlayerManager.A.cars;
 				foreach ( CarInfo car in allCars ){
-					if ( car.IsVehicleUnlocked  && car.isNew  ){
+					if ( car.justUnlocked  && car.isNew  ){
 						newCarCount++;
 					} 
 				}
@@ -331,19 +336,19 @@ public class MainMenuGUI : MonoBehaviour {
         }
 
         // The name field is filled after the wait, from whatever name PlayerManager holds then.
-        playerNameInput.text = PlayerManager.instance.playerName;
+        playerNameInput.text = PlayerManager.A.playerName;
 
         yield break;
     }
 
     void Update() {
 
-        if (PlayerManager.instance.statsLoaded) {
+        if (PlayerManager.A.refreshPlayerStats) {
              
-			IAPLabel.text = PlayerManager.instance.GetCash().ToString( rd.hE() );
-			newCarStatus.text = PlayerManager.instance.GetCash().ToString( rd.hE() );
+			IAPLabel.text = PlayerManager.A.GetCash().ToString( rd.hE() );
+			newCarStatus.text = PlayerManager.A.GetCash().ToString( rd.hE() );
 
-            if ( MainMenu.instance.newCarTweenObj != null ){
+            if ( MainMenu.A.bak != null ){
 				// Fraction of progress inside the current tenth of car level, e.g. 0.37 gives 3.7
 				// % 1 = 0.7 on the slider.
 				float carLevenModulo = GameUtils.GetCarLevel() * 10 % 1;
@@ -354,7 +359,7 @@ public class MainMenuGUI : MonoBehaviour {
 				
 				newCarSlider.sliderValue = carLevenModulo;
 				
-				string carName = GameUtils.GetVehicleName( PlayerManager.instance.currentCar );
+				string carName = GameUtils.GetVehicleName( PlayerManager.A.selectedCar );
 				newCarTitle.text = carName + rd.JJ() + Language.Get(rd.Jj(), rd.hD()) + rd.cM() + (int)(GameUtils.GetCarLevel() * 10);
 				// The fraction reaches 1 only through the forced level-1 case, which shows the
 				// maximum label instead of a next level.
@@ -365,8 +370,8 @@ public class MainMenuGUI : MonoBehaviour {
 				}
 			}
 		 
-			gameProgressSlider.sliderValue = PlayerManager.instance.GetGameProgress();
-			gameProgressLabel.text = (PlayerManager.instance.GetGameProgress() * 100).ToString( rd.hE() ) + rd.aT();
+			gameProgressSlider.sliderValue = PlayerManager.A.GetGameProgress();
+			gameProgressLabel.text = (PlayerManager.A.GetGameProgress() * 100).ToString( rd.hE() ) + rd.aT();
 
 
 			// The stats text is rebuilt at most about every 5 seconds; -1 forces a build on the
@@ -379,20 +384,20 @@ public class MainMenuGUI : MonoBehaviour {
 				
 				string totalAchievementUnlocked =
 					string.Format( rd.Jk(),
-					              rd.JL(), Language.Get(rd.Jl(), rd.hD()), PlayerManager.instance.GetNumUnlockedCars(), PlayerManager.instance.GetNumAvailableCars(),
+					              rd.JL(), Language.Get(rd.Jl(), rd.hD()), PlayerManager.A.GetNumUnlockedCars(), PlayerManager.A.GetNumAvailableCars(),
 					              Language.Get(rd.JM(), rd.hD()), Achievements.instance.GetUnlockedAchievments(), totalAchievements,
-					              Language.Get(rd.Jm(), rd.hD()), PlayerManager.instance.GetPlayerLevel(),
-					              Language.Get(rd.JN(), rd.hD()), PlayerManager.instance.GetNumMaxedCars(), PlayerManager.instance.GetNumAvailableCars().ToString( rd.hE() ),
+					              Language.Get(rd.Jm(), rd.hD()), PlayerManager.A.GetPlayerLevel(),
+					              Language.Get(rd.JN(), rd.hD()), PlayerManager.A.GetNumMaxedCars(), PlayerManager.A.GetNumAvailableCars().ToString( rd.hE() ),
 					              Language.Get(rd.Jn(), rd.hD()), LevelManager.instance.GetNumGapsHit(), LevelManager.instance.GetTotalNumGaps().ToString( rd.hE() ),
-					              Language.Get(rd.IJ(), rd.hD()), PlayerManager.instance.GetTotalCashEarned().ToString( rd.hE() ),
-					              Language.Get(rd.JO(), rd.hD()), PlayerManager.instance.GetLifetimeWins().ToString( rd.hE() ),
-					              Language.Get(rd.iz(), rd.hD()), PlayerManager.instance.GetPlayTime(),
-					              Language.Get(rd.Jo(), rd.hD()), PlayerManager.instance.GetTotalScore().ToString( rd.hE() ),
-					              Language.Get(rd.JP(), rd.hD()), PlayerManager.instance.GetTotalDistance().ToString( rd.hE() ),
-					              Language.Get(rd.Jp(), rd.hD()), PlayerManager.instance.GetTotalHorns().ToString( rd.hE() ),
-					              Language.Get(rd.JQ(), rd.hD()), PlayerManager.instance.GetTotalCrashes().ToString( rd.hE() ),
-					              Language.Get(rd.iZ(), rd.hD()), PlayerManager.instance.GetTotalMatches().ToString( rd.hE() ),
-					              Language.Get(rd.Jq(), rd.hD()), PlayerManager.instance.GetTotalDriftDistance().ToString( rd.hE() )
+					              Language.Get(rd.IJ(), rd.hD()), PlayerManager.A.GetTotalCashEarned().ToString( rd.hE() ),
+					              Language.Get(rd.JO(), rd.hD()), PlayerManager.A.GetLifetimeWins().ToString( rd.hE() ),
+					              Language.Get(rd.iz(), rd.hD()), PlayerManager.A.GetPlayTime(),
+					              Language.Get(rd.Jo(), rd.hD()), PlayerManager.A.GetTotalScore().ToString( rd.hE() ),
+					              Language.Get(rd.JP(), rd.hD()), PlayerManager.A.GetTotalDistance().ToString( rd.hE() ),
+					              Language.Get(rd.Jp(), rd.hD()), PlayerManager.A.GetTotalHorns().ToString( rd.hE() ),
+					              Language.Get(rd.JQ(), rd.hD()), PlayerManager.A.GetTotalCrashes().ToString( rd.hE() ),
+					              Language.Get(rd.iZ(), rd.hD()), PlayerManager.A.GetTotalMatches().ToString( rd.hE() ),
+					              Language.Get(rd.Jq(), rd.hD()), PlayerManager.A.GetTotalDriftDistance().ToString( rd.hE() )
 					              );
 
 				// Only visible labels are updated, so a hidden copy keeps its old text until the
@@ -427,7 +432,7 @@ public class MainMenuGUI : MonoBehaviour {
 		}
 
 		// Raw axis input scrolls whichever popup is open, scaled by frame time.
-		if ( MainMenu.instance.currentPopup == PopUpState.Achievements ) {
+		if ( MainMenu.A.bae == PopUpState.Achievements ) {
 
 			float scrollInput = Input.GetAxisRaw( rd.JR() );
 			if ( scrollInput != 0 ) {
@@ -436,7 +441,7 @@ public class MainMenuGUI : MonoBehaviour {
 
 		}
 
-		if ( MainMenu.instance.currentPopup == PopUpState.Credits ) {
+		if ( MainMenu.A.bae == PopUpState.Credits ) {
 			
 			float scrollInput = Input.GetAxisRaw( rd.JR() );
 			if ( scrollInput != 0 ) {
@@ -447,7 +452,7 @@ public class MainMenuGUI : MonoBehaviour {
 
 		// While the credits popup is open, holding Q and pressing R wipes every saved PlayerPrefs
 		// key.
-		if ( MainMenu.instance.currentPopup == PopUpState.Credits && Input.GetKey(KeyCode.Q) && Input.GetKeyDown(KeyCode.R) ) {
+		if ( MainMenu.A.bae == PopUpState.Credits && Input.GetKey(KeyCode.Q) && Input.GetKeyDown(KeyCode.R) ) {
 
 			PlayerPrefs.DeleteAll();
 			Debug.Log( rd.Jr() );
@@ -526,11 +531,11 @@ public class MainMenuGUI : MonoBehaviour {
     }
 
 	public void PlayFade() {
-        if (LevelManager.instance.CanPlayLevel(PlayerManager.instance.level))
+        if (LevelManager.instance.CanPlayLevel(PlayerManager.A.level))
         {
             levelPlayerHolder.gameObject.SetActive(true);
             // Scene index comes from the loaded scene index plus one plus the player's level.
-            StartCoroutine(SetLevelProgress(levelPlayerText, Application.loadedLevel + 1 + PlayerManager.instance.level));
+            StartCoroutine(SetLevelProgress(levelPlayerText, Application.loadedLevel + 1 + PlayerManager.A.level));
         }
 	}
 	
@@ -576,7 +581,7 @@ public class MainMenuGUI : MonoBehaviour {
     {
         // Names shorter than 2 characters are ignored and the previous name is kept.
         if (playerNameInput.text.Length >= 2)
-            PlayerManager.instance.playerName = playerNameInput.text;
+            PlayerManager.A.playerName = playerNameInput.text;
         Tutorial.StartTut();
         mainMenuHolder.gameObject.SetActive(true);
         welcome.gameObject.SetActive(false);

@@ -225,9 +225,9 @@ public class MobileGUI : MonoBehaviour {
 	
 	void OnPress_HornButton()
 	{
-		if (GameManager.instance && GameManager.instance.GetPlayer())
+		if (GameManager.A && GameManager.A.GetPlayer())
 		{
-			GameManager.instance.GetPlayer().GetComponent<VehicleSound>().DoHorn();
+			GameManager.A.GetPlayer().GetComponent<VehicleSound>().DoHorn();
 		}
 	}
 }

@@ -10,17 +10,17 @@ public class MusicObject : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if( PlayerManager.instance.isPlayerLoaded )
+		if( PlayerManager.A.refreshPlayerStats )
 		{
 			// Music starts only once; after that, toggling the setting only mutes or unmutes it.
-			if( PlayerManager.instance.musicEnabled && neverPlayed )
+			if( PlayerManager.A.musicEnabled && neverPlayed )
 			{
 				// first play
 				audio.Play();
 				neverPlayed = false;
 			}	
 
-			audio.mute = !PlayerManager.instance.musicEnabled;
+			audio.mute = !PlayerManager.A.musicEnabled;
 		}
 	}
 }

@@ -16,7 +16,7 @@ public class NavMeshTryout : MonoBehaviour {
 		{
 			// Sends the agent to where the player is at the moment of the key press; it does not
 			// keep following.
-			agent.SetDestination(GameManager.instance.GetPlayer().transform.position);
+			agent.SetDestination(GameManager.A.GetPlayer().transform.position);
 		}
 	}
 	

@@ -61,6 +61,30 @@ public class PlayerManager : MonoBehaviour
     public float playTimeTank;
     public bool collectingFreebies;
     public bool sawIntroHelpMessage = false;
+    public bool isSFX = true;
+    public bool musicEnabled = true;
+    public bool playerAllowedManualSteamPage = true;
+    // Selected menu level; not saved.
+    public int level;
+    // Tank lifetime stats: k kills, L deaths, n assists, l shots fired, tankModeHits hits, m collected,
+    // N captures, tankBattleTimesEvent games played.
+    public int k;
+    public int L;
+    public int n;
+    public int l;
+    public int tankModeHits;
+    public int m;
+    public int N;
+    public int tankBattleTimesEvent;
+    public int tankBattleTimesEventWon;
+    // Room and level kept to rejoin after a disconnect; bms lists the rooms not to join again.
+    public string bmu = string.Empty;
+    public string bmt = string.Empty;
+    public static List<string> bms = new List<string>();
+    public static string LeaderboardName = "XP";
+    // Car stat counters: the first level takes BASE_LEVEL_POINTS, each next one LEVEL_POINTS_SCALING more.
+    public static float BASE_LEVEL_POINTS = 1000f;
+    public static float LEVEL_POINTS_SCALING = 250f;
     [System.NonSerialized]
     public static float defaultMaxSpeed = 500f;
     [System.NonSerialized]
@@ -309,6 +333,17 @@ public class PlayerManager : MonoBehaviour
         miscStat3 = PlayerPrefs.GetInt(rd.RK(), 0);
         miscStat4 = PlayerPrefs.GetInt(rd.Rk(), 0);
         playTimeTank = PlayerPrefs.GetFloat("playTimeTank", 0);
+        isSFX = PlayerPrefs.GetInt("isSFX", 1) == 1;
+        musicEnabled = PlayerPrefs.GetInt("musicEnabled", 1) == 1;
+        k = PlayerPrefs.GetInt("tankKills", 0);
+        L = PlayerPrefs.GetInt("tankDeaths", 0);
+        n = PlayerPrefs.GetInt("tankAssists", 0);
+        l = PlayerPrefs.GetInt("tankShots", 0);
+        tankModeHits = PlayerPrefs.GetInt("tankModeHits", 0);
+        m = PlayerPrefs.GetInt("tankCollected", 0);
+        N = PlayerPrefs.GetInt("tankCaptures", 0);
+        tankBattleTimesEvent = PlayerPrefs.GetInt("tankBattleTimesEvent", 0);
+        tankBattleTimesEventWon = PlayerPrefs.GetInt("tankBattleTimesEventWon", 0);
 
         refreshPlayerStats = true;
 
@@ -371,6 +406,17 @@ public class PlayerManager : MonoBehaviour
         PlayerPrefs.SetInt(rd.RK(), miscStat3);
         PlayerPrefs.SetInt(rd.Rk(), miscStat4);
         PlayerPrefs.SetFloat("playTimeTank", playTimeTank);
+        PlayerPrefs.SetInt("isSFX", isSFX ? 1 : 0);
+        PlayerPrefs.SetInt("musicEnabled", musicEnabled ? 1 : 0);
+        PlayerPrefs.SetInt("tankKills", k);
+        PlayerPrefs.SetInt("tankDeaths", L);
+        PlayerPrefs.SetInt("tankAssists", n);
+        PlayerPrefs.SetInt("tankShots", l);
+        PlayerPrefs.SetInt("tankModeHits", tankModeHits);
+        PlayerPrefs.SetInt("tankCollected", m);
+        PlayerPrefs.SetInt("tankCaptures", N);
+        PlayerPrefs.SetInt("tankBattleTimesEvent", tankBattleTimesEvent);
+        PlayerPrefs.SetInt("tankBattleTimesEventWon", tankBattleTimesEventWon);
 
         LevelManager.instance.SaveStuff();
 
@@ -450,8 +496,8 @@ public class PlayerManager : MonoBehaviour
             if (GarageGUI.A != null)
                 GarageGUI.A.UpdateCash();
 
-            if (ShopGUI.A != null)
-                ShopGUI.A.UpdateCash();
+            if (ShopGUI.instance != null)
+                ShopGUI.instance.UpdateCash();
 
             if (GameUtils.AreWeInGame())
             {
@@ -627,7 +673,7 @@ public class PlayerManager : MonoBehaviour
         // available cars.
         carProgress /= (GetNumAvailableCars() * 0.9f);
 
-        float achievementProgress = (float)Achievements.A.GetUnlockedAchievments() / (float)Achievements.A.GetTotalAvailableAchievements();
+        float achievementProgress = (float)Achievements.instance.GetUnlockedAchievments() / (float)Achievements.instance.GetTotalAvailableAchievements();
 
         float platformProgress = 0f;
         int availableLevelCount = 0;

@@ -51,15 +51,15 @@ public class PlayerNameTextFollow : MonoBehaviour
         if (myPhotonPlayer != null)
         {
 
-            // The prefixed form is used only while myPhotonPlayer is EventManager.A.player.
+            // The prefixed form is used only while myPhotonPlayer is EventManager.A.eventPlayer.
             // showPlayerNames records which form is shown, so the text is set only when that
             // changes.
-            if (showPlayerNames == false && myPhotonPlayer == EventManager.A.player)
+            if (showPlayerNames == false && myPhotonPlayer == EventManager.A.eventPlayer)
             {
                 labelComponent.text = rd.Ip() + GameManager.A.GetName(myPhotonPlayer);
                 showPlayerNames = true;
             }
-            else if (showPlayerNames == true && EventManager.A.player != myPhotonPlayer)
+            else if (showPlayerNames == true && EventManager.A.eventPlayer != myPhotonPlayer)
             {
                 labelComponent.text = GameManager.A.GetName(myPhotonPlayer);
                 showPlayerNames = false;

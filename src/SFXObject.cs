@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// so all the scripts don't have to check for createTapoutFX each time
+/// so all the scripts don't have to check the sound-effects setting each time
 /// </summary>
 public class SFXObject : MonoBehaviour
 {
@@ -30,7 +30,7 @@ public class SFXObject : MonoBehaviour
 	
 	private void AudioUpdate()
 	{
-		if(PlayerManager.A.createTapoutFX)
+		if(PlayerManager.A.refreshPlayerStats)
 		{	
 			bool mute = true;
 			if(MuteDistant && GameUtils.AreWeInGame())
@@ -44,12 +44,12 @@ public class SFXObject : MonoBehaviour
 			if(mute)
 			{
 				// Play is started only once; later ticks just toggle mute.
-				if(PlayerManager.A.createAmbient == true && _firstTime)
+				if(PlayerManager.A.isSFX == true && _firstTime)
 				{
 					audio.Play();
 					_firstTime = false;
 				}
-				audio.mute = !PlayerManager.A.createAmbient;
+				audio.mute = !PlayerManager.A.isSFX;
 			}
 		}
 	}

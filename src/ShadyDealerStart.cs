@@ -97,12 +97,12 @@ public class ShadyDealerStart : MonoBehaviour
     private IEnumerator SetupShady()
     {
         // Waits until PlayerManager reports tapout FX creation before reading unlock info.
-        while(!PlayerManager.A.createTapoutFX)
+        while(!PlayerManager.A.refreshPlayerStats)
             yield return 0;
         
         // The dealer is removed on web builds, once the car is owned, and on desktop builds other
         // than OSX and Steam.
-        if(GameUtils.IsWeb() || PlayerManager.A.unlockInfo[_unlockCarID].isUnlockedPaid || (!GameUtils.IsMobile() && Application.platform != RuntimePlatform.OSXPlayer && !GameUtils.IsSteam()))
+        if(GameUtils.IsWeb() || PlayerManager.A.cars[_unlockCarID].hasUsedCar || (!GameUtils.IsMobile() && Application.platform != RuntimePlatform.OSXPlayer && !GameUtils.IsSteam()))
         {
             Destroy(transform.parent.gameObject);
             yield break;
@@ -233,7 +233,7 @@ public class ShadyDealerStart : MonoBehaviour
         if(playerWon)
         {
             AudioManager.A.PlaySound("Bet_Revived");
-            GUIUtils.popupGUI.ShowPopup(Language.Get("SHADY_WIN_TITLE",Language.hudLocal),Language.Get("SHADY_WIN_DESC",Language.hudLocal),Language.Get("POP_AWESOME",Language.hudLocal));
+            GUIUtils.instance.ShowPopup(Language.Get("SHADY_WIN_TITLE",Language.hudLocal),Language.Get("SHADY_WIN_DESC",Language.hudLocal),Language.Get("POP_AWESOME",Language.hudLocal));
             UnlockSpecialCar();
             Destroy(transform.parent.gameObject);
         }
@@ -245,7 +245,7 @@ public class ShadyDealerStart : MonoBehaviour
             // The 1000 charge is skipped entirely when the player holds less.
             if(PlayerManager.A.GetCash() >= 1000)
                 PlayerManager.A.GiveCash(-1000);
-            GUIUtils.popupGUI.ShowPopup(Language.Get("SHADY_LOSS_TITLE",Language.hudLocal),Language.Get("SHADY_LOSS_DESC",Language.hudLocal),Language.Get("POP_AWESOME",Language.hudLocal));
+            GUIUtils.instance.ShowPopup(Language.Get("SHADY_LOSS_TITLE",Language.hudLocal),Language.Get("SHADY_LOSS_DESC",Language.hudLocal),Language.Get("POP_AWESOME",Language.hudLocal));
             // The old dummy is destroyed and a fresh one spawned for the next attempt.
             Destroy(_dummy.gameObject);
             StartCoroutine(SetupShady());
@@ -284,12 +284,12 @@ public class ShadyDealerStart : MonoBehaviour
 
     private void UnlockSpecialCar()
     {
-        CarInfo specialInfo = PlayerManager.A.unlockInfo[_unlockCarID];
-        specialInfo.isUnlockedPaid = true;
-        specialInfo.isUnlocked = true;
+        CarInfo specialInfo = PlayerManager.A.cars[_unlockCarID];
+        specialInfo.hasUsedCar = true;
+        specialInfo.justUnlocked = true;
         PlayerManager.A.SaveInfo();
 
-        if(specialInfo.unlockType != CarSpecialUnlockType.shadydealer)
+        if(specialInfo.specialUnlockType != CarSpecialUnlockType.shadydealer)
         {
             Debug.LogError("Shady Dealer should be set as 'shadydealer' in info. Please fix!");
         }

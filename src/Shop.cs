@@ -45,23 +45,23 @@ public class Shop : MonoBehaviour
 		// Fixed tiers 0 to 6, so cashPrices and creditAmounts need at least 7 entries each.
 		for (int i = 0; i <= 6; i++)
 		{
-			cashPrices[i] = M2HIAP.A.azc[i];
+			cashPrices[i] = M2HIAP.A.priceOfProduct[i];
 			creditAmounts[i] = M2HIAP.A.GetCreditsForProduct(i);
 		}
 
-		cashBoostDayPrice = M2HIAP.A.azc[7];
-		cashBoostWeekPrice = M2HIAP.A.azc[8];
-		xpBoostDayPrice = M2HIAP.A.azc[9];
-		xpBoostWeekPrice = M2HIAP.A.azc[10];
+		cashBoostDayPrice = M2HIAP.A.priceOfProduct[7];
+		cashBoostWeekPrice = M2HIAP.A.priceOfProduct[8];
+		xpBoostDayPrice = M2HIAP.A.priceOfProduct[9];
+		xpBoostWeekPrice = M2HIAP.A.priceOfProduct[10];
 
-		dayBundlePrice = M2HIAP.A.azc[11];
-		weekBundlePrice = M2HIAP.A.azc[12];
+		dayBundlePrice = M2HIAP.A.priceOfProduct[11];
+		weekBundlePrice = M2HIAP.A.priceOfProduct[12];
 
 		// Label loops follow array lengths, so each label array must be at least as long as its
 		// value array.
 		for (int i = 0; i < cashPrices.Length; i++)
 		{
-			cashPriceLabels[i].text = cashPrices[i].ToString(rd.Kr()) + rd.cM() + M2HIAP.A.azb;
+			cashPriceLabels[i].text = cashPrices[i].ToString(rd.Kr()) + rd.cM() + M2HIAP.A.currency;
 		}
 
 		for (int i = 0; i < creditAmounts.Length; i++)
@@ -76,13 +76,13 @@ public class Shop : MonoBehaviour
 				bonusLabels[i].text = rd.aT() + bonusAmounts[i] + rd.lH();
 		}
 
-		cashBoostDayPriceLabel.text = cashBoostDayPrice.ToString(rd.Kr()) + rd.cM() + M2HIAP.A.azb;
-		cashBoostWeekPriceLabel.text = cashBoostWeekPrice.ToString(rd.Kr()) + rd.cM() + M2HIAP.A.azb;
-		xpBoostDayPriceLabel.text = xpBoostDayPrice.ToString(rd.Kr()) + rd.cM() + M2HIAP.A.azb;
-		xpBoostWeekPriceLabel.text = xpBoostWeekPrice.ToString(rd.Kr()) + rd.cM() + M2HIAP.A.azb;
+		cashBoostDayPriceLabel.text = cashBoostDayPrice.ToString(rd.Kr()) + rd.cM() + M2HIAP.A.currency;
+		cashBoostWeekPriceLabel.text = cashBoostWeekPrice.ToString(rd.Kr()) + rd.cM() + M2HIAP.A.currency;
+		xpBoostDayPriceLabel.text = xpBoostDayPrice.ToString(rd.Kr()) + rd.cM() + M2HIAP.A.currency;
+		xpBoostWeekPriceLabel.text = xpBoostWeekPrice.ToString(rd.Kr()) + rd.cM() + M2HIAP.A.currency;
 
-		dayBundlePriceLabel.text = dayBundlePrice.ToString(rd.Kr()) + rd.cM() + M2HIAP.A.azb;
-		weekBundlePriceLabel.text = weekBundlePrice.ToString(rd.Kr()) + rd.cM() + M2HIAP.A.azb;
+		dayBundlePriceLabel.text = dayBundlePrice.ToString(rd.Kr()) + rd.cM() + M2HIAP.A.currency;
+		weekBundlePriceLabel.text = weekBundlePrice.ToString(rd.Kr()) + rd.cM() + M2HIAP.A.currency;
 	}
 
 	public void OpenShop() //shop gui toggle
@@ -159,7 +159,7 @@ public class Shop : MonoBehaviour
 
 	private void OnPress_EarnFreeCredits()
 	{
-		FreeCreditsGUI.A.OpenFreeCredits();
+		FreeCreditsGUI.Instance.OpenFreeCredits();
 	}
 
 	private void OnPress_CashBoostDay()
@@ -251,7 +251,7 @@ public class ShopGUI : MonoBehaviour
 	public void CloseShopWindow()
 	{
 		MINEVELAnalyticsLayer.TrackEvent(rd.jx());
-		GUIUtils.aue.Deactivate (shopWindow.gameObject, 0f);
+		GUIUtils.instance.Deactivate (shopWindow.gameObject, 0f);
 	}
 
 	public void UpdateCash()

@@ -22,14 +22,14 @@ public class SocialManager : MonoBehaviour
 	{
 		MINEVELAnalyticsLayer.TrackEvent(rd.Lo(), rd.nY(), rd.nY());
 		
-		List<CarInfo> allTheCars = PlayerManager.A.bmj;
+		CarInfo[] allTheCars = PlayerManager.A.cars;
 		
 		foreach(CarInfo thisCar in allTheCars)
 		{
-			if (thisCar.adf == CarSpecialUnlockType.socialmedia)
+			if (thisCar.specialUnlockType == CarSpecialUnlockType.socialmedia)
 			{
-				thisCar.adc = true;
-				thisCar.ade = true;
+				thisCar.hasUsedCar = true;
+				thisCar.justUnlocked = true;
 				PlayerManager.A.SaveInfo();
 				
 				if (Garage.A != null)

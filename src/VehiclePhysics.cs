@@ -12,6 +12,13 @@ public class VehiclePhysics : MonoBehaviour
     public Wheel[] wheels;
     private Transform mainCameraTransform;
     public float airControllerSpeed = 1f;
+    // Engine tuning, boost, wheel grip and tank parts that VehicleStatsModifier, VehicleSound, FollowCamera and AIPlayer read.
+    public VehicleStats stats = new VehicleStats();
+    public VehicleBoost boost = new VehicleBoost();
+    public WheelAttributes wheelAttributes = new WheelAttributes();
+    public EngineMode engineMode = new EngineMode();
+    public Turret turret = new Turret();
+    public Rigidbody hullRigidbody;
 
     void Awake()
     {
@@ -254,9 +261,9 @@ public class VehiclePhysics : MonoBehaviour
 
                 if (distance < wheel.suspensionDistance)
                 {
-                    if (GameManager.instance && gameObject == GameManager.instance.GetPlayer())
+                    if (GameManager.A && gameObject == GameManager.A.GetPlayer())
                     {
-                        GameManager.instance.SendMessage(rd.pS(), hit.transform, SendMessageOptions.DontRequireReceiver);
+                        GameManager.A.SendMessage(rd.pS(), hit.transform, SendMessageOptions.DontRequireReceiver);
                     }
 
                     chassis.angularMomentumReady = true;

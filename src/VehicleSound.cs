@@ -109,11 +109,11 @@ public class VehicleSound : Photon.MonoBehaviour {
 		// Clicking or tapping the car honks only outside a game and only for an owned car. It does
 		// nothing while a tutorial, the shop, options or level select is open. The raycast's hit
 		// transform must be this object's transform.
-		if (!GameUtils.AreWeInGame() && PlayerManager.A != null && PlayerManager.A.GetCarInfo().IsOwned){
-			if (MainMenu.A != null && MainMenu.A.tutorialState != TutorialState.None ||
-			    ShopGUI.A != null && ShopGUI.A.isVisible ||
+		if (!GameUtils.AreWeInGame() && PlayerManager.A != null && PlayerManager.A.GetCarInfo().unlocked){
+			if (MainMenu.A != null && Tutorial.tutorial_state != TutorialState.None ||
+			    ShopGUI.instance != null && ShopGUI.instance.isVisible ||
 			    OptionsGUI.s_Instance != null && OptionsGUI.s_Instance.bOpen ||
-			    Application.loadedLevel == 1 && MainMenu.A.menuState == MainMenuState.LevelSelect){
+			    Application.loadedLevel == 1 && MainMenu.A.bad == MainMenuState.LevelSelect){
 			    	// Nothing
 			    } else {
 						if (!GameUtils.IsMobile()) {
@@ -156,8 +156,8 @@ public class VehicleSound : Photon.MonoBehaviour {
 				  || Input.GetKeyDown(KeyCode.Return)
 				  || Input.GetKeyDown(KeyCode.Z)
 				  || ( CanShoot()
-				       && MobileInput.A!=null
-				       && MobileInput.A.hornShootButton)
+				       && MobileInput.instance!=null
+				       && MobileInput.instance.shootPressed)
 				  || Input.GetButtonDown(rd.pp())){
 					DoHorn();
 				}
@@ -420,8 +420,8 @@ public class VehicleSound : Photon.MonoBehaviour {
 	private void AddHornCount() {
 		// Only the GameManager player's honks count, and the achievement check passes at 100.
 		if (GameManager.A && gameObject == GameManager.A.GetPlayer()) {
-			PlayerManager.A.hornCount++;
-			Achievements.A.CheckAchievement(Achievement.HONK_100_TIMES, PlayerManager.A.hornCount >= 100);
+			PlayerManager.A.horns++;
+			Achievements.instance.CheckAchievement(Achievement.HONK_100_TIMES, PlayerManager.A.horns >= 100);
 		}
 	}
 

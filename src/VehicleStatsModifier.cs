@@ -96,8 +96,8 @@ public class VehicleStatsModifier : Photon.MonoBehaviour {
         // Distance is counted only for the GameManager player.
         if (gameObject == GameManager.A.GetPlayer()) {
             float dist = rigidbody.velocity.magnitude * Time.fixedDeltaTime;
-            PlayerManager.A.distance += dist;
-            LevelManager.s_instance.AddStatDistanceDriven(dist);
+            PlayerManager.A.distanceDriven += dist;
+            LevelManager.instance.AddStatDistanceDriven(dist);
         }
 
 		// Levels are recomputed every physics step, and only the difference from the previous
@@ -110,7 +110,7 @@ public class VehicleStatsModifier : Photon.MonoBehaviour {
 				EventGUI.A.ShowFeedback( Language.Get(rd.pY(),rd.IS()) + rd.cM() + topSpeedLevel + rd.iR(),Color.white, 1.5f);
 				AudioManager.A.PlaySound(rd.ig(), Camera.main.transform, false, 1.0f, true, (1.0f + topSpeedLevel * 0.05f));
 			}
-			Achievements.A.CheckMaxedOutCars();
+			Achievements.instance.CheckMaxedOutCars();
 		}
 		if (accelerationLevel != prevAccelerationLevel) {
 			UpdateAccel();
@@ -118,7 +118,7 @@ public class VehicleStatsModifier : Photon.MonoBehaviour {
 				EventGUI.A.ShowFeedback( Language.Get(rd.py(),rd.IS()) + rd.cM() + accelerationLevel + rd.iR(),Color.white, 1.5f);
 				AudioManager.A.PlaySound(rd.ig(), Camera.main.transform, false, 1.0f, true, (1.0f + accelerationLevel * 0.05f));
 			}
-			Achievements.A.CheckMaxedOutCars();
+			Achievements.instance.CheckMaxedOutCars();
 		}
 		if (boostLevel != prevBoostLevel) {
 			UpdateBoost();
@@ -126,7 +126,7 @@ public class VehicleStatsModifier : Photon.MonoBehaviour {
 				EventGUI.A.ShowFeedback( Language.Get(rd.pZ(),rd.IS()) + rd.cM() + boostLevel + rd.iR(),Color.white, 1.5f);
 				AudioManager.A.PlaySound(rd.ig(), Camera.main.transform, false, 1.0f, true, (1.0f + boostLevel * 0.05f));
 			}
-			Achievements.A.CheckMaxedOutCars();
+			Achievements.instance.CheckMaxedOutCars();
 		}
 		if (handlingLevel != prevHandlingLevel) {
 			UpdateHandling();
@@ -134,7 +134,7 @@ public class VehicleStatsModifier : Photon.MonoBehaviour {
 				EventGUI.A.ShowFeedback( Language.Get(rd.pz(),rd.IS()) + rd.cM() + handlingLevel + rd.iR(), Color.white, 1.5f);
 				AudioManager.A.PlaySound(rd.ig(), Camera.main.transform, false, 1.0f, true, (1.0f + handlingLevel * 0.05f));
 			}
-			Achievements.A.CheckMaxedOutCars();
+			Achievements.instance.CheckMaxedOutCars();
 		}
 
 		UpdatePrevVars();
@@ -231,12 +231,12 @@ public class VehicleStatsModifier : Photon.MonoBehaviour {
 	}
 
 	IEnumerator LoadVehicleStats () {
-		while (!PlayerManager.A.dataLoaded) yield return 0;
-		CarInfo info = PlayerManager.A.carList[PlayerManager.A.selectedCarIndex];
-		topSpeedCounter = info.counterTopSpeed;
-		nitroCounter = info.counterNitro;
-		durabilityCounter = info.counterBoost;
-		handlingCounter = info.counterHandling;
+		while (!PlayerManager.A.refreshPlayerStats) yield return 0;
+		CarInfo info = PlayerManager.A.cars[PlayerManager.A.selectedCar];
+		topSpeedCounter = info.topSpeed;
+		nitroCounter = info.acceleration;
+		durabilityCounter = info.carExperience;
+		handlingCounter = info.dragMultiplier;
 		UpdateLevels();
 		UpdateTopSpeed();
 		UpdateAccel();
@@ -250,10 +250,10 @@ public class VehicleStatsModifier : Photon.MonoBehaviour {
 			return;
 		}
 
-		CarInfo info = PlayerManager.A.carList[PlayerManager.A.selectedCarIndex];
-		info.counterTopSpeed = topSpeedCounter;
-		info.counterNitro = nitroCounter;
-		info.counterBoost = durabilityCounter;
-		info.counterHandling = handlingCounter;
+		CarInfo info = PlayerManager.A.cars[PlayerManager.A.selectedCar];
+		info.topSpeed = topSpeedCounter;
+		info.acceleration = nitroCounter;
+		info.carExperience = durabilityCounter;
+		info.dragMultiplier = handlingCounter;
 	}
 }

@@ -131,6 +131,7 @@ public static class rd
 	public static string ic() { return "ic"; }
 	public static string id() { return "id"; }
 	public static string ie() { return "ie"; }
+	public static string @if() { return "if"; }
 	public static string ig() { return "ig"; }
 	public static string ih() { return "ih"; }
 	public static string ii() { return "ii"; }
@@ -138,6 +139,7 @@ public static class rd
 	public static string ik() { return "ik"; }
 	public static string il() { return "il"; }
 	public static string im() { return "im"; }
+	public static string @in() { return "in"; }
 	public static string io() { return "io"; }
 	public static string ip() { return "ip"; }
 	public static string iz() { return "iz"; }

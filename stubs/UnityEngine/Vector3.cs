@@ -54,8 +54,6 @@ namespace UnityEngine
 			float d = Dot(onNormal, onNormal);
 			return d < Mathf.Epsilon ? zero : onNormal * (Dot(vector, onNormal) / d);
 		}
-		public static Vector3 Exclude(Vector3 excludeThis, Vector3 fromThat) { return fromThat - Project(fromThat, excludeThis); }
-		public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal) { return -2f * Dot(inNormal, inDirection) * inNormal + inDirection; }
 		public static Vector3 ClampMagnitude(Vector3 vector, float maxLength) { return vector.sqrMagnitude > maxLength * maxLength ? vector.normalized * maxLength : vector; }
 
 		// Angle in degrees between two vectors (0..180).

@@ -1,0 +1,9 @@
+/// <summary>
+/// A vehicle's grip forward (grip) and sideways (gripBase).
+/// </summary>
+[System.Serializable]
+public class EngineMode
+{
+	public float grip;
+	public float gripBase;
+}
