@@ -346,7 +346,8 @@ namespace UnityEngine
 			ResumeCoroutines(0);
 			RunStarts();
 			Pass("LateUpdate");
-			EngineParts.Render();
+			try { EngineParts.Render(); }
+			catch (Exception e) { Debug.LogException(e); }
 
 			GUI.BeginPass();
 			Pass("OnGUI");
