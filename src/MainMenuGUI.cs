@@ -479,7 +479,7 @@ public class MainMenuGUI : MonoBehaviour {
 		TweenPosition.Begin(settingsHolder.gameObject, 0.5f, new Vector3(GUIUtils.GetGUIWidth()*1.1f,0,0)).method = UITweener.Method.EaseInOut;
 		
 		statsGUI2.GetComponent<TweenAlpha>().Play(false);
-		statsGUI1.GetComponent<TweenAlpha>().Play(true);
+		statsGUI1.GetComponent<TweenAlpha>().Play(false);
 	}
 	
 	public void OpenLeaderboardsPopUp () {

@@ -95,7 +95,6 @@ namespace UnityEngine
 			return Clone(original, position, rotation);
 		}
 
-
 		public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, null); }
 
 		static Object Clone(Object original, Vector3? position, Quaternion? rotation)
@@ -104,10 +103,10 @@ namespace UnityEngine
 			GameObject srcRoot = original as GameObject ?? (original as Component)?.gameObject;
 			if (srcRoot == null)
 			{
-				// An asset (material, mesh...): a shallow copy of its fields under a fresh id.
+				// An asset (material, mesh...): a copy of its fields under a fresh id.
 				var copy = (Object)Activator.CreateInstance(original.GetType(), true);
 				foreach (FieldInfo f in InstanceFields(original.GetType()))
-					if (f.DeclaringType != typeof(Object)) f.SetValue(copy, f.GetValue(original));
+					if (f.DeclaringType != typeof(Object)) f.SetValue(copy, CopyValue(f.GetValue(original), new Dictionary<Object, Object>(), 0));
 				copy.name = original.name + "(Clone)";
 				return copy;
 			}
@@ -210,6 +209,12 @@ namespace UnityEngine
 			{
 				Array copy = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
 				for (int i = 0; i < a.Length; i++) copy.SetValue(CopyValue(a.GetValue(i), map, depth + 1), i);
+				return copy;
+			}
+			if (v is IDictionary dict && HasDefaultConstructor(v.GetType()))
+			{
+				var copy = (IDictionary)Activator.CreateInstance(v.GetType(), true);
+				foreach (DictionaryEntry e in dict) copy[e.Key] = CopyValue(e.Value, map, depth + 1);
 				return copy;
 			}
 			if (v is IList list)
