@@ -2,7 +2,8 @@
 // the PlayerPrefs file and the game server's address; then scene 0 loads and the typed commands (from a
 // script file, then standard input) drive the frame loop.
 //   dotnet run --project example -- [--platform <RuntimePlatform>] [--steam] [--steam-client] [--tank]
-//       [--<BuildSettings field> [value]] [--prefs <file>] [--server host:port] [script]
+//       [--<BuildSettings field> [value]] [--prefs <file>] [--server host:port] [+connect_lobby <id>] [script]
+// (a "+name value" pair is Steam's launch argument, read by the game itself).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,7 +20,9 @@ public static class Program
 		{
 			string option = args[i];
 			string value = i + 1 < args.Length ? args[i + 1] : string.Empty;
-			if (!option.StartsWith("--"))
+			if (option.StartsWith("+"))
+				i++;
+			else if (!option.StartsWith("--"))
 				script = option;
 			else if (option == "--platform")
 				Host.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[++i], true);
@@ -40,6 +43,7 @@ public static class Program
 
 		Scenes.Register();
 		Host.LoadFirstScene();
+		Host.Step(Commands.framesAfter);
 		bool echo = script != null || Console.IsInputRedirected;
 		int logged = 0;
 		foreach (string line in Lines(script))
@@ -52,7 +56,7 @@ public static class Program
 			string last = null;
 			for (; logged < Host.log.Count; logged++)
 			{
-				string entry = Environment.GetEnvironmentVariable("H9DEBUG") != null ? Host.log[logged] : Host.log[logged].Split('\n')[0];
+				string entry = Host.log[logged].Split('\n')[0];
 				if (entry != last)
 					Console.WriteLine("  log: " + entry);
 				last = entry;

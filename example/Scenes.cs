@@ -68,6 +68,7 @@ public static class Scenes
 	{
 		UILabel label = Add<UILabel>(parent, name);
 		label.text = text;
+		label.font = label.gameObject.AddComponent<UIFont>();
 		return label;
 	}
 
@@ -80,6 +81,11 @@ public static class Scenes
 		button.functionName = message;
 		Label(go.transform, "Label");
 		return go;
+	}
+
+	static UILabel Caption(GameObject button)
+	{
+		return button.transform.Find("Label").GetComponent<UILabel>();
 	}
 
 	static void Buttons(Transform parent, Component target, params string[] messages)
@@ -129,6 +135,14 @@ public static class Scenes
 			return Obj(under, name);
 		if (type == typeof(Transform))
 			return Obj(under, name).transform;
+		if (type == typeof(UILabel))
+			return Label(under, name);
+		if (type == typeof(UIImageButton))
+		{
+			UIImageButton button = Add<UIImageButton>(under, name);
+			button.background = button.gameObject.AddComponent<UISprite>();
+			return button;
+		}
 		if (typeof(Component).IsAssignableFrom(type))
 			return type.IsAbstract ? null : Obj(under, name).AddComponent(type);
 		if (type == typeof(AudioClip))
@@ -158,6 +172,17 @@ public static class Scenes
 		go.tag = "MainCamera";
 		go.AddComponent<AudioListener>();
 		return go.AddComponent<Camera>();
+	}
+
+	// A fade panel, shown to leave the scene: when it has faded in, it sends the message to the target.
+	static UIPanel Fade(Transform parent, Component target, string message)
+	{
+		UIPanel panel = Panel(parent, "Fade" + message, false);
+		TweenAlpha tween = panel.gameObject.AddComponent<TweenAlpha>();
+		tween.from = 0f;
+		tween.duration = 0.5f;
+		tween.onFinished = t => target.SendMessage(message);
+		return panel;
 	}
 
 	// A row template the code instantiates (an achievement, a leaderboard line, a free-credit offer): kept
@@ -211,7 +236,6 @@ public static class Scenes
 		foreach (string name in new[] { "statsGUI1", "statsGUI2" })
 		{
 			UILabel ticker = Label(main, name);
-			ticker.font = ticker.gameObject.AddComponent<UIFont>();
 			TweenAlpha fade = ticker.gameObject.AddComponent<TweenAlpha>();
 			fade.to = 0f;
 			fade.enabled = false;
@@ -235,16 +259,8 @@ public static class Scenes
 		levelSelect.enabled = false;
 
 		// The fades before a scene change: when one has faded in, the menu loads the level or the garage.
-		gui.levelPlayerHolder = Panel(ui, "LevelPlayerHolder", false);
-		gui.levelGarageHolder = Panel(ui, "LevelGarageHolder", false);
-		foreach (var fade in new[] { (gui.levelPlayerHolder, "PlayLevel"), (gui.levelGarageHolder, "GoGarage") })
-		{
-			TweenAlpha tween = fade.Item1.gameObject.AddComponent<TweenAlpha>();
-			tween.from = 0f;
-			tween.duration = 0.5f;
-			string message = fade.Item2;
-			tween.onFinished = t => menu.SendMessage(message);
-		}
+		gui.levelPlayerHolder = Fade(ui, menu, "PlayLevel");
+		gui.levelGarageHolder = Fade(ui, menu, "GoGarage");
 		gui.levelPlayerText = Label(gui.levelPlayerHolder.transform, "Text");
 		gui.levelGarageText = Label(gui.levelGarageHolder.transform, "Text");
 
@@ -290,9 +306,12 @@ public static class Scenes
 		// Joining a friend by name.
 		gui.join_friend = Panel(ui, "JoinFriend", false);
 		Transform join = gui.join_friend.transform;
-		gui.friendNameInput = Add<UIInput>(join, "FriendName");
+		// The name field submits the search (NGUI's input sends its message on submit); the join button
+		// comes back after a search that found nothing.
+		gui.friendNameInput = Button(join, menu, "OnPress_FriendJoin").AddComponent<UIInput>();
 		gui.join_friend_location = Label(join, "Location");
 		gui.join_friend_button = Button(join, menu, "OnPress_FriendJoin");
+		gui.join_friend_button.name = "JoinButton";
 		gui.join_friend_back = Button(join, menu, "OnPress_CloseFriendJoin");
 
 		// The free credits offers.
@@ -326,6 +345,18 @@ public static class Scenes
 		Garage garage = Add<Garage>(null, "Garage");
 		garage.ark = Obj(null, "CarHolder").transform;
 		GarageGUI gui = Add<GarageGUI>(null, "UI Root");
+		foreach (MethodInfo method in typeof(Garage).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+			if (method.Name.StartsWith("OnPress_"))
+				Button(gui.transform, garage, method.Name);
+		// The buttons the tutorial pulses and the key navigation links.
+		gui.asn = gui.transform.Find("OnPress_Unlock").gameObject;
+		gui.aso = gui.transform.Find("OnPress_SelectCar").gameObject;
+		gui.asx = gui.transform.Find("OnPress_MaxCar").gameObject;
+		foreach (GameObject button in new[] { gui.asn, gui.aso, gui.asx })
+		{
+			button.AddComponent<TweenScale>().enabled = false;
+			button.AddComponent<UIButtonKeys>();
+		}
 		FreeCredits(gui.transform, gui, "OnPress_CloseFreeCredits");
 		Fill(garage, null);
 		Fill(gui, null, "asm=4");
@@ -348,16 +379,64 @@ public static class Scenes
 		ground.transform.position = new Vector3(0f, -0.5f, 0f);
 		ground.AddComponent<BoxCollider>();
 
-		Add<GameManager>(null, "GameManager");
-		Add<EventManager>(null, "EventManager");
+		// The game's god object: GameManager and EventManager share it, with a view each for their RPCs.
+		GameObject god = Obj(null, "GameManager");
+		god.AddComponent<PhotonView>().viewID = 1;
+		god.AddComponent<PhotonView>().viewID = 2;
+		god.AddComponent<GameManager>();
+		EventManager events = god.AddComponent<EventManager>();
+		events.enabled = false;
+		events.eventCheckpoint = Add<ParentObjectTo>(null, "EventIndicator").gameObject;
+		events.eventOffScreenIndicator = Add<ParentObjectTo>(null, "OffScreenIndicator").gameObject;
+		events.tagObjectsRoot = Obj(null, "TagObjects");
+		for (int i = 0; i < 4; i++)
+			Obj(events.tagObjectsRoot.transform, "TagObject" + i).AddComponent<BoxCollider>();
+		// One race track: a loop of checkpoints, linked both ways.
+		RaceCheckpoint[] track = new RaceCheckpoint[6];
+		for (int i = 0; i < track.Length; i++)
+		{
+			track[i] = Add<RaceCheckpoint>(null, "Checkpoint" + i);
+			track[i].transform.position = new Vector3(Mathf.Sin(i * 1.05f) * 100f, 1f, Mathf.Cos(i * 1.05f) * 100f);
+			track[i].gameObject.AddComponent<BoxCollider>().isTrigger = true;
+			track[i].gameObject.AddComponent<MeshRenderer>().sharedMaterial = (Material)Blank(typeof(Material), null, "Checkpoint");
+		}
+		for (int i = 0; i < track.Length; i++)
+		{
+			track[i].nextCheckpoint = track[(i + 1) % track.Length];
+			track[i].reverseCheckpoint = track[(i + track.Length - 1) % track.Length];
+		}
+		track[track.Length - 1].isLast = true;
+		events.eventCheckpoints = new GameObject[] { track[0].gameObject };
 		Add<TutorialGUI>(null, "TutorialGUI");
 		for (int i = 0; i < 8; i++)
 			Add<SpawnPoint>(null, "SpawnPoint" + i).transform.position = new Vector3(i * 10f, 1f, 0f);
 		for (int i = 1; i <= 5; i++)
 			Obj(null, "tetp_" + i).transform.position = new Vector3(i * 40f, 1f, 40f);
 
+		// The UI, away from the level so its button colliders touch nothing that drives.
 		GameGUI gui = Add<GameGUI>(null, "UI Root");
+		gui.transform.position = new Vector3(0f, -10000f, 0f);
+		GameManager manager = god.GetComponent<GameManager>();
+		gui.aoj = Panel(gui.transform, "Hud");
+		Button(gui.aoj.transform, manager, "OnPress_OpenMenu");
+		gui.aok = Panel(gui.transform, "Menu", false);
+		Buttons(gui.aok.transform, manager, "OnPress_CloseMenu", "OnPress_QuitGame", "OnPress_OpenGarage", "OnPress_OpenNextLevel",
+			"OnPress_Shop", "OnPress_OpenOptions");
+		gui.aol = Panel(gui.transform, "MenuBackground", false);
+		gui.aon = Fade(gui.transform, manager, "QuitTheGame");
+		gui.aoo = Fade(gui.transform, manager, "GoGarage");
+		MobileGUI mobile = Add<MobileGUI>(gui.transform, "MobileGUI");
+		mobile.gameObject.AddComponent<MobileInput>();
+		Fill(mobile, null);
+		foreach (GameObject button in new[] { mobile.hornButton, mobile.hideHUDButton, mobile.changeCamButton, mobile.resetCamButton, mobile.lookBackButton, mobile.extraButton })
+			button.AddComponent<BoxCollider>();
 		EventGUI eventGUI = Add<EventGUI>(gui.transform, "EventGUI");
+		eventGUI.ajy = Obj(eventGUI.transform, "Announcement");
+		Add<UISprite>(eventGUI.ajy.transform, "Sprite");
+		gui.aox = Obj(gui.transform, "ShopButtonHolder").transform;
+		Add<UISprite>(gui.aox, rd.ic());
+		gui.anz = Label(gui.transform, "Multiplier");
+		gui.anz.gameObject.AddComponent<TweenScale>();
 		FreeCredits(gui.transform, gui, "OnPress_CloseFreeCredits");
 		Fill(gui, null, "anu=4");
 		Fill(eventGUI, null, "akc=8");
@@ -412,9 +491,9 @@ public static class Scenes
 		popup.popUpTitle = Label(tab, "Title");
 		popup.popUpMessage = Label(tab, "Message");
 		popup.popUpButtonOK = Button(tab, popup, "PopupOKPressed");
-		popup.popUpButtonText = popup.popUpButtonOK.GetComponentInChildren<UILabel>();
-		popup.popUpButtonTextYes = Button(tab, popup, "PopupYesPressed").GetComponentInChildren<UILabel>();
-		popup.popUpButtonTextNo = Button(tab, popup, "PopupNoPressed").GetComponentInChildren<UILabel>();
+		popup.popUpButtonText = Caption(popup.popUpButtonOK);
+		popup.popUpButtonTextYes = Caption(Button(tab, popup, "PopupYesPressed"));
+		popup.popUpButtonTextNo = Caption(Button(tab, popup, "PopupNoPressed"));
 		popup.steamGreenlightObject = Button(tab, popup, "SteamClicked");
 
 		GameObject shopObject = Obj(root.transform, "Shop");

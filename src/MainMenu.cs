@@ -741,7 +741,7 @@ public class MainMenu : MonoBehaviour {
 		bool notEnoughPlayers = false;
 		bool differentServer = false;
 		
-		// The level is computed as g + 3, with 7 replaced by 8, and must equal the room's "L"
+		// The level is computed as g + 3, with 7 replaced by 8, and must equal the room's "vv"
 		// property for the join to go ahead.
 		int currentLevel = (PlayerManager.A.level + 3);
 		if(currentLevel == 7)
@@ -770,18 +770,18 @@ public class MainMenu : MonoBehaviour {
 							notEnoughPlayers = ri.playerCount >= ri.maxPlayers;
 							
 							// Both sides are turned into strings so the comparison works whether
-							// "L" holds a number or text.
-							differentServer = !ri.customProperties.ContainsKey("L") || ("" + ri.customProperties["L"]) != ("" + currentLevel);
+							// "vv" holds a number or text.
+							differentServer = !ri.customProperties.ContainsKey("vv") || ("" + ri.customProperties["vv"]) != ("" + currentLevel);
 							
-							if(ri.customProperties.ContainsKey("L") && ("" + ri.customProperties["L"]) == ("" + currentLevel) && ri.playerCount < ri.maxPlayers)
+							if(ri.customProperties.ContainsKey("vv") && ("" + ri.customProperties["vv"]) == ("" + currentLevel) && ri.playerCount < ri.maxPlayers)
 							{
 								Debug.Log("He's in room and I can join, joining.");
 								
 								// Scene sync is switched off before joining, so the level is
-								// loaded by OnJoinedRoom from the room's "L" value.
+								// loaded by OnJoinedRoom from the room's "vv" value.
 								PhotonNetwork.automaticallySyncScene = false;
 								
-								joinedLevel = int.Parse("" + ri.customProperties["L"]);
+								joinedLevel = int.Parse("" + ri.customProperties["vv"]);
 								
 								baf = true;
 								
@@ -820,7 +820,7 @@ public class MainMenu : MonoBehaviour {
 		
 		GUIUtils.EnableLoadingWheel();
 		
-		int currentLevel = int.Parse("" + PhotonNetwork.room.customProperties["L"]);
+		int currentLevel = int.Parse("" + PhotonNetwork.room.customProperties["vv"]);
 		
 		while(!Application.CanStreamedLevelBeLoaded(currentLevel))
 		{

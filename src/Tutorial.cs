@@ -31,7 +31,6 @@ public static class Tutorial
 		if (state == TutorialState.Game)
 		{
 			tutorial_state = TutorialState.None;
-			PlayerPrefs.SetInt("TutorialFinished", 1);
 		}
 		else
 		{
@@ -45,9 +44,12 @@ public static class Tutorial
 		return tutorial_state != TutorialState.None;
 	}
 
+	/// <summary>
+	/// The welcome screen was passed (MainMenu stores "FirstTime" when it is continued).
+	/// </summary>
 	public static bool HasFinishedTutorial()
 	{
-		return PlayerPrefs.GetInt("TutorialFinished", 0) == 1;
+		return PlayerPrefs.GetInt("FirstTime", 0) == 1;
 	}
 
 	public static bool DoneTankTutorial()

@@ -80,11 +80,9 @@ public class GameRulesTests
 		Tutorial.NextTut();
 		Tutorial.NextTut();
 		Assert.Equal(TutorialState.Game, Tutorial.tutorial_state);
-		Assert.False(Tutorial.HasFinishedTutorial());
 
 		Tutorial.NextTut();
 		Assert.False(Tutorial.DoingTutorial());
-		Assert.True(Tutorial.HasFinishedTutorial());
 	}
 
 	[Fact]
