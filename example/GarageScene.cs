@@ -13,6 +13,7 @@ public static partial class Scenes
 		Persistents();
 		MainCamera();
 		Garage garage = Add<Garage>(null, "Garage");
+		garage.gameObject.AddComponent<AudioSource>();
 		garage.ark = Obj(null, "CarHolder").transform;
 		GarageGUI gui = Add<GarageGUI>(null, "UI Root");
 		foreach (MethodInfo method in typeof(Garage).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
@@ -27,7 +28,18 @@ public static partial class Scenes
 			button.AddComponent<TweenScale>().enabled = false;
 			button.AddComponent<UIButtonKeys>();
 		}
-		FreeCredits(gui.transform, gui, "OnPress_CloseFreeCredits");
+		// The confirmations: choosing the car (back to the menu, or straight into a game) and leaving.
+		gui.ary = Panel(gui.transform, "SelectConfirm", false);
+		Buttons(gui.ary.transform, garage, "SelectCar", "PlayLevel");
+		gui.arz = Panel(gui.transform, "BackConfirm", false);
+		Button(gui.arz.transform, garage, "BackToMain");
+		// Tank mode's confirmation of the chosen tank.
+		gui.asw = Panel(gui.transform, "TankSelectConfirm", false);
+		Buttons(gui.asw.transform, garage, "SelectCar", "PlayLevel");
+		// The new-car badges beside the next and previous buttons, each count on its own holder.
+		gui.g = Label(Obj(gui.transform, "NewCarsNext").transform, "Count");
+		gui.H = Label(Obj(gui.transform, "NewCarsPrev").transform, "Count");
+		FreeCredits(gui.transform, null, "CloseFreeCredits");
 		Fill(garage, null);
 		Fill(gui, null, "asm=4");
 	}

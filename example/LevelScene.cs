@@ -16,10 +16,12 @@ public static partial class Scenes
 		Add<Camera>(cam.transform, "TankCamera").enabled = false;
 		follow.soften = cam.gameObject.AddComponent<SSAOPro>();
 		follow.lowqualsoften = cam.gameObject.AddComponent<SSAOPro>();
+		follow.overTheTop = cam.gameObject.AddComponent<ImageEffectBase>();
+		follow.tiltShift = cam.gameObject.AddComponent<ImageEffectBase>();
 		follow.cameraAttachment = Obj(cam.transform, "Attachment");
 
 		GameObject ground = Obj(null, "Ground");
-		ground.transform.localScale = new Vector3(1000f, 1f, 1000f);
+		ground.transform.localScale = new Vector3(3000f, 1f, 3000f);
 		ground.transform.position = new Vector3(0f, -0.5f, 0f);
 		ground.AddComponent<BoxCollider>();
 
@@ -33,14 +35,26 @@ public static partial class Scenes
 		events.eventCheckpoint = Add<ParentObjectTo>(null, "EventIndicator").gameObject;
 		events.eventOffScreenIndicator = Add<ParentObjectTo>(null, "OffScreenIndicator").gameObject;
 		events.tagObjectsRoot = Obj(null, "TagObjects");
+		// Tag objects (claimed by hitting them in a combo) and named gaps (jumped for the level's goal and the
+		// find-the-gap event).
 		for (int i = 0; i < 4; i++)
-			Obj(events.tagObjectsRoot.transform, "TagObject" + i).AddComponent<BoxCollider>();
-		// One race track: a loop of checkpoints, linked both ways.
+		{
+			GameObject tagObject = Obj(events.tagObjectsRoot.transform, "TagObject" + i);
+			tagObject.transform.position = new Vector3(-60f - i * 20f, 1f, 60f);
+			tagObject.AddComponent<BoxCollider>();
+			tagObject.AddComponent<MeshRenderer>().sharedMaterial = (Material)Blank(typeof(Material), null, "TagObject");
+			SimpleGapTrigger gap = Add<SimpleGapTrigger>(null, "Gap" + i);
+			gap.gapName = "Gap" + i;
+			gap.scoreIncrease = 500;
+			gap.transform.position = new Vector3(60f + i * 30f, 3f, -60f);
+			gap.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+		}
+		// One race track: a loop of checkpoints, linked both ways, run either way round from the first one back to it.
 		RaceCheckpoint[] track = new RaceCheckpoint[6];
 		for (int i = 0; i < track.Length; i++)
 		{
 			track[i] = Add<RaceCheckpoint>(null, "Checkpoint" + i);
-			track[i].transform.position = new Vector3(Mathf.Sin(i * 1.05f) * 100f, 1f, Mathf.Cos(i * 1.05f) * 100f);
+			track[i].transform.position = new Vector3(Mathf.Sin(i * 1.05f) * 100f, 5f, Mathf.Cos(i * 1.05f) * 100f);
 			track[i].gameObject.AddComponent<BoxCollider>().isTrigger = true;
 			track[i].gameObject.AddComponent<MeshRenderer>().sharedMaterial = (Material)Blank(typeof(Material), null, "Checkpoint");
 		}
@@ -49,17 +63,33 @@ public static partial class Scenes
 			track[i].nextCheckpoint = track[(i + 1) % track.Length];
 			track[i].reverseCheckpoint = track[(i + track.Length - 1) % track.Length];
 		}
-		track[track.Length - 1].isLast = true;
+		track[0].isLast = true;
 		events.eventCheckpoints = new GameObject[] { track[0].gameObject };
 		Add<TutorialGUI>(null, "TutorialGUI");
 		for (int i = 0; i < 8; i++)
 			Add<SpawnPoint>(null, "SpawnPoint" + i).transform.position = new Vector3(i * 10f, 1f, 0f);
 		for (int i = 1; i <= 5; i++)
 			Obj(null, "tetp_" + i).transform.position = new Vector3(i * 40f, 1f, 40f);
+		// In tank mode each battle picks one of five level areas to spawn in, and AI tanks roam the level.
+		for (int i = 8; GameUtils.IsInTankMode() && i < 16; i++)
+		{
+			SpawnPoint point = Add<SpawnPoint>(null, "SpawnPoint" + i);
+			point.spawnIndex = i / 2 - 3;
+			point.transform.position = new Vector3((i % 2) * 10f, 1f, (i / 2 - 3) * 50f);
+		}
+		for (int i = 0; GameUtils.IsInTankMode() && i < 3; i++)
+		{
+			GameObject bot = Vehicle(tanks[i], true);
+			bot.name = "AITank" + i;
+			bot.transform.position = new Vector3(i * 60f - 60f, 1f, 150f);
+			bot.AddComponent<AIPlayer>();
+			bot.SetActive(true);
+		}
 
 		// The UI, away from the level so its button colliders touch nothing that drives.
 		GameGUI gui = Add<GameGUI>(null, "UI Root");
 		gui.transform.position = new Vector3(0f, -10000f, 0f);
+		Add<Camera>(gui.transform, "Camera");
 		GameManager manager = god.GetComponent<GameManager>();
 		gui.aoj = Panel(gui.transform, "Hud");
 		Button(gui.aoj.transform, manager, "OnPress_OpenMenu");
@@ -75,14 +105,46 @@ public static partial class Scenes
 		foreach (GameObject button in new[] { mobile.hornButton, mobile.hideHUDButton, mobile.changeCamButton, mobile.resetCamButton, mobile.lookBackButton, mobile.extraButton })
 			button.AddComponent<BoxCollider>();
 		EventGUI eventGUI = Add<EventGUI>(gui.transform, "EventGUI");
-		eventGUI.ajy = Obj(eventGUI.transform, "Announcement");
+		eventGUI.gameObject.AddComponent<AudioSource>();
+		// Clicking the announcement skips a race before its 10 s mark.
+		eventGUI.ajy = Button(eventGUI.transform, events, "EventMessageClicked");
 		Add<UISprite>(eventGUI.ajy.transform, "Sprite");
 		gui.aox = Obj(gui.transform, "ShopButtonHolder").transform;
 		Add<UISprite>(gui.aox, rd.ic());
 		gui.anz = Label(gui.transform, "Multiplier");
 		gui.anz.gameObject.AddComponent<TweenScale>();
-		FreeCredits(gui.transform, gui, "OnPress_CloseFreeCredits");
+		FreeCredits(gui.transform, null, "CloseFreeCredits");
+		if (scene <= 6)
+			ShadyDealer(gui);
+		// The name shown over another player's car: GameManager copies it for each car that arrives.
+		gui.playerNameText = Label(gui.transform, "PlayerName").gameObject.AddComponent<PlayerNameTextFollow>();
+		gui.playerNameText.gameObject.SetActive(false);
+		// The cash won label GameGUI copies under its holder for each payment.
+		gui.aow = Label(gui.transform, "CashFeedback").transform;
 		Fill(gui, null, "anu=4");
 		Fill(eventGUI, null, "akc=8");
+	}
+
+	// The shady dealer of scenes 3 to 6: a start (its trigger and flag, scaled so the player's grid slot 0.4 to its
+	// left sits beside the dealer's car), the dealer's own look and a finish 200 ahead, under one root. The start's
+	// trigger spans the lane ahead of the spawn points. Its popup asks Yes or No.
+	static void ShadyDealer(GameGUI gui)
+	{
+		gui.apc = Panel(gui.transform, "ShadyDealerPopup", false);
+		Buttons(gui.apc.transform, gui, "ShadyYesPressed", "ShadyNoPressed");
+		Transform root = Obj(null, "ShadyDealer").transform;
+		Obj(root, "Shady").AddComponent<MeshRenderer>();
+		GameObject end = Obj(root, "Finish");
+		end.transform.position = new Vector3(35f, 1f, 230f);
+		Obj(end.transform, "Flag").AddComponent<MeshRenderer>().sharedMaterial = (Material)Blank(typeof(Material), null, "Flag");
+		end.AddComponent<BoxCollider>().size = new Vector3(40f, 6f, 6f);
+		end.GetComponent<BoxCollider>().isTrigger = true;
+		GameObject start = Obj(root, "Start");
+		start.transform.position = new Vector3(35f, 1f, 30f);
+		start.transform.localScale = new Vector3(6f, 6f, 6f);
+		Obj(start.transform, "Flag");
+		start.AddComponent<BoxCollider>().size = new Vector3(14f, 1f, 1f);
+		start.GetComponent<BoxCollider>().isTrigger = true;
+		start.AddComponent<ShadyDealerStart>().endPos = new[] { end.AddComponent<ShadyDealerEnd>() };
 	}
 }

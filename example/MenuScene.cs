@@ -136,9 +136,11 @@ public static partial class Scenes
 		Fill(gui, main, "levelControlObjs=" + GameInfo.A);
 	}
 
+	// The free credits offers; with no close target the close button closes the panel itself.
 	static void FreeCredits(Transform ui, Component closeTarget, string closeMessage)
 	{
 		FreeCreditsGUI credits = Add<FreeCreditsGUI>(ui, "FreeCredits");
+		closeTarget = closeTarget ?? credits;
 		credits.panel = Obj(credits.transform, "Panel", false);
 		credits.closeButtonKeys = Button(credits.panel.transform, closeTarget, closeMessage).AddComponent<UIButtonKeys>();
 		credits.itemContainer = Obj(credits.panel.transform, "Items").transform;

@@ -16,9 +16,13 @@ public static partial class Scenes
 		for (int i = 0; i < tanks.Length; i++)
 			Host.RegisterResource("Tanks/" + tanks[i], Vehicle(tanks[i], true));
 
+		// A crate falls from where it spawns onto the ground; driving into its trigger picks it up.
 		GameObject crate = Obj(null, "PickupCrate", false);
-		crate.AddComponent<BoxCollider>().isTrigger = true;
+		crate.AddComponent<Rigidbody>();
+		crate.AddComponent<BoxCollider>();
 		crate.AddComponent<PickupCrate>();
+		Obj(crate.transform, "Trigger").AddComponent<BoxCollider>().size = new Vector3(3f, 3f, 3f);
+		crate.transform.Find("Trigger").GetComponent<BoxCollider>().isTrigger = true;
 		Host.RegisterResource("Prefabs/PickupCrate", crate);
 		Host.RegisterResource("Events/KotC_Effect", Obj(null, "KotC_Effect", false));
 		foreach (string effect in effects)
@@ -41,7 +45,7 @@ public static partial class Scenes
 			profile.colorTextures[i] = (Texture)Blank(typeof(Texture), null, "Camo" + i);
 		root.AddComponent<M2HIAP>();
 		foreach (Type part in new[] { typeof(LevelManager), typeof(Achievements), typeof(AudioManager), typeof(EffectsManager),
-			typeof(M2HSPIL), typeof(MINEVELLeaderBoards), typeof(SocialManager), typeof(GoogleAnalyticsV3) })
+			typeof(M2HSPIL), typeof(MINEVELLeaderBoards), typeof(SocialManager), typeof(GoogleAnalyticsV3), typeof(MINEVELAdcolony) })
 			root.AddComponent(part);
 		root.AddComponent<MINEVELAnalyticsLayer>().googleAnalytics = root.GetComponent<GoogleAnalyticsV3>();
 
@@ -96,23 +100,69 @@ public static partial class Scenes
 		body.tag = "Player";
 		body.AddComponent<Rigidbody>();
 		body.AddComponent<BoxCollider>().size = new Vector3(2f, 1f, 4f);
-		body.AddComponent<PhotonView>();
+		body.AddComponent<PhotonView>().synchronization = ViewSynchronization.Unreliable;
 		foreach (Type part in new[] { typeof(VehiclePhysics), typeof(PlayerController), typeof(VehicleSound),
 			typeof(VehicleStatsModifier), typeof(VehicleGraphics), typeof(VehicleStunting), typeof(VehicleColor), typeof(NetworkRigidbody) })
 			body.AddComponent(part);
+		body.GetComponent<PhotonView>().observed = body.GetComponent<NetworkRigidbody>();
 		if (tank)
-			body.AddComponent<TankStatsModifier>();
+		{
+			// Heavier tanks fire slower and harder; the gun sits on the turret at the front.
+			int n = Array.IndexOf(tanks, name) + 1;
+			TankStatsModifier stats = body.AddComponent<TankStatsModifier>();
+			stats.weight = 3 * n;
+			stats.fireRate = 10 - 3 * n;
+			stats.firePower = 1 + 3 * n;
+			body.GetComponent<VehiclePhysics>().hullRigidbody = body.rigidbody;
+			BoxCollider hull = body.GetComponent<BoxCollider>();
+			hull.size = new Vector3(2.5f, 2.5f, 4.5f);
+			hull.center = new Vector3(0f, 0.75f, 0f);
+			Shooter gun = Add<Shooter>(Obj(body.transform, "Turret").transform, "Gun");
+			gun.transform.localPosition = new Vector3(0f, 0.8f, 2.2f);
+			gun.view = body.GetComponent<PhotonView>();
+		}
 		GameObject mesh = Obj(body.transform, "Body");
+		// The interior lights, which the shady dealer moves with its car's look.
+		Obj(Obj(Obj(body.transform, "Main").transform, "Interior").transform, "Lights");
 		mesh.AddComponent<MeshRenderer>().sharedMaterial = (Material)Blank(typeof(Material), null, name);
 		VehicleColor paint = body.GetComponent<VehicleColor>();
 		paint.paintRenderers = new Renderer[] { mesh.GetComponent<Renderer>() };
 		paint.secondRenderers = new Renderer[0];
 		for (int i = 0; i < 4; i++)
-			Add<Wheel>(body.transform, "Wheel" + i).transform.localPosition = new Vector3(i % 2 == 0 ? -0.9f : 0.9f, -0.3f, i < 2 ? 1.4f : -1.4f);
+		{
+			Wheel wheel = Add<Wheel>(body.transform, "Wheel" + i);
+			wheel.transform.localPosition = new Vector3(i % 2 == 0 ? -0.9f : 0.9f, -0.3f, i < 2 ? 1.4f : -1.4f);
+			wheel.springStrength = 50f;
+			wheel.springDamper = 5f;
+		}
+		Tune(body);
+		VehicleGraphics graphics = body.GetComponent<VehicleGraphics>();
+		graphics.boostEffects = new GameObject[] { Obj(body.transform, "BoostEffect", false) };
+		graphics.jumpRamp = Obj(body.transform, "JumpRamp", false);
 		VehicleSound sound = body.GetComponent<VehicleSound>();
 		sound.slipSounds = new AudioClip[] { Clip("slip") };
 		foreach (string clip in new[] { "engineIdle", "engineIdlePitched", "airBrakeSound", "hornSound" })
 			typeof(VehicleSound).GetField(clip).SetValue(sound, Clip(clip));
 		return body;
+	}
+
+	// Driving tuning, as the prefab's inspector would hold it: the car's own gravity and suspension keep
+	// it on its wheels; thrust, drag and friction give a top speed near 33 units/s, 25 in reverse.
+	static void Tune(GameObject body)
+	{
+		body.rigidbody.useGravity = false;
+		VehiclePhysics physics = body.GetComponent<VehiclePhysics>();
+		physics.input = new VehicleInput();
+		physics.chassis = new Chassis { gravity = 20f, velocityDrag = 0.1f, frictionX = 5f, frictionXSkidding = 0.5f, frictionZ = 0.5f,
+			frictionHandbrake = 1f, focusVelocityDamper = 0.5f, threshold = 0.2f, startFlippingThresholdX = 6f, stopFlippingThresholdX = 1f,
+			stopFlippingThresholdXDiff = 0.5f, useEuler = true, angularDragAir = 1f, angularDragGround = 10f,
+			driftForwardForce = 20f, driftBackwardForce = -15f };
+		physics.steering = new Steering { angle = 90f, angleMultiplierAtMaxSpeed = 45f, minVelocity = 10f, maxVelocity = 10f,
+			maxSpeed = 35f, maxRotateDegreesPerSecond = 500f };
+		physics.stunting = new Stunting { airRotationSpeed = 200f, smoothing = 3f, predictionDepth = 10, velocityDrag = 2f, velocityCurveStrength = 2f };
+		physics.stats = new VehicleStats { topSpeed = 66f, acceleration = 1.5f, accelerationRev = 0.5f, boostPower = 15f, turnSpeed = 1f,
+			driftGrip = 1f, driftTurnSpeed = 1f };
+		physics.wheelAttributes = new WheelAttributes { gripForce = 1f, turnSpeed = 1f };
+		physics.engineMode = new EngineMode { grip = 1f, gripBase = 1f };
 	}
 }

@@ -35,7 +35,8 @@ public static partial class Scenes
 		for (int i = 3; i <= 8; i++)
 		{
 			int scene = i;
-			Host.RegisterScene(scene, "Level" + (scene - 2), () => LevelScene(scene));
+			// In tank mode scene 7, where the menu goes, is the co-op battle against the AI tanks.
+			Host.RegisterScene(scene, scene == 7 && GameUtils.IsInTankMode() ? "DefenceCoop" : "Level" + (scene - 2), () => LevelScene(scene));
 		}
 		RegisterPrefabs();
 	}

@@ -234,6 +234,11 @@ public class AIPlayer : MonoBehaviour
             return;
         }
 
+        if (aiState == AIState.ShootTarget && !target)
+        {
+            aiState = AIState.Roaming;
+        }
+
         if (aiState == AIState.ShootTarget)
         {
             Vector3 diffToPlayer = target.transform.position - transform.position;

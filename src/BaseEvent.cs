@@ -62,6 +62,9 @@ public class BaseEvent : Photon.MonoBehaviour
 			return;
 		Hashtable props = new Hashtable();
 		props[PhotonPlayerPropKeys.EVENT_SCORE] = score;
+		// The win count EventManager adds to starts at 0 with the player's first event.
+		if (PhotonNetwork.player.customProperties[PhotonPlayerPropKeys.EVENT_WIN] == null)
+			props[PhotonPlayerPropKeys.EVENT_WIN] = 0f;
 		PhotonNetwork.SetPlayerCustomProperties(props);
 		sentScore = score;
 		scoreSent = true;

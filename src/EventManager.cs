@@ -791,6 +791,19 @@ public class EventManager : Photon.MonoBehaviour {
 		// grid.
 		spawnIndex++;
 	}
+	/// <summary>
+	/// Every racer sends this at the 10 s mark. Its own message shows the racer the track and asks
+	/// the master for a place on the grid.
+	/// </summary>
+	[RPC]
+	void PreLoadCheckpoints(PhotonMessageInfo info)
+	{
+		if (info.sender != null && !info.sender.isLocal)
+			return;
+		GetRaceFirstCheckpoint().SetAllColors(0);
+		pv.RPC("GetSpawnPoint", PhotonTargets.All);
+	}
+
 	[RPC]
 	public void RespawnVehicleRace(Vector3 position, Quaternion rotation)
 	{

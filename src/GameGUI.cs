@@ -64,6 +64,7 @@ public class GameGUI : MonoBehaviour
 	public UIImageButton api;
 	public UIImageButton apj;
 	public UILabel g;
+	public PlayerNameTextFollow playerNameText;
 	[System.NonSerialized]
 	public int apk;
 	void Awake ()

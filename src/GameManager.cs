@@ -162,7 +162,7 @@ public class GameManager : Photon.MonoBehaviour
 		//since 1.1.1 we check every 30 seconds if there are connected players
 		//otherwise it's hard to determine the playercount on the server
 		Invoke("MinuteCheck", 30.0f);
-		InvokeRepeating("MCRefreshSlots", 60.0f, 60.0f);
+		InvokeRepeating("MCUpdateFreeSlots", 60.0f, 60.0f);
 
 		_lastInputTime		=Time.realtimeSinceStartup;
 	}
@@ -349,6 +349,7 @@ public class GameManager : Photon.MonoBehaviour
 	void OnJoinedLobby()
 	{
 		Debug.Log ("OnJoinedLobby");
+		JoinGame ();
 		
 		// RetryConnecting does nothing while connected online, so this scheduled call is harmless
 		// in that case.
@@ -744,7 +745,7 @@ public class GameManager : Photon.MonoBehaviour
 	
 	public void Rerespawnvehicle (GameObject vehicleToRespawn=null)
 	{
-		if ((apr == null) && (vehicleToRespawn))
+		if ((apr == null) && (vehicleToRespawn == null))
 		{
 			return;
 		}
@@ -964,7 +965,7 @@ public class GameManager : Photon.MonoBehaviour
 		// leave the room and block it from being joined again.
 		for (int i=0; i<5; i++)
 		{
-			if (PhotonNetwork.masterClient == null)
+			if (PhotonNetwork.masterClient == null || PhotonNetwork.isMasterClient)
 			{
 				yield break;
 			}
@@ -1081,6 +1082,11 @@ public class GameManager : Photon.MonoBehaviour
 		//assign new viewid
 		AssignNewCarViewID (carInstance, viewID);
 		_teleportType=-1;
+		PlayerNameTextFollow nameText	=(PlayerNameTextFollow)Instantiate (GameGUI.A.playerNameText);
+		nameText.transform.parent		=GameGUI.A.playerNameText.transform.parent;
+		nameText.gameObject.SetActive (true);
+		nameText.GetComponent<UILabel> ().text	=GetName (info.sender);
+		nameText.SetTarget (carInstance.transform, info.sender);
 		// After the early return above, a key exists here only if its stored car was destroyed.
 		if (_playerCars.ContainsKey (info.sender))
 		{
@@ -1290,7 +1296,7 @@ public class GameManager : Photon.MonoBehaviour
 	
 	void RebuildNameCache ()
 	{
-		foreach (PhotonPlayer p in PhotonNetwork.playerList)
+		foreach (PhotonPlayer p in System.Linq.Enumerable.Union(PhotonNetwork.playerList, EventManager.A.playerRankings))
 		{
 			string nameToCache=p.name;
 			

@@ -428,8 +428,6 @@ public class Garage : MonoBehaviour
 			{								
 				MINEVELAnalyticsLayer.TrackEvent(rd.LK(), rd.LL(), PlayerManager.A.selectedTank + string.Empty);
 				
-				savedCarIndex = PlayerManager.A.selectedTank;
-				
 				PlayerManager.A.GiveCash(-tankPrice);
 				PlayerManager.A.tanksUnlocked[PlayerManager.A.selectedTank] = true;
 				PlayerManager.A.SaveInfo();

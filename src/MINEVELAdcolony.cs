@@ -12,6 +12,13 @@ public class MINEVELAdcolony : MonoBehaviour
     private string zoneID = string.Empty;
     private float prevVolume = 1.0f;
 
+    void Awake()
+    {
+        A = this;
+        AdColony.OnVideoFinished = OnVideoFinished;
+        AdColony.OnV4VCResult = OnV4VCResult;
+    }
+
     public bool HaveVideo()
     {
         return AdColony.IsV4VCAvailable(zoneID);

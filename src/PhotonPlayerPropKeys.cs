@@ -5,10 +5,10 @@
 /// </summary>
 public static class PhotonPlayerPropKeys
 {
-	public const string EVENT_SCORE = "es";
-	public const string EVENT_WIN = "ew";
+	public const string EVENT_SCORE = "kill";
+	public const string EVENT_WIN = "dmg";
 	public const string EVENT_READY_TO_START = "er";
 	public const string SKIP_EVENT = "sk";
-	public const string TEAM = "tm";
+	public const string TEAM = "skin";
 	public const string START_REQUEST = "sr";
 }

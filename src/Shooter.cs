@@ -121,6 +121,9 @@ public class Shooter : MonoBehaviour
             }
 		}
 
+        if (GameUtils.IsLocalPlayer(enemyView, false) && GameUtils.IsInTankMode())
+            PlayerManager.A.l ++;
+
         // Uses the cooldown from the last Update, so the halved value applies while the card timer
         // runs.
         _lastShot = cooldown;

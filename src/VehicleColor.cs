@@ -9,6 +9,11 @@ public class VehicleColor : MonoBehaviour
 	public Renderer[] paintRenderers = new Renderer[0];
 	public Renderer[] secondRenderers = new Renderer[0];
 
+	void Start()
+	{
+		UpdateColors();
+	}
+
 	public void UpdateColors()
 	{
 		PlayerManager pm = PlayerManager.A;

@@ -212,7 +212,7 @@ public class VehicleStatsModifier : Photon.MonoBehaviour {
 		physics.engineMode.grip += baseHandlingForwardScaling * change * (30F);
 		physics.engineMode.gripBase += baseHandlingRightScaling * change * (20F);
 
-		physics.stats.turnSpeed += baseDriftTurnScaling * change * (17.5F);
+		physics.stats.driftTurnSpeed += baseDriftTurnScaling * change * (17.5F);
 		physics.stats.driftGrip += baseDriftGripScaling * change * (17.5F);
     }
 

@@ -40,7 +40,7 @@ namespace Steamworks
 		public static readonly List<string> overlaysOpened = new List<string>();
 
 		public static string GetPersonaName() { SteamClient.Check(); return personaName; }
-		public static void ActivateGameOverlay(string pchDialog) { SteamClient.Check(); overlaysOpened.Add(pchDialog); }
+		public static void ActivateGameOverlay(string pchDialog) { SteamClient.Check(); overlaysOpened.Add(pchDialog); UnityEngine.Debug.Log("Steam overlay: " + pchDialog); }
 
 		// Only the signed-in account is known to the stand-in: it plays this app, in the lobby it is in.
 		public static bool GetFriendGamePlayed(CSteamID steamIDFriend, out FriendGameInfo_t pFriendGameInfo)
@@ -81,7 +81,8 @@ namespace Steamworks
 		public static bool StoreStats()
 		{
 			SteamClient.Check();
-			foreach (KeyValuePair<string, bool> a in achievements) storedAchievements[a.Key] = a.Value;
+			foreach (KeyValuePair<string, bool> a in achievements)
+				if (!storedAchievements.ContainsKey(a.Key)) { storedAchievements[a.Key] = a.Value; UnityEngine.Debug.Log("Steam achievement stored: " + a.Key); }
 			return true;
 		}
 
@@ -102,6 +103,7 @@ namespace Steamworks
 			int old;
 			if (eLeaderboardUploadScoreMethod != ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodKeepBest || !scores.TryGetValue(key, out old) || nScore > old)
 				scores[key] = nScore;
+			UnityEngine.Debug.Log("Steam leaderboard " + boardNames[(int)hSteamLeaderboard.m_SteamLeaderboard - 1] + ": " + nScore);
 			return SteamAPI.PostCallResult(nScore);
 		}
 		// The signed-in account's entry on a leaderboard (host/test side), or null.

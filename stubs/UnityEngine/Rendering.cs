@@ -105,7 +105,9 @@ namespace UnityEngine
 		public void SetColor(string propertyName, Color color) { values[propertyName] = color; }
 		public Color GetColor(string propertyName) { object v; return values.TryGetValue(propertyName, out v) && v is Color ? (Color)v : Color.white; }
 		public void SetFloat(string propertyName, float value) { values[propertyName] = value; }
+		public float GetFloat(string propertyName) { object v; return values.TryGetValue(propertyName, out v) && v is float ? (float)v : 0f; }
 		public void SetVector(string propertyName, Vector4 vector) { values[propertyName] = vector; }
+		public Vector4 GetVector(string propertyName) { object v; return values.TryGetValue(propertyName, out v) && v is Vector4 ? (Vector4)v : Vector4.zero; }
 		public void SetTexture(string propertyName, Texture texture) { values[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) { object v; return values.TryGetValue(propertyName, out v) ? v as Texture : null; }
 		public void SetTextureScale(string propertyName, Vector2 scale) { values[propertyName + "_ST.scale"] = scale; }
