@@ -42,6 +42,11 @@ namespace UnityEngine
 			log.Clear();
 			openedURLs.Clear();
 			quitRequested = false;
+			PrefsPath = null;
+			platform = RuntimePlatform.WindowsPlayer;
+			isWebPlayer = false;
+			absoluteURL = "";
+			commandLineArgs = new string[0];
 			PlayerPrefs.Reset();
 			Application.loadedLevelValue = -1;
 			Application.loadedLevelNameValue = "";

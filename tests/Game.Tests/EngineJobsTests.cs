@@ -7,7 +7,7 @@ using Xunit;
 
 public class EngineJobsTests : IDisposable
 {
-	public EngineJobsTests() { Host.Reset(); }
+	public EngineJobsTests() { Fresh.Run(); }
 	public void Dispose() { Host.isWebPlayer = false; Host.absoluteURL = ""; }
 
 	static void Near(Color e, Color a) { Assert.True(Mathf.Abs(e.r - a.r) + Mathf.Abs(e.g - a.g) + Mathf.Abs(e.b - a.b) < 0.01f, e + " != " + a); }

@@ -16,7 +16,7 @@ public class GameRulesTests
 	[Fact]
 	public void CompletingALevelsGoalsUnlocksTheNextAndIsSaved()
 	{
-		Host.Reset();
+		Fresh.Run();
 		PlayerManager.A = Asleep<PlayerManager>();
 		PlayerManager.A.level = 0;
 		GameManager.A = Asleep<GameManager>();
@@ -47,7 +47,7 @@ public class GameRulesTests
 		string prefs = Path.GetTempFileName();
 		try
 		{
-			Host.Reset();
+			Fresh.Run();
 			Host.PrefsPath = prefs;
 			var achievements = new GameObject("Achievements").AddComponent<Achievements>();
 			achievements.CheckAchievement(Achievement.HONK_100_TIMES, false);
@@ -56,7 +56,8 @@ public class GameRulesTests
 			achievements.CheckAchievement(Achievement.HONK_100_TIMES, true);
 			Assert.Equal(1, achievements.GetUnlockedAchievments());
 
-			Host.Reset();
+			Fresh.Run();
+			Host.PrefsPath = prefs;
 			Assert.True(Achievements.GotAchievement(Achievement.HONK_100_TIMES));
 		}
 		finally
@@ -69,7 +70,7 @@ public class GameRulesTests
 	[Fact]
 	public void TheTutorialRunsFromTheWelcomeToTheFirstGameOnce()
 	{
-		Host.Reset();
+		Fresh.Run();
 		Tutorial.NextTut();
 		Assert.False(Tutorial.DoingTutorial());
 
@@ -88,7 +89,7 @@ public class GameRulesTests
 	[Fact]
 	public void CarLevelRunsFromATenthToOneAndNamesComeFromResources()
 	{
-		Host.Reset();
+		Fresh.Run();
 		Assert.Equal(1, GameUtils.GetLevelFromCounter(2249f, 1000f, 250f));
 		Assert.Equal(2, GameUtils.GetLevelFromCounter(2250f, 1000f, 250f));
 

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -16,12 +15,8 @@ public class MainMenuTests
 	// A new run of the game, as a new process would have it, with a stored profile or flavour set up first.
 	static void Start(string prefs = null, Action setUp = null)
 	{
-		Host.Reset();
-		PhotonNetwork.Disconnect();
+		Fresh.Run();
 		PhotonNetwork.ServerPort = 9;
-		Steamworks.SteamAPI.clientRunning = false;
-		typeof(SpawnPersistents).GetField("hasSpawned", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		typeof(GameUtils).GetField("settings", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new BuildSettings());
 		Host.platform = RuntimePlatform.WindowsPlayer;
 		Host.PrefsPath = prefs;
 		if (setUp != null)

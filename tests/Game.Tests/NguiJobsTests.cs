@@ -14,7 +14,7 @@ public class NguiJobsTests
 	[Fact]
 	public void AnimatedAlphaAndColorDriveTheirWidgetAndPanelEveryFrame()
 	{
-		Host.Reset();
+		Fresh.Run();
 		var panel = Child(null, "Panel");
 		panel.AddComponent<UIPanel>();
 		var fade = panel.AddComponent<AnimatedAlpha>();
@@ -37,7 +37,7 @@ public class NguiJobsTests
 	[Fact]
 	public void FadeControlsHackFollowsTheFadingSourcePanel()
 	{
-		Host.Reset();
+		Fresh.Run();
 		var source = Child(null, "Source").AddComponent<UIPanel>();
 		var controls = Child(null, "Controls").AddComponent<UIPanel>();
 		var hack = Child(null, "Hack").AddComponent<FadeControlsHack>();
@@ -53,7 +53,7 @@ public class NguiJobsTests
 	[Fact]
 	public void SetColorTintFadeInWhitensOnlyInTheFirstFiveSeconds()
 	{
-		Host.Reset();
+		Fresh.Run();
 		var early = Child(null, "Early").AddComponent<UISprite>();
 		early.color = Color.red;
 		early.gameObject.AddComponent<SetColorTintFadeIn>();
@@ -71,7 +71,7 @@ public class NguiJobsTests
 	[Fact]
 	public void SetColorOnSelectionTakesTheChosenColour()
 	{
-		Host.Reset();
+		Fresh.Run();
 		var sprite = Child(null, "Swatch").AddComponent<UISprite>();
 		sprite.gameObject.AddComponent<SetColorOnSelection>();
 		sprite.gameObject.SendMessage("OnSelectionChange", "Blue");
@@ -83,7 +83,7 @@ public class NguiJobsTests
 	[Fact]
 	public void SpinWithMouseTurnsItsTargetAndCancelsTheClick()
 	{
-		Host.Reset();
+		Fresh.Run();
 		var car = Child(null, "Car");
 		var spinner = Child(null, "Turntable");
 		spinner.AddComponent<SpinWithMouse>().target = car.transform;
@@ -98,7 +98,7 @@ public class NguiJobsTests
 	[Fact]
 	public void SpringPanelSpringsToItsTargetInRealTimeAndCallsOnFinished()
 	{
-		Host.Reset();
+		Fresh.Run();
 		var go = Child(null, "ScrollView");
 		var panel = go.AddComponent<UIPanel>();
 		panel.clipRange = new Vector4(0f, 0f, 300f, 200f);
@@ -121,7 +121,7 @@ public class NguiJobsTests
 	[Fact]
 	public void PlayIdleAnimationsPlaysIdleAndCrossFadesToVariations()
 	{
-		Host.Reset();
+		Fresh.Run();
 		var character = Child(null, "Character");
 		var anim = Child(character, "Model").AddComponent<Animation>();
 		anim.wrapMode = WrapMode.Loop;

@@ -52,7 +52,7 @@ public class PhotonJobsTests
 	// Player "A" connected to a fresh in-process server, inside its lobby, in a room of its own.
 	static PhotonServer.Relay OnlineInRoom(string room, ExitGames.Client.Photon.Hashtable props, string[] lobbyProps)
 	{
-		Host.Reset();
+		Fresh.Run();
 		PhotonServer.Relay relay = new PhotonServer.Relay(0);
 		relay.Start();
 		PhotonNetwork.ServerPort = relay.Port;
@@ -92,7 +92,7 @@ public class PhotonJobsTests
 	[Fact]
 	public void PointedAtGameObjectInfoLabelsTheViewUnderThePointer()
 	{
-		Host.Reset();
+		Fresh.Run();
 		GameObject cam = new GameObject("Camera");
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();

@@ -22,7 +22,7 @@ public class PlayerManagerTests
 	[Fact]
 	public void CashCopiesReconcileToTheSmallerAndTheBoostDoublesOnlyGains()
 	{
-		Host.Reset();
+		Fresh.Run();
 		var pm = Profile();
 		Assert.Equal(15000, pm.GetCash());
 
@@ -54,7 +54,7 @@ public class PlayerManagerTests
 	[Fact]
 	public void TheProfileSurvivesASaveAndAReload()
 	{
-		Host.Reset();
+		Fresh.Run();
 		new GameObject("Levels").AddComponent<LevelManager>();
 		var pm = Profile();
 		pm.GiveCash(1234, true);
@@ -88,7 +88,7 @@ public class PlayerManagerTests
 	[Fact]
 	public void PlayerLevelGrowsWithUnlockedCarsLevels()
 	{
-		Host.Reset();
+		Fresh.Run();
 		var pm = Profile();
 		Assert.Equal(1, pm.GetPlayerLevel());
 
@@ -102,7 +102,7 @@ public class PlayerManagerTests
 	[Fact]
 	public void BattleLevelStepsCost250MoreEachAndStopAt99()
 	{
-		Host.Reset();
+		Fresh.Run();
 		var pm = Profile();
 		pm.experience = 1000;
 		Assert.Equal(2f, pm.GetPlayerBattleLevelFloat(), 3);

@@ -14,7 +14,7 @@ public class PluginJobsTests
 	[Fact]
 	public void ExampleGUI_StartsTracksAndTogglesAdjust()
 	{
-		Host.Reset();
+		Fresh.Run();
 		Adjust.setEnabled(true);
 		Add<ExampleGUI>("adjust");
 		Click("Track event");
@@ -33,7 +33,7 @@ public class PluginJobsTests
 	[Fact]
 	public void CameraPathControls_PlayPauseSeekSwitchAndChangeModes()
 	{
-		Host.Reset();
+		Fresh.Run();
 		Transform cam = new GameObject("cam").transform;
 		CameraPathBezierAnimator p1 = Path(cam, 10), p2 = Path(cam, -10);
 		ExternalControlExample control = Add<ExternalControlExample>("control");
@@ -84,7 +84,7 @@ public class PluginJobsTests
 	[Fact]
 	public void GraphExample_LogsValuesAndEvents()
 	{
-		Host.Reset();
+		Fresh.Run();
 		Add<GraphExample>("graph");
 		Host.Step(3);
 		MouseClick(KeyCode.Mouse0);
@@ -97,7 +97,7 @@ public class PluginJobsTests
 	[Fact]
 	public void GAEmptyLogger_KeepsAnalyticsSilent()
 	{
-		Host.Reset();
+		Fresh.Run();
 		GoogleAnalyticsV3 ga = Add<GoogleAnalyticsV3>("ga");
 		ga.logger = new GAEmptyLogger();
 		int hits = GoogleAnalyticsV3.hits.Count;
@@ -111,7 +111,7 @@ public class PluginJobsTests
 	[Fact]
 	public void Interstitials_ShowAtMostEveryNMinutesWhereAllowed()
 	{
-		Host.Reset();
+		Fresh.Run();
 		GameUtils.buildSettings.steam = false;
 		Host.platform = RuntimePlatform.Android;
 		M2HSPIL ads = Add<M2HSPIL>("ads");
@@ -145,7 +145,7 @@ public class PluginJobsTests
 	[Fact]
 	public void WebMoreGames_OpensSpilMoreGamesOrThePortal()
 	{
-		Host.Reset();
+		Fresh.Run();
 		M2HSPIL.WebMoreGames();
 		Assert.Contains(Branding.GetA10URL(), Host.openedURLs);
 		Add<SpilGamesAPI>("spil");
@@ -158,7 +158,7 @@ public class PluginJobsTests
 	[Fact]
 	public void Store_PurchaseStaysUnpaidUntilPaidThenIsGranted()
 	{
-		Host.Reset();
+		Fresh.Run();
 		GameUtils.buildSettings.steam = false;
 		Add<M2HIAP>("iap");
 		M2HIAP.BuyPack(13);
@@ -172,7 +172,7 @@ public class PluginJobsTests
 	[Fact]
 	public void Leaderboards_PostToAndReadFromTheServer()
 	{
-		Host.Reset();
+		Fresh.Run();
 		LeaderboardServer.Clear();
 		MINEVELLeaderBoards boards = Add<MINEVELLeaderBoards>("boards");
 		boards.PostHighScore("Ann", 5000);
@@ -188,7 +188,7 @@ public class PluginJobsTests
 	[Fact]
 	public void ImageEffects_RenderWithTheirMaterials()
 	{
-		Host.Reset();
+		Fresh.Run();
 		GameObject cam = new GameObject("cam");
 		MotionBlur blur = cam.AddComponent<MotionBlur>();
 		GrayscaleEffect gray = cam.AddComponent<GrayscaleEffect>();
@@ -209,7 +209,7 @@ public class PluginJobsTests
 	[Fact]
 	public void Water_DisplacesAndTakesTheSpotLightDirection()
 	{
-		Host.Reset();
+		Fresh.Run();
 		GameObject water = new GameObject("water");
 		GerstnerDisplace displace = water.AddComponent<GerstnerDisplace>();
 		Assert.True(Shader.IsKeywordEnabled("WATER_VERTEX_DISPLACEMENT_ON"));

@@ -1,0 +1,77 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+// A new run of the game inside this test process, as a new process would start it: the engine is reset
+// (Host.Reset) and every static field of the game's assembly (the game and the stand-ins compiled with it)
+// gets back the value it had when the tests were loaded.
+static class Fresh
+{
+	static readonly List<KeyValuePair<FieldInfo, object>> start = new List<KeyValuePair<FieldInfo, object>>();
+
+	[ModuleInitializer]
+	internal static void Snapshot()
+	{
+		foreach (Type type in typeof(PlayerManager).Assembly.GetTypes())
+		{
+			if (type.ContainsGenericParameters)
+				continue;
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (!field.IsLiteral)
+					start.Add(new KeyValuePair<FieldInfo, object>(field, Copy(field.GetValue(null))));
+		}
+	}
+
+	public static void Run()
+	{
+		PhotonNetwork.Disconnect();
+		Host.Reset();
+		foreach (KeyValuePair<FieldInfo, object> pair in start)
+		{
+			object value = Copy(pair.Value);
+			if (!pair.Key.IsInitOnly)
+				pair.Key.SetValue(null, value);
+			else if (value is IList && !(value is Array))
+			{
+				IList list = (IList)pair.Key.GetValue(null);
+				list.Clear();
+				foreach (object item in (IList)value)
+					list.Add(item);
+			}
+			else if (value is IDictionary)
+			{
+				IDictionary dictionary = (IDictionary)pair.Key.GetValue(null);
+				dictionary.Clear();
+				foreach (DictionaryEntry entry in (IDictionary)value)
+					dictionary[entry.Key] = entry.Value;
+			}
+		}
+	}
+
+	static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.NonPublic | BindingFlags.Instance);
+
+	// Arrays, lists, dictionaries and the game's own plain objects (settings) are copied, so that what a
+	// run changes in them is not kept.
+	static object Copy(object value)
+	{
+		if (value != null && value.GetType().Assembly == typeof(PlayerManager).Assembly && value.GetType().IsClass && !(value is UnityEngine.Object) && !(value is Delegate))
+			return memberwiseClone.Invoke(value, null);
+		if (value is Array)
+			return ((Array)value).Clone();
+		if ((value is IList || value is IDictionary) && value.GetType().GetConstructor(Type.EmptyTypes) != null)
+		{
+			object copy = Activator.CreateInstance(value.GetType());
+			if (value is IList)
+				foreach (object item in (IList)value)
+					((IList)copy).Add(item);
+			else
+				foreach (DictionaryEntry entry in (IDictionary)value)
+					((IDictionary)copy)[entry.Key] = entry.Value;
+			return copy;
+		}
+		return value;
+	}
+}
