@@ -75,3 +75,42 @@ static class Fresh
 		return value;
 	}
 }
+
+// The game started from the example's scenes and driven by the typed commands, as a user runs it.
+static class Play
+{
+	// A new start of the game, with a stored profile (a PlayerPrefs file) or a flavour set up first. No game
+	// server is reached unless setUp points PhotonNetwork at one.
+	public static void Start(string prefs = null, Action setUp = null)
+	{
+		Fresh.Run();
+		PhotonNetwork.ServerPort = 9;
+		Host.PrefsPath = prefs;
+		if (setUp != null)
+			setUp();
+		Scenes.Register();
+		Host.LoadFirstScene();
+		Run("wait 1.5");
+	}
+
+	// The commands in turn; what the last one printed.
+	public static string Run(params string[] lines)
+	{
+		string output = string.Empty;
+		foreach (string line in lines)
+			output = Commands.Run(line);
+		return output;
+	}
+
+	// Network replies come in real time: frames run until they have.
+	public static void Until(Func<bool> done)
+	{
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!done())
+		{
+			Xunit.Assert.True(clock.ElapsedMilliseconds < 10000, "timed out");
+			Host.Step();
+			System.Threading.Thread.Sleep(2);
+		}
+	}
+}

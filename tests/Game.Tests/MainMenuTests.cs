@@ -6,45 +6,12 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 using W = PhotonServer.Wire;
+using static Play;
 
 // The main menu's jobs (issue 7): the example's scenes on the engine stand-in, driven by the typed commands.
 public class MainMenuTests
 {
 	static readonly int today = (int)(DateTime.UtcNow - new DateTime(2013, 1, 1)).TotalSeconds / 86400;
-
-	// A new run of the game, as a new process would have it, with a stored profile or flavour set up first.
-	static void Start(string prefs = null, Action setUp = null)
-	{
-		Fresh.Run();
-		PhotonNetwork.ServerPort = 9;
-		Host.platform = RuntimePlatform.WindowsPlayer;
-		Host.PrefsPath = prefs;
-		if (setUp != null)
-			setUp();
-		Scenes.Register();
-		Host.LoadFirstScene();
-		Run("wait 1.5");
-	}
-
-	static string Run(params string[] lines)
-	{
-		string output = string.Empty;
-		foreach (string line in lines)
-			output = Commands.Run(line);
-		return output;
-	}
-
-	// Network replies come in real time: frames run until they have.
-	static void Until(Func<bool> done)
-	{
-		Stopwatch clock = Stopwatch.StartNew();
-		while (!done())
-		{
-			Assert.True(clock.ElapsedMilliseconds < 5000, "timed out");
-			Host.Step();
-			Thread.Sleep(2);
-		}
-	}
 
 	static string TempPrefs()
 	{
