@@ -1,6 +1,7 @@
 // Stands in for Steamworks.NET's SteamUser, SteamFriends, SteamUserStats, SteamMatchmaking and SteamRemoteStorage:
 // the calls the game makes, answered by the Steam client stand-in of this process. What is written (stats,
-// achievements, leaderboard scores, lobbies and their data, cloud files) is kept in memory and read back.
+// achievements, leaderboard scores, lobbies and their data, cloud files) is kept in memory and read back;
+// the overlay opened, achievements stored and scores uploaded are also logged, as the client would show them.
 // Like Steamworks.NET, every call throws when the client is not initialized.
 using System;
 using System.Collections.Generic;

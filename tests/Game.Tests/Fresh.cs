@@ -113,4 +113,17 @@ static class Play
 			System.Threading.Thread.Sleep(2);
 		}
 	}
+
+	// The example as its own process (the game ends its process on quitting): its printed output.
+	public static string Example(string options, string input)
+	{
+		var start = new System.Diagnostics.ProcessStartInfo("dotnet", "\"" + typeof(Scenes).Assembly.Location + "\" " + options)
+		{ RedirectStandardInput = true, RedirectStandardOutput = true };
+		System.Diagnostics.Process game = System.Diagnostics.Process.Start(start);
+		game.StandardInput.Write(input);
+		game.StandardInput.Close();
+		string output = game.StandardOutput.ReadToEnd();
+		game.WaitForExit();
+		return output;
+	}
 }

@@ -119,13 +119,7 @@ public class MainMenuTests
 		Assert.Equal(1, PlayerPrefs.GetInt("AskReviewCount", 0));
 
 		string prefs = TempPrefs();
-		var start = new ProcessStartInfo("dotnet", "\"" + typeof(Scenes).Assembly.Location + "\" --prefs \"" + prefs + "\"")
-		{ RedirectStandardInput = true, RedirectStandardOutput = true };
-		Process game = Process.Start(start);
-		game.StandardInput.Write("press OnPress_WelcomeContinue\npress OnPress_QuitGame\nshow\n");
-		game.StandardInput.Close();
-		string output = game.StandardOutput.ReadToEnd();
-		game.WaitForExit();
+		string output = Example("--prefs \"" + prefs + "\"", "press OnPress_WelcomeContinue\npress OnPress_QuitGame\nshow\n");
 		Assert.Contains("> press OnPress_QuitGame", output);
 		Assert.DoesNotContain("scene:", output);
 		File.Delete(prefs);
