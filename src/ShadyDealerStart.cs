@@ -96,7 +96,7 @@ public class ShadyDealerStart : MonoBehaviour
 
     private IEnumerator SetupShady()
     {
-        // Waits until PlayerManager reports tapout FX creation before reading unlock info.
+        // Waits until PlayerManager has loaded the profile before reading unlock info.
         while(!PlayerManager.A.refreshPlayerStats)
             yield return 0;
         
