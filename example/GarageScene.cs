@@ -28,6 +28,22 @@ public static partial class Scenes
 			button.AddComponent<TweenScale>().enabled = false;
 			button.AddComponent<UIButtonKeys>();
 		}
+		// Buttons shown only with their holders: buying with its price (arw), maxing with its cost (asl), sharing
+		// (ask), the store badges (asj) and the shop (asi).
+		Func<string, string[], GameObject> holder = (name, buttons) =>
+		{
+			GameObject h = Obj(gui.transform, name);
+			foreach (string button in buttons)
+				gui.transform.Find(button).parent = h.transform;
+			return h;
+		};
+		gui.arw = holder("UnlockHolder", new[] { "OnPress_Unlock" });
+		gui.asl = holder("MaxHolder", new[] { "OnPress_MaxCar" });
+		gui.ask = holder("ShareHolder", new[] { "OnPress_ShareFacebook", "OnPress_ShareTwitter" });
+		gui.asj = holder("StoreBadges", new[] { "OnPress_Amazon", "OnPress_Google", "OnPress_iPhone" });
+		gui.asi = holder("ShopHolder", new[] { "OnPress_Shop" });
+		gui.B = Label(gui.arw.transform, "Price");
+		gui.G = Label(gui.asl.transform, "Cost");
 		// The confirmations: choosing the car (back to the menu, or straight into a game) and leaving.
 		gui.ary = Panel(gui.transform, "SelectConfirm", false);
 		Buttons(gui.ary.transform, garage, "SelectCar", "PlayLevel");

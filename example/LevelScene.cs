@@ -24,6 +24,15 @@ public static partial class Scenes
 		ground.transform.localScale = new Vector3(3000f, 1f, 3000f);
 		ground.transform.position = new Vector3(0f, -0.5f, 0f);
 		ground.AddComponent<BoxCollider>();
+		// Ambient sounds of the level (a waterfall by the start, surf far away), silenced when far off.
+		foreach (Vector3 at in new[] { new Vector3(20f, 1f, 20f), new Vector3(1000f, 1f, 1000f) })
+		{
+			AudioSource ambient = Obj(null, "Ambient").AddComponent<AudioSource>();
+			ambient.transform.position = at;
+			ambient.clip = Clip("Ambient");
+			ambient.loop = true;
+			ambient.gameObject.AddComponent<SFXObject>().MuteDistant = true;
+		}
 
 		// The game's god object: GameManager and EventManager share it, with a view each for their RPCs.
 		GameObject god = Obj(null, "GameManager");
@@ -45,7 +54,7 @@ public static partial class Scenes
 			tagObject.AddComponent<MeshRenderer>().sharedMaterial = (Material)Blank(typeof(Material), null, "TagObject");
 			SimpleGapTrigger gap = Add<SimpleGapTrigger>(null, "Gap" + i);
 			gap.gapName = "Gap" + i;
-			gap.scoreIncrease = 500;
+			gap.scoreIncrease = 2500;
 			gap.transform.position = new Vector3(60f + i * 30f, 3f, -60f);
 			gap.gameObject.AddComponent<BoxCollider>().isTrigger = true;
 		}
@@ -99,6 +108,10 @@ public static partial class Scenes
 		gui.aol = Panel(gui.transform, "MenuBackground", false);
 		gui.aon = Fade(gui.transform, manager, "QuitTheGame");
 		gui.aoo = Fade(gui.transform, manager, "GoGarage");
+		// The garage button that newly affordable or unlocked cars show, with their count.
+		gui.api = Button(gui.transform, manager, "OnPress_OpenGarage").AddComponent<UIImageButton>();
+		gui.api.background = gui.api.gameObject.AddComponent<UISprite>();
+		gui.g = Label(gui.api.transform, "Count");
 		MobileGUI mobile = Add<MobileGUI>(gui.transform, "MobileGUI");
 		mobile.gameObject.AddComponent<MobileInput>();
 		Fill(mobile, null);

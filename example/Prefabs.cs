@@ -159,7 +159,7 @@ public static partial class Scenes
 			driftForwardForce = 20f, driftBackwardForce = -15f };
 		physics.steering = new Steering { angle = 90f, angleMultiplierAtMaxSpeed = 45f, minVelocity = 10f, maxVelocity = 10f,
 			maxSpeed = 35f, maxRotateDegreesPerSecond = 500f };
-		physics.stunting = new Stunting { airRotationSpeed = 200f, smoothing = 3f, predictionDepth = 10, velocityDrag = 2f, velocityCurveStrength = 2f };
+		physics.stunting = new Stunting { airRotationSpeed = 200f, smoothing = 3f, predictionDepth = 10, velocityDrag = 3f, velocityCurveStrength = 3f };
 		physics.stats = new VehicleStats { topSpeed = 66f, acceleration = 1.5f, accelerationRev = 0.5f, boostPower = 15f, turnSpeed = 1f,
 			driftGrip = 1f, driftTurnSpeed = 1f };
 		physics.wheelAttributes = new WheelAttributes { gripForce = 1f, turnSpeed = 1f };

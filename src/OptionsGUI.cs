@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The options popup of the menu and the game: sound effects and music on or off, kept in the
-/// profile. It is open while its panel is shown; in the game GameGUI.CloseOptions closes it.
+/// profile. It is open while its panel is shown; in the game closing it shows the in-game menu again.
 /// </summary>
 public class OptionsGUI : MonoBehaviour
 {
@@ -50,5 +50,7 @@ public class OptionsGUI : MonoBehaviour
 		PlayerManager.A.SaveInfo();
 		if (MainMenu.A != null)
 			MainMenu.A.bae = PopUpState.None;
+		if (GameGUI.A != null)
+			GameGUI.A.CloseOptions();
 	}
 }

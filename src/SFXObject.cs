@@ -38,7 +38,7 @@ public class SFXObject : MonoBehaviour
 				float dist = Vector3.Distance(_camera.position,transform.position);
 				mute = dist < (GameUtils.IsMobile()?125:200);
 				if(mute == false)
-					audio.mute = mute;
+					audio.mute = true;
 			}
 			
 			if(mute)

@@ -9,7 +9,7 @@ public class VehicleColor : MonoBehaviour
 	public Renderer[] paintRenderers = new Renderer[0];
 	public Renderer[] secondRenderers = new Renderer[0];
 
-	void Start()
+	void Awake()
 	{
 		UpdateColors();
 	}

@@ -80,6 +80,8 @@ public class VehiclePhysics : MonoBehaviour
         ApplySuspension();
         ApplyThrust();
         ApplyTurning();
+        // A tank's turret drive (AIPlayer sets it while shooting) turns the hull toward its target.
+        transform.Rotate(turret.maxTorque * Time.fixedDeltaTime);
         ApplyAngularMomentum();
 
         UpdateLandingPrediction();
