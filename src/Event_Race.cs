@@ -25,6 +25,8 @@ public class Event_Race : BaseEvent
 		previousCheckpoint.SetColor(-1);
 		nextCheckpoint.SetColor(1);
 		SetupSingleplayer(180, -5, Language.Get("RACE", "EventGoal"));
+		// The grid took the control away until the start.
+		GameManager.A.GetPlayer().GetComponent<PlayerController>().AllowControl();
 		if (IsSingleplayer()) {
 			this.timeLeft = singleplayerGoal;  // Start countdown
 		} else {

@@ -146,7 +146,7 @@ public class Event_TankBattle : BaseEvent
 		if (ai)
 			return ai.AIPlayerRef;
 		PhotonView view = tank.GetComponent<PhotonView>();
-		return view.owner ?? PhotonNetwork.player;
+		return view.isMine || view.owner == null ? PhotonNetwork.player : view.owner;
 	}
 
 	static void Count(PhotonPlayer player, string key, int add)
