@@ -257,7 +257,7 @@ public class Garage : MonoBehaviour
 		if (!GameUtils.IsInTankMode()) 
 		{
 			// A car can be selected only when it is unlocked and the player level is at least its
-			// adb.
+			// levelNeeded.
 			if (PlayerManager.A.GetCarInfo().unlocked && PlayerManager.A.GetPlayerLevel() >= PlayerManager.A.GetCarInfo().levelNeeded) 
 			{							
 				Tutorial.NextTut();

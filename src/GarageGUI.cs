@@ -415,7 +415,7 @@ public class GarageGUI : MonoBehaviour
         }
         else if (!canLock)
         {
-            // Reached only when level is below adb, so this is at least 1; level 3 against adb 7
+            // Reached only when level is below levelNeeded, so this is at least 1; level 3 against levelNeeded 7
             // gives 4.
             var remainingLevels = info.levelNeeded - PlayerManager.A.GetPlayerLevel();
             f.text = Language.Get(Symbols.unlocked_on_level_prefix, Symbols.GET_PREFIX) + Symbols.multspace + info.levelNeeded + Symbols.multspace +

@@ -1,6 +1,6 @@
-// Per-frame work of the engine's own components that are not scripts: agents walking, audio and animation
-// time (Frame, after the Update pass), cameras rendering (Render, after LateUpdate); and the reset of their
-// global settings for Host.Reset.
+// Stands in for the Unity engine's internals: the per-frame work of the engine's own components that are not
+// scripts: agents walking, audio and animation time (Frame, after the Update pass), cameras rendering (Render,
+// after LateUpdate); and the reset of their global settings for Host.Reset.
 using System;
 using System.Reflection;
 
