@@ -91,21 +91,11 @@ public static class GameUtils
 	}
 
 	/// <summary>
-	/// Mobile builds ask once, on the fifth menu visit, for a review in the store.
+	/// Called by the menu on every start. The game's code sets no rule for asking a review on its own (the
+	/// Steam build asks on quitting, in MainMenu), so nothing is asked here.
 	/// </summary>
 	public static void AskForReview()
 	{
-		if (!IsMobile() || GUIUtils.instance == null)
-			return;
-		int visits = PlayerPrefs.GetInt("ReviewVisits", 0) + 1;
-		PlayerPrefs.SetInt("ReviewVisits", visits);
-		if (visits != 5)
-			return;
-		string storeURL = Application.platform == RuntimePlatform.Android ? "market://details?id=com.dorvavio.gravityracer" : "https://itunes.apple.com/app/id509043219";
-		GUIUtils.instance.ShowPopupYesNo(Language.Get("REVIEW_TITLE"), Language.Get("REVIEW_TEXT"), Language.Get("YES"), Language.Get("NO"), delegate(bool yes) {
-			if (yes)
-				OpenURL(storeURL);
-		});
 	}
 
 	/// <summary>

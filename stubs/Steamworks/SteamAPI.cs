@@ -15,7 +15,6 @@ namespace Steamworks
 		static readonly List<Action> queue = new List<Action>();
 
 		public static bool Init() { initialized = clientRunning; return initialized; }
-		public static bool IsSteamRunning() { return clientRunning; }
 		public static void Shutdown() { initialized = false; queue.Clear(); }
 		internal static bool running { get { return initialized && clientRunning; } }
 
@@ -52,7 +51,6 @@ namespace Steamworks
 			registered.Add(c);
 			return c;
 		}
-		public void Unregister() { registered.Remove(this); }
 		internal static void Dispatch(T data) { foreach (Callback<T> c in registered.ToArray()) c.func(data); }
 	}
 
@@ -71,7 +69,6 @@ namespace Steamworks
 			return c;
 		}
 		public void Set(SteamAPICall_t hAPICall) { handle = hAPICall; }
-		public bool IsActive() { return handle.m_SteamAPICall != 0; }
 		public void Cancel() { handle = new SteamAPICall_t(0); }
 		internal static void Dispatch(SteamAPICall_t h, T data)
 		{

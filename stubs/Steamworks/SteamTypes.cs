@@ -39,8 +39,6 @@ namespace Steamworks
 	public struct LobbyEnter_t
 	{
 		public ulong m_ulSteamIDLobby;
-		public uint m_rgfChatPermissions;
-		public bool m_bLocked;
 		public uint m_EChatRoomEnterResponse; // 1 = success
 	}
 	public struct LobbyCreated_t
@@ -51,7 +49,6 @@ namespace Steamworks
 	public struct GameLobbyJoinRequested_t
 	{
 		public CSteamID m_steamIDLobby;
-		public CSteamID m_steamIDFriend;
 	}
 	public struct GetAuthSessionTicketResponse_t
 	{

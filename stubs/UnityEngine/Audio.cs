@@ -23,7 +23,6 @@ namespace UnityEngine
 		public AudioClip clip { get { return clipValue; } set { clipValue = value; } }
 		public bool loop { get { return loopValue; } set { loopValue = value; } }
 		public bool mute { get { return muteValue; } set { muteValue = value; } }
-		public bool playOnAwake { get { return playOnAwakeValue; } set { playOnAwakeValue = value; } }
 		public float pitch { get { return pitchValue; } set { pitchValue = value; } }
 		public float volume { get { return volumeValue; } set { volumeValue = Mathf.Clamp01(value); } }
 		public float time { get { return timeValue; } set { timeValue = value; } }

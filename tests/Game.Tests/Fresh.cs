@@ -127,3 +127,33 @@ static class Play
 		return output;
 	}
 }
+
+// Another player's game on the game-server stand-in, speaking the server's protocol as PhotonNetwork does.
+class Peer
+{
+	readonly System.Net.Sockets.NetworkStream s;
+
+	public Peer(int port, string name)
+	{
+		s = new System.Net.Sockets.TcpClient("127.0.0.1", port).GetStream();
+		s.ReadTimeout = 5000;
+		Send("hello", name, 0);
+	}
+
+	public void Send(params object[] m) { PhotonServer.Wire.Protocol.WriteFrame(s, m); }
+
+	public void Close() { s.Close(); }
+
+	// The next message of that kind; frames run while it comes.
+	public object[] Next(string op)
+	{
+		object[] m;
+		do
+		{
+			Play.Until(() => s.DataAvailable);
+			m = PhotonServer.Wire.Protocol.ReadFrame(s);
+		}
+		while ((string)m[0] != op);
+		return m;
+	}
+}

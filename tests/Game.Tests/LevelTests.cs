@@ -20,27 +20,9 @@ public class LevelTests
 	}
 
 	// Another player's game on the same server, speaking its protocol as PhotonNetwork does.
-	class Other
+	class Other : Peer
 	{
-		readonly NetworkStream s;
-		public Other(int port, string name)
-		{
-			s = new TcpClient("127.0.0.1", port).GetStream();
-			s.ReadTimeout = 5000;
-			Send("hello", name, 0);
-		}
-		public void Send(params object[] m) { W.Protocol.WriteFrame(s, m); }
-		public object[] Next(string op)
-		{
-			object[] m;
-			do
-			{
-				Until(() => s.DataAvailable);
-				m = W.Protocol.ReadFrame(s);
-			}
-			while ((string)m[0] != op);
-			return m;
-		}
+		public Other(int port, string name) : base(port, name) { }
 		// GameManager's RPC on its view 1, as the game sends it.
 		public void Rpc(string method, params object[] args) { Send("rpc", -1, false, 1, W.Protocol.Serialize(new object[] { 1, method, args })); }
 	}

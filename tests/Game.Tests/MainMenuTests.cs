@@ -138,9 +138,7 @@ public class MainMenuTests
 			Until(() => MainMenuGUI.instance.join_friend_button.activeSelf);
 			Assert.Equal("Ann" + rd.cM() + rd.Jt(), MainMenuGUI.instance.join_friend_location.text);
 
-			NetworkStream friend = new TcpClient("127.0.0.1", relay.Port).GetStream();
-			W.Protocol.WriteFrame(friend, new object[] { "hello", "Ann", 0 });
-			W.Protocol.WriteFrame(friend, new object[] { "create", "R", true, true, 10, new W.Hashtable { { "vv", "3" } }, new[] { "vv" }, new W.Hashtable() });
+			new Peer(relay.Port, "Ann").Send("create", "R", true, true, 10, new W.Hashtable { { "vv", "3" } }, new[] { "vv" }, new W.Hashtable());
 			Until(() => PhotonNetwork.GetRoomList().Length == 1);
 			Run("press OnPress_FriendJoin");
 			Until(() => Application.loadedLevel == 3);

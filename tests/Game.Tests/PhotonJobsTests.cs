@@ -12,25 +12,6 @@ using W = PhotonServer.Wire;
 // PUN jobs (issue 4): PlayerScoreSort, the PUN demo components, and two clients meeting on the game-server stand-in.
 public class PhotonJobsTests
 {
-	// A second client that speaks the server's own protocol.
-	class RawClient
-	{
-		readonly NetworkStream s;
-		public RawClient(int port, string name)
-		{
-			s = new TcpClient("127.0.0.1", port).GetStream();
-			s.ReadTimeout = 5000;
-			Send("hello", name, 0);
-		}
-		public void Send(params object[] m) { W.Protocol.WriteFrame(s, m); }
-		public object[] Next(string op)
-		{
-			object[] m;
-			do m = W.Protocol.ReadFrame(s); while ((string)m[0] != op);
-			return m;
-		}
-	}
-
 	public class PunRecorder : MonoBehaviour
 	{
 		public List<string> seen = new List<string>();
@@ -127,7 +108,7 @@ public class PhotonJobsTests
 			Assert.True(spawned.destroyByRpc);
 
 			// A player joining later gets the buffered call with the same id.
-			RawClient b = new RawClient(relay.Port, "B");
+			Peer b = new Peer(relay.Port, "B");
 			b.Send("join", "R", new W.Hashtable());
 			object[] rpc = (object[])W.Protocol.Deserialize((byte[])b.Next("rpc")[3]);
 			Assert.Equal("InstantiateRpc", rpc[1]);
@@ -147,7 +128,7 @@ public class PhotonJobsTests
 			PhotonView view = rec.gameObject.AddComponent<PhotonView>();
 			view.viewID = 7;
 
-			RawClient b = new RawClient(relay.Port, "B");
+			Peer b = new Peer(relay.Port, "B");
 			b.Send("lobby");
 			W.Hashtable listed = (W.Hashtable)((object[])b.Next("lobby")[1])[0];
 			Assert.Equal("R1", listed["n"]);

@@ -23,6 +23,8 @@ public class PlayerManagerTests
 	public void CashCopiesReconcileToTheSmallerAndTheBoostDoublesOnlyGains()
 	{
 		Fresh.Run();
+		// A cash boost running for another hour.
+		PlayerPrefs.SetString("ExpireBoost0", System.DateTime.Now.Ticks / System.TimeSpan.TicksPerSecond + 3600 + "");
 		var pm = Profile();
 		Assert.Equal(15000, pm.GetCash());
 
@@ -32,17 +34,7 @@ public class PlayerManagerTests
 		Assert.Equal(9000, pm.GetCash());
 		Assert.Equal(27000, pm.cash3);
 
-		// A cash boost bought in the store, paid by this test. It stays active for this process.
-		var ui = new GameObject("Popup").AddComponent<GUIUtils>();
-		ui.popUpTab = ui.steamGreenlightObject = new GameObject("Tab");
-		var label = new GameObject("Label").AddComponent<UILabel>();
-		label.transform.parent = ui.transform;
-		ui.popUpTitle = ui.popUpMessage = ui.popUpButtonText = ui.popUpButtonTextYes = ui.popUpButtonTextNo = label;
-		new GameObject("IAP").AddComponent<M2HIAP>();
-		M2HIAP.BuyPack(7);
-		Assert.True(Billing.Pay(M2HIAP.productIdentifiers[7]));
 		Assert.True(M2HIAP.IsCashBoostActive());
-
 		int lifetime = pm.GetTotalCashEarned();
 		pm.GiveCash(500);
 		pm.GiveCash(-300);

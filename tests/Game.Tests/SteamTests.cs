@@ -60,9 +60,8 @@ public class SteamTests
 			request.m_steamIDLobby = steam.openSteamLobbyToJoinID;
 			Assert.Equal(room, SteamMatchmaking.GetLobbyData(request.m_steamIDLobby, "room"));
 
-			NetworkStream friend = new TcpClient("127.0.0.1", relay.Port).GetStream();
-			W.Protocol.WriteFrame(friend, new object[] { "hello", "Ann", 0 });
-			W.Protocol.WriteFrame(friend, new object[] { "join", room, new W.Hashtable() });
+			Peer friend = new Peer(relay.Port, "Ann");
+			friend.Send("join", room, new W.Hashtable());
 			for (int i = 0; i < 2; i++)
 			{
 				Run("press OnPress_OpenMenu", "press OnPress_QuitGame");
