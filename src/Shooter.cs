@@ -47,8 +47,6 @@ public class Shooter : MonoBehaviour
             cooldown = reload;
         }
 
-        // Checked again each frame: a car spawned before the room is joined becomes this client's later.
-        _localGame = Application.loadedLevelName == "DefenceCoop" && view != null && GameUtils.IsLocalPlayer(view, false);
         if(_localGame)
             GameGUI.A.SetFirecooldown(_lastShot/cooldown, cardReloading);
     }
