@@ -36,6 +36,7 @@ namespace UnityEngine
 			Engine.Reset();
 			Resources.assets.Clear();
 			Time.Reset();
+			Random.Reset();
 			Input.Reset();
 			GUI.Reset();
 			EngineParts.Reset();

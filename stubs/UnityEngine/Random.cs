@@ -1,9 +1,13 @@
-// Stand-in for UnityEngine.Random: Unity's random numbers (float ranges inclusive, int ranges exclusive of max).
+// Stand-in for UnityEngine.Random: Unity's random numbers (float ranges inclusive, int ranges exclusive of max);
+// a run started by Host.Reset gets the same sequence each time.
 namespace UnityEngine
 {
 	public sealed class Random
 	{
-		static readonly System.Random rng = new System.Random();
+		static System.Random rng = new System.Random();
+
+		// Host.Reset starts every run on the same sequence, so that runs repeat.
+		internal static void Reset() { rng = new System.Random(1); }
 
 		public static float value { get { return (float)(rng.Next(0, 16777217) / 16777216.0); } }
 
