@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Collider, BoxCollider, SphereCollider, TerrainCollider, PhysicMaterial, RaycastHit,
-// Collision and ContactPoint: plain shapes whose world bounds (boxes as axis-aligned boxes) are what
+// and Collision: plain shapes whose world bounds (boxes as axis-aligned boxes) are what
 // Physics tests against.
 namespace UnityEngine
 {
@@ -157,24 +157,14 @@ namespace UnityEngine
 		}
 	}
 
-	public struct ContactPoint
-	{
-		internal Vector3 m_Point, m_Normal;
-
-		public Vector3 point { get { return m_Point; } }
-		public Vector3 normal { get { return m_Normal; } }
-	}
-
-	// What OnCollisionEnter/Stay/Exit receive: the other collider and the contact.
+	// What OnCollisionEnter/Stay/Exit receive: the other collider and the relative velocity.
 	public class Collision
 	{
 		internal Collider m_Collider;
 		internal Vector3 m_RelativeVelocity;
-		internal ContactPoint[] m_Contacts;
 
 		public Collider collider { get { return m_Collider; } }
 		public GameObject gameObject { get { return m_Collider.gameObject; } }
 		public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
-		public ContactPoint[] contacts { get { return m_Contacts; } }
 	}
 }

@@ -140,21 +140,8 @@ namespace UnityEngine
 				Send(b, "OnTrigger" + phase, a);
 				return;
 			}
-			Vector3 point = Vector3.zero, normal = Vector3.zero;
-			if (phase != "Exit")
-			{
-				Bounds ba = a.bounds, bb = b.bounds;
-				point = (Vector3.Max(ba.min, bb.min) + Vector3.Min(ba.max, bb.max)) * 0.5f;
-				normal = (ba.center - bb.center).normalized;
-			}
-			Send(a, "OnCollision" + phase, MakeCollision(b, point, normal, -relativeVelocity));
-			Send(b, "OnCollision" + phase, MakeCollision(a, point, -normal, relativeVelocity));
-		}
-
-		static Collision MakeCollision(Collider other, Vector3 point, Vector3 normal, Vector3 relativeVelocity)
-		{
-			var contact = new ContactPoint { m_Point = point, m_Normal = normal };
-			return new Collision { m_Collider = other, m_RelativeVelocity = relativeVelocity, m_Contacts = new[] { contact } };
+			Send(a, "OnCollision" + phase, new Collision { m_Collider = b, m_RelativeVelocity = -relativeVelocity });
+			Send(b, "OnCollision" + phase, new Collision { m_Collider = a, m_RelativeVelocity = relativeVelocity });
 		}
 
 		// To the collider's GameObject and, when it is elsewhere, to its rigidbody's GameObject.
