@@ -288,6 +288,7 @@ public class NetworkingPeer
 
 	internal readonly HashSet<int> manuallyAllocatedViewIds = new HashSet<int>();
 	private int lastUsedViewSubId;
+	private float lobbyAfter;
 	private readonly ConcurrentQueue<KeyValuePair<TcpClient, object[]>> incoming = new ConcurrentQueue<KeyValuePair<TcpClient, object[]>>();
 	private TcpClient client;
 	private Stream stream;
@@ -441,6 +442,7 @@ public class NetworkingPeer
 		photonViewList.Clear();
 		localPlayer = new PhotonPlayer(true, -1, "");
 		lastUsedViewSubId = 0;
+		lobbyAfter = 0f;
 		PhotonNetwork.isMessageQueueRunning = true;
 		PhotonNetwork.Friends = null;
 		KeyValuePair<TcpClient, object[]> item;
@@ -662,8 +664,11 @@ public class NetworkingPeer
 			Send("ping", (int)lastPing);
 		}
 		KeyValuePair<TcpClient, object[]> item;
-		while (PhotonNetwork.isMessageQueueRunning && incoming.TryDequeue(out item))
+		while (PhotonNetwork.isMessageQueueRunning && incoming.TryPeek(out item))
 		{
+			// Back from a room, the lobby is joined again only after the trip to the master server.
+			if ((string)item.Value[0] == "lobby" && Time.realtimeSinceStartup < lobbyAfter) break;
+			incoming.TryDequeue(out item);
 			if (item.Key == client && client != null) Handle(item.Value);
 		}
 		if (PhotonNetwork.isMessageQueueRunning) SerializeObserved();
@@ -730,6 +735,8 @@ public class NetworkingPeer
 				Host.SendToAll("OnPhotonJoinRoomFailed");
 				break;
 			case "left":
+				// PUN leaves the game server and connects to the master server again, which takes a moment.
+				lobbyAfter = Time.realtimeSinceStartup + 1.5f;
 				LeftRoom();
 				Host.SendToAll("OnLeftRoom");
 				break;

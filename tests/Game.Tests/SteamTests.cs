@@ -44,7 +44,7 @@ public class SteamTests
 	}
 
 	[Fact]
-	public void AJoinedRoomOpensALobbyWhoseJoinRequestJoinsThatRoomFromTheMenuOrSaysTheFriendIsGone()
+	public void AJoinedRoomOpensALobbyWhoseJoinRequestLeavesTheGameForThatRoomOrSaysTheFriendIsGone()
 	{
 		var relay = new PhotonServer.Relay(0);
 		relay.Start();
@@ -62,19 +62,18 @@ public class SteamTests
 
 			Peer friend = new Peer(relay.Port, "Ann");
 			friend.Send("join", room, new W.Hashtable());
-			for (int i = 0; i < 2; i++)
-			{
-				Run("press OnPress_OpenMenu", "press OnPress_QuitGame");
-				Until(() => Application.loadedLevel == 1 && PhotonNetwork.insideLobby);
-				SteamAPI.PostCallback(request);
-				if (i == 0)
-				{
-					Until(() => Application.loadedLevel == 3 && PhotonNetwork.room != null && steam.openSteamLobbyToJoinID.m_SteamID != 0);
-					Assert.Equal(room, PhotonNetwork.room.name);
-					request.m_steamIDLobby = steam.openSteamLobbyToJoinID;
-					friend.Close();
-				}
-			}
+			// In the level, the request leaves the game for the menu, which joins that room.
+			SteamAPI.PostCallback(request);
+			Until(() => Application.loadedLevel == 1);
+			Until(() => Application.loadedLevel == 3 && PhotonNetwork.room != null && steam.openSteamLobbyToJoinID.m_SteamID != 0);
+			Assert.Equal(room, PhotonNetwork.room.name);
+			request.m_steamIDLobby = steam.openSteamLobbyToJoinID;
+			friend.Close();
+
+			// From the menu, with the room gone, it says so.
+			Run("press OnPress_OpenMenu", "press OnPress_QuitGame");
+			Until(() => Application.loadedLevel == 1 && PhotonNetwork.insideLobby);
+			SteamAPI.PostCallback(request);
 			Until(() => Run("show").Contains("\nFailed to Join Friend\n"));
 		}
 		finally
