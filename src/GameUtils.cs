@@ -70,12 +70,12 @@ public static class GameUtils
 	}
 
 	/// <summary>
-	/// The view is this client's own, or there is no connection yet (the car is spawned before the game
-	/// connects); views of AI players count only when includeAI is set.
+	/// The view is this client's own, or the game has no room yet (the car is spawned before the game
+	/// has its room); views of AI players count only when includeAI is set.
 	/// </summary>
 	public static bool IsLocalPlayer(PhotonView view, bool includeAI)
 	{
-		if (view == null || !(view.isMine || !PhotonNetwork.connected))
+		if (view == null || !(view.isMine || PhotonNetwork.room == null))
 			return false;
 		return includeAI || view.GetComponent<AIPlayer>() == null;
 	}

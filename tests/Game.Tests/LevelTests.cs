@@ -58,9 +58,11 @@ public class LevelTests
 			Assert.Contains((SpawnPoint[])UnityEngine.Object.FindObjectsOfType(typeof(SpawnPoint)), p => p.isOccupied && Mathf.Abs(p.transform.position.x - car.transform.position.x) < 1f);
 			Assert.Same(car.transform, Camera.main.GetComponent<FollowCamera>().target);
 			Assert.True(GameManager.A.GetComponent<EventManager>().enabled);
+			// Spawned before the room was joined, the car still counts as the player's own: it earns distance.
 			Host.SetKey(KeyCode.UpArrow, true);
 			Run("wait 1");
 			Assert.True(car.input.throttle > 0f);
+			Assert.True(PlayerManager.A.distanceDriven > 1f && car.GetComponent<VehicleStatsModifier>().enabled);
 		}
 		finally
 		{
@@ -91,6 +93,7 @@ public class LevelTests
 			Until(() => GameObject.FindGameObjectsWithTag("Player").Length == 2);
 			GameObject car = Array.Find(GameObject.FindGameObjectsWithTag("Player"), c => c.GetPhotonView().viewID == bobView);
 			Assert.StartsWith(Scenes.cars[3], car.name);
+			Assert.False(car.GetComponent<VehicleStatsModifier>().enabled);
 			Assert.Equal(met + 1, LevelManager.instance.racersMet);
 
 			// Each car follows what its owner's NetworkRigidbody sends; the other's shows its name over it.
