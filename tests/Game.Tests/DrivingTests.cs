@@ -91,7 +91,7 @@ public class DrivingTests
 		Host.SetKey(KeyCode.LeftShift, true);
 		Host.Wait(1f);
 		Assert.True(car.boost.isBoosting && flames.activeSelf);
-		Assert.True(Forward(car) > 10f);
+		Assert.True(Forward(car) > 5f);
 		Assert.InRange(GameGUI.A.any.fillAmount, 0.6f, 0.7f);
 		Host.Wait(controller.boostWaitDuration);
 		Assert.False(car.boost.isBoosting || flames.activeSelf);

@@ -13,13 +13,10 @@ public class ShadyDealerTests
 		Run("press OnPress_WelcomeContinue", "press OnPress_Play", "press OnPress_PlayLevel", "wait 3");
 	}
 
-	// The player's car comes into the dealer's trigger from the lane before it; the dealer's popup is answered.
-	static string Offer(string answer)
+	// The player drives into the dealer's trigger (from the grid, in the lane ahead); the dealer's popup is answered.
+	static string Offer(string answer, string drive = "UpArrow 1.5")
 	{
-		GameManager.A.GetPlayer().transform.position = new Vector3(35f, 1f, 10f);
-		Run("wait 0.1");
-		GameManager.A.GetPlayer().transform.position = new Vector3(35f, 1f, 29f);
-		return Run("wait 0.1", "press " + answer);
+		return Run("key " + drive, "wait 1", "press " + answer);
 	}
 
 	[Fact]
@@ -45,7 +42,7 @@ public class ShadyDealerTests
 		Assert.Equal(string.Empty, Offer("ShadyNoPressed"));
 		Assert.False(GameGUI.A.apc.gameObject.activeSelf);
 
-		Offer("ShadyYesPressed");
+		Offer("ShadyYesPressed", "DownArrow 4");
 		Assert.Contains("buttons: PopupYesPressed PopupNoPressed", Run("show"));
 		Run("press PopupYesPressed", "wait 5");
 		Assert.True(ShadyDealerStart.raceRunning);
@@ -61,6 +58,7 @@ public class ShadyDealerTests
 		Level(RuntimePlatform.OSXPlayer);
 		Offer("ShadyYesPressed");
 		Run("press PopupNoPressed");
+		Host.SetKey(KeyCode.UpArrow, true);
 		GameObject player = GameManager.A.GetPlayer();
 		Assert.Equal(GameEventState.Waiting, EventManager.A.eventState);
 		Assert.False(PhotonNetwork.connected || PhotonNetwork.offlineMode);
@@ -69,13 +67,15 @@ public class ShadyDealerTests
 		Assert.Contains("\n2\n", Run("wait 0.4", "show"));
 		Assert.Contains("\n1\n", Run("wait 0.4", "show"));
 
+		// Driven flat out from "go", the player keeps close and the dealer, not meant to lose, speeds up; once
+		// the player falls back it slows to its floor, and wins.
 		NavMeshAgent dealer = ShadyDealer.A.GetComponent<NavMeshAgent>();
-		Run("wait 1.5");
+		Run("wait 1");
 		Assert.Equal(230f, dealer.destination.z);
-		Assert.Equal(50f, dealer.speed);
-		player.transform.position = dealer.transform.position + new Vector3(-3f, 0f, 40f);
-		Run("wait 0.5");
 		Assert.True(dealer.speed > 55f);
+		Run("wait 1.5");
+		Assert.Equal(50f, dealer.speed);
+		Assert.Contains("\nSHADY_LOSS_TITLE\n", Run("wait 2", "show"));
 	}
 
 	[Fact]
@@ -83,9 +83,7 @@ public class ShadyDealerTests
 	{
 		Level(RuntimePlatform.WindowsPlayer, () => GameUtils.buildSettings.steam = Steamworks.SteamAPI.clientRunning = true);
 		Offer("ShadyYesPressed");
-		Run("wait 3");
-		GameManager.A.GetPlayer().transform.position = new Vector3(30f, 1f, 230f);
-		Assert.Contains("\nSHADY_WIN_TITLE\n", Run("wait 0.1", "show"));
+		Assert.Contains("\nSHADY_WIN_TITLE\n", Run("key UpArrow 10", "show"));
 		Assert.True(PlayerManager.A.cars[25].hasUsedCar);
 		Assert.Null(GameObject.Find("ShadyDealer"));
 
