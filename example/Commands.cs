@@ -1,5 +1,6 @@
-// The typed commands of the start, one per line: press <Message>, click <label>, key <KeyCode> [seconds],
-// type <text>, wait <seconds>, show, quit. After each command (but show) a few frames run.
+// The typed commands of the start, one per line: press <Message> [seconds], click <label>,
+// key <KeyCode> [seconds], type <text>, wait <seconds>, show, quit. After each command (but show) a few
+// frames run.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -48,18 +49,25 @@ public static class Commands
 		return string.Join("\n", lines);
 	}
 
-	// Clicking an NGUI button as UICamera does: it becomes the selected object and gets OnClick.
-	static string Press(string message)
+	// Clicking an NGUI button as UICamera does: it becomes the selected object and gets OnPress(true), then
+	// (held for the seconds given, if any) OnPress(false) and OnClick.
+	static string Press(string arg)
 	{
+		string[] parts = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		foreach (UIButtonMessage button in (UIButtonMessage[])UnityEngine.Object.FindObjectsOfType(typeof(UIButtonMessage)))
 		{
-			if (button.functionName != message || !Visible(button))
+			if (parts.Length == 0 || button.functionName != parts[0] || !Visible(button))
 				continue;
-			UICamera.selectedObject = button.gameObject;
-			button.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			GameObject go = button.gameObject;
+			UICamera.selectedObject = go;
+			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			if (parts.Length > 1)
+				Host.Wait(float.Parse(parts[1], CultureInfo.InvariantCulture));
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			return string.Empty;
 		}
-		return "no button " + message;
+		return "no button " + arg;
 	}
 
 	// Shown: enabled, under no transparent panel, not switched off and on the screen (panels slide out).

@@ -114,6 +114,20 @@ public static partial class Scenes
 		gui.g = Label(gui.api.transform, "Count");
 		MobileGUI mobile = Add<MobileGUI>(gui.transform, "MobileGUI");
 		mobile.gameObject.AddComponent<MobileInput>();
+		// The on-screen buttons, shown on mobile only: each sends its press message when pressed and its release
+		// message when let go; the horn honks when pressed.
+		gui.aop = Panel(mobile.transform, "Buttons");
+		foreach (string name in new[] { "Left", "Right", "Gass", "Brake", "Nitro", "Shoot" })
+		{
+			GameObject button = Button(gui.aop.transform, mobile, "OnPress_" + name);
+			button.GetComponent<UIButtonMessage>().trigger = UIButtonMessage.Trigger.OnPress;
+			UIButtonMessage release = button.AddComponent<UIButtonMessage>();
+			release.target = mobile.gameObject;
+			release.functionName = "OnRelease_" + name;
+			release.trigger = UIButtonMessage.Trigger.OnRelease;
+		}
+		mobile.hornButton = Button(gui.aop.transform, mobile, "OnPress_HornButton");
+		mobile.hornButton.GetComponent<UIButtonMessage>().trigger = UIButtonMessage.Trigger.OnPress;
 		Fill(mobile, null);
 		foreach (GameObject button in new[] { mobile.hornButton, mobile.hideHUDButton, mobile.changeCamButton, mobile.resetCamButton, mobile.lookBackButton, mobile.extraButton })
 			button.AddComponent<BoxCollider>();

@@ -1,5 +1,6 @@
 // Stands in for NGUI's input controls (UISlider, UIInput, UICheckbox, UIImageButton, UIButtonKeys,
-// UIButtonMessage): they keep their values, and a button message is sent on click.
+// UIButtonMessage): they keep their values, and a button message is sent on click, or on press or release
+// as its trigger says.
 using UnityEngine;
 
 public class UISlider : MonoBehaviour
@@ -51,15 +52,33 @@ public class UIButtonKeys : MonoBehaviour
 
 public class UIButtonMessage : MonoBehaviour
 {
+	public enum Trigger
+	{
+		OnClick,
+		OnPress,
+		OnRelease,
+	}
+
 	public GameObject target;
 	public string functionName;
+	public Trigger trigger = Trigger.OnClick;
+
+	void OnPress (bool isPressed)
+	{
+		if (trigger == (isPressed ? Trigger.OnPress : Trigger.OnRelease)) Send();
+	}
+
+	void OnClick ()
+	{
+		if (trigger == Trigger.OnClick) Send();
+	}
 
 	/// <summary>
 	/// Sends the function to the target, or to this button's own object when there is no target, with
 	/// the button as its argument.
 	/// </summary>
 
-	void OnClick ()
+	void Send ()
 	{
 		if (string.IsNullOrEmpty(functionName)) return;
 		GameObject go = (target != null) ? target : gameObject;

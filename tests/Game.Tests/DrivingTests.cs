@@ -69,17 +69,39 @@ public class DrivingTests
 		Assert.True(car.rigidbody.velocity.magnitude < coasting);
 	}
 
+	// Fingers held on the level's on-screen buttons that send these messages, as UICamera presses them.
+	static void Touch(bool down, params string[] messages)
+	{
+		foreach (UIButtonMessage button in (UIButtonMessage[])UnityEngine.Object.FindObjectsOfType(typeof(UIButtonMessage)))
+			if (Array.IndexOf(messages, button.functionName) >= 0)
+				button.SendMessage("OnPress", down);
+	}
+
 	[Fact]
-	public void OnMobileTheOnScreenButtonsDrive()
+	public void OnMobileTheOnScreenButtonsDriveSteerHonkBrakeAndBoost()
 	{
 		VehiclePhysics car = Drive(RuntimePlatform.Android);
-		MobileInput.instance.SendMessage("OnPress_Gass");
-		Run("wait 1");
+		// Held together: brake wins over nitro's throttle (boost and drift both stay on), right over left, gas over brake.
+		string[] all = { "OnPress_Nitro", "OnPress_Brake", "OnPress_Left", "OnPress_Right", "OnPress_Shoot", "OnPress_Gass" };
+		Touch(true, all[0], all[1], all[2], all[3], all[4]);
+		Host.Step();
+		VehicleInput input = car.input;
+		Assert.Equal(new object[] { 1f, true, true, true, true }, new object[] { input.steering, input.brakePressed, input.isSprinting, input.handbrakePressed, input.isFiring });
+		Touch(true, all);
+		Host.Step();
+		Assert.Equal(1f, car.input.throttle);
+		Touch(false, all);
+
+		Run("press OnPress_HornButton", "press OnPress_Gass 1");
+		Assert.Equal(1, PlayerManager.A.horns);
 		Assert.True(Forward(car) > 10f);
-		MobileInput.instance.SendMessage("OnRelease_Gass");
-		MobileInput.instance.SendMessage("OnPress_Brake");
-		Run("wait 2");
+		Run("press OnPress_Right 0.5");
+		Assert.True(car.transform.forward.x > 0.3f);
+		Run("press OnPress_Brake 3");
 		Assert.True(Forward(car) < 0f);
+		// The gas alone gets to 4 m/s in this time.
+		Run("press OnPress_Nitro 0.5");
+		Assert.True(Forward(car) > 6f);
 	}
 
 	[Fact]

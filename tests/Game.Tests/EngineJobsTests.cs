@@ -299,26 +299,4 @@ public class EngineJobsTests : IDisposable
 		AntiHotlink.TestPiracy();
 		Assert.Equal(AntiHotlink.gotoifFail + "!URL=http://copies.example/play.html!", Assert.Single(Host.openedURLs));
 	}
-
-	[Fact]
-	public void MobileInput_ButtonMessagesSetAxesBoostAndDrift()
-	{
-		GameObject gui = new GameObject("mobile");
-		MobileInput mi = gui.AddComponent<MobileInput>();
-		gui.SendMessage("OnPress_Left");
-		gui.SendMessage("OnPress_Nitro");
-		Host.Step();
-		Assert.Equal(new object[] { -1, 1, true, false }, new object[] { mi.xAxis, mi.yAxis, mi.boostPressed, mi.drifting });
-		gui.SendMessage("OnRelease_Left");
-		gui.SendMessage("OnPress_Right");
-		gui.SendMessage("OnRelease_Nitro");
-		gui.SendMessage("OnPress_Brake");
-		Host.Step();
-		Assert.Equal(new object[] { 1, -1, false, true }, new object[] { mi.xAxis, mi.yAxis, mi.boostPressed, mi.drifting });
-		gui.SendMessage("OnRelease_Right");
-		gui.SendMessage("OnRelease_Brake");
-		gui.SendMessage("OnPress_Gass");
-		Host.Step();
-		Assert.Equal(new object[] { 0, 1, false, false }, new object[] { mi.xAxis, mi.yAxis, mi.boostPressed, mi.drifting });
-	}
 }
