@@ -75,8 +75,13 @@ public static partial class Scenes
 		track[0].isLast = true;
 		events.eventCheckpoints = new GameObject[] { track[0].gameObject };
 		Add<TutorialGUI>(null, "TutorialGUI");
+		// The spawn points' triggers lie on the Ignore Raycast layer (2), out of the line of fire.
 		for (int i = 0; i < 8; i++)
-			Add<SpawnPoint>(null, "SpawnPoint" + i).transform.position = new Vector3(i * 10f, 1f, 0f);
+		{
+			SpawnPoint point = Add<SpawnPoint>(null, "SpawnPoint" + i);
+			point.transform.position = new Vector3(i * 10f, 1f, 0f);
+			point.gameObject.layer = 2;
+		}
 		for (int i = 1; i <= 5; i++)
 			Obj(null, "tetp_" + i).transform.position = new Vector3(i * 40f, 1f, 40f);
 		// In tank mode each battle picks one of five level areas to spawn in, and AI tanks roam the level.
@@ -84,6 +89,7 @@ public static partial class Scenes
 		{
 			SpawnPoint point = Add<SpawnPoint>(null, "SpawnPoint" + i);
 			point.spawnIndex = i / 2 - 3;
+			point.gameObject.layer = 2;
 			point.transform.position = new Vector3((i % 2) * 10f, 1f, (i / 2 - 3) * 50f);
 		}
 		for (int i = 0; GameUtils.IsInTankMode() && i < 3; i++)

@@ -31,7 +31,8 @@ public class Event_TankBattle : BaseEvent
 	Dictionary<GameObject, float> damageTaken = new Dictionary<GameObject, float>();
 	Dictionary<GameObject, List<PhotonPlayer>> attackers = new Dictionary<GameObject, List<PhotonPlayer>>();
 
-	// The scoreboards read the counts in the same frame the event is added, before Start.
+	// The scoreboards read the counts in the same frame the event is added, before Start. The AI tanks
+	// publish their own score every frame, so theirs start at zero too.
 	void Awake()
 	{
 		a = aiTanksLeft = (int)ajs;
@@ -44,6 +45,9 @@ public class Event_TankBattle : BaseEvent
 			props["death"] = 0;
 			props[rd.IG()] = ajs;
 			PlayerOf(tank).SetCustomProperties(props);
+			AIPlayer ai = tank.GetComponent<AIPlayer>();
+			if (ai)
+				ai.score = ai.kills = ai.deaths = 0;
 		}
 	}
 

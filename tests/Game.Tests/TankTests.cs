@@ -36,12 +36,12 @@ public class TankTests
 		return Bot(0);
 	}
 
-	// The fire key with the target 12 units ahead of the player's gun.
+	// The fire key with the target 60 units ahead of the player's gun.
 	static void Shoot(Component target)
 	{
 		Transform me = GameManager.A.GetPlayer().transform;
 		me.rotation = target.transform.rotation = Quaternion.Euler(0f, me.eulerAngles.y, 0f);
-		target.transform.position = me.position + me.forward * 12f;
+		target.transform.position = me.position + me.forward * 60f;
 		Run("key H");
 	}
 
@@ -115,7 +115,7 @@ public class TankTests
 		}
 		Assert.False(battle.enabled);
 		Assert.Equal(new object[] { 5f, 0, 0f }, new[] { PhotonNetwork.player.customProperties["kill"], PhotonNetwork.player.customProperties["death"], bot.AIPlayerRef.customProperties[rd.IG()] });
-		Assert.Equal(5, bot.AIPlayerRef.customProperties["death"]);
+		Assert.Equal(new[] { 5, 5 }, new[] { (int)bot.AIPlayerRef.customProperties["death"], PlayerManager.A.tankModeHits });
 		Assert.True(EventGUI.A.akm && EventGUI.A.akf.activeSelf);
 		Assert.Contains("\n500\n", Run("show"));
 
@@ -126,7 +126,7 @@ public class TankTests
 	}
 
 	[Fact]
-	public void AITanksHaveNamesRoamChaseAndShootAPlayerGoOnWhenItsCarIsReplacedAreKnockedAndResetOnRespawn()
+	public void AITanksHaveNamesRoamChaseAndKillAPlayerGoOnWhenItsCarIsReplacedAreKnockedResetOnRespawnAndStartEachBattleAtZero()
 	{
 		StartTank(true);
 		AIPlayer bot = Bot(0);
@@ -140,8 +140,8 @@ public class TankTests
 			Transform me = GameManager.A.GetPlayer().transform;
 			me.rotation = bot.transform.rotation = Quaternion.Euler(0f, me.eulerAngles.y, 0f);
 			bot.transform.position = me.position - me.forward * 15f;
-			return bot.AIPlayerRef.customProperties["dmg"] is float dmg && dmg > 0f;
-		}, 30f);
+			return bot.AIPlayerRef.customProperties["kill"] is float kill && kill > 0f;
+		}, 60f);
 		// Its target's car is replaced, as a new battle may do: it roams again.
 		GameManager.A.RespawnVehicle();
 		Wait(() => agent.enabled, 8f);
@@ -150,7 +150,8 @@ public class TankTests
 		Shoot(bot);
 		Assert.False(agent.enabled);
 		Run("wait 2");
-		((Event_TankBattle)EventManager.A.eventBehaviour).hitPoints = 20f;
+		Event_TankBattle battle = (Event_TankBattle)EventManager.A.eventBehaviour;
+		battle.hitPoints = 20f;
 		Transform me = GameManager.A.GetPlayer().transform;
 		me.rotation = bot.transform.rotation = Quaternion.Euler(0f, me.eulerAngles.y, 0f);
 		bot.transform.position = me.position + me.forward * 12f;
@@ -158,5 +159,14 @@ public class TankTests
 		Host.Step();
 		Assert.Equal(1, bot.AIPlayerRef.customProperties["death"]);
 		Assert.True(agent.enabled);
+
+		// The battle ends with the AI side's tanks gone, and the next starts from zero for every tank, the AI's too.
+		for (int i = 0; i < 8 && battle.enabled; i++)
+		{
+			Shoot(bot);
+			Run("wait 2");
+		}
+		Wait(() => PlayerManager.A.tankBattleTimesEvent == 2, 20f);
+		Assert.Equal(new object[] { 0f, 0f }, new[] { bot.AIPlayerRef.customProperties["kill"], PhotonNetwork.player.customProperties["kill"] });
 	}
 }
