@@ -15,6 +15,7 @@ public static partial class Scenes
 		MainMenuCam sway = cam.gameObject.AddComponent<MainMenuCam>();
 		sway.ssao = cam.gameObject.AddComponent<SSAOPro>();
 		sway.motionblur = cam.gameObject.AddComponent<MotionBlur>();
+		cam.GetComponent<MotionBlur>().shader = Shader.Find("Hidden/MotionBlur");
 		sway.ssao.enabled = sway.motionblur.enabled = false;
 
 		MainMenu menu = Add<MainMenu>(null, "MainMenu");
@@ -33,7 +34,8 @@ public static partial class Scenes
 		// The main page.
 		gui.mainMenuHolder = Panel(ui, "MainMenuHolder");
 		Transform main = gui.mainMenuHolder.transform;
-		Buttons(main, menu, "OnPress_Play", "OnPress_Shop", "OnPress_OpenOptions", "OnPress_OpenLeaderboards",
+		Transform buttons = Obj(main, "Buttons").transform;
+		Buttons(buttons, menu, "OnPress_Play", "OnPress_Shop", "OnPress_OpenOptions", "OnPress_OpenLeaderboards",
 			"OnPress_OpenAchievements", "OnPress_OpenCredits", "OnPress_OpenMoreGames", "OnPress_MINEVELSite", "OnPress_AddToSite");
 		gui.tutorialPulseBtn = Button(main, menu, "OnPress_Garage");
 		gui.tutorialPulseBtn.AddComponent<TweenScale>().enabled = false;
@@ -57,10 +59,14 @@ public static partial class Scenes
 		gui.settingsHolder = Panel(ui, "LevelSelectHolder");
 		Transform select = gui.settingsHolder.transform;
 		select.localPosition = new Vector3(offscreen, 0, 0);
-		Buttons(select, menu, "OnPress_PrevLevel", "OnPress_NextLevel");
+		Transform arrows = Obj(select, "Arrows").transform;
+		Buttons(arrows, menu, "OnPress_PrevLevel", "OnPress_NextLevel");
 		gui.levelSelectPulseBtn = Button(select, menu, "OnPress_PlayLevel");
 		gui.levelSelectPulseBtn.AddComponent<TweenScale>().enabled = false;
 		gui.backBtn = Button(select, menu, "OnPress_BackToMain");
+		// The tutorial leads through the pulsing garage and play buttons: the menu's other buttons are hidden meanwhile.
+		gui.objectsToHideOnTutorial = new[] { buttons.gameObject, gui.exitGameHolder, gui.free_credits_open, gui.join_friend_open,
+			arrows.gameObject, gui.backBtn };
 		gui.levelControlObjs = new Transform[GameInfo.A];
 		for (int i = 0; i < GameInfo.A; i++)
 			gui.levelControlObjs[i] = Label(select, "LevelPanel" + i, "Level " + (i + 1)).transform;

@@ -48,6 +48,9 @@ public static partial class Scenes
 			typeof(M2HSPIL), typeof(MINEVELLeaderBoards), typeof(SocialManager), typeof(GoogleAnalyticsV3), typeof(MINEVELAdcolony) })
 			root.AddComponent(part);
 		root.AddComponent<MINEVELAnalyticsLayer>().googleAnalytics = root.GetComponent<GoogleAnalyticsV3>();
+		// A web build runs in Spil Games' portal page, whose API shows the game breaks.
+		if (GameUtils.IsWeb())
+			root.AddComponent<SpilGamesAPI>();
 
 		AudioSource music = Add<MusicObject>(root.transform, "Music").gameObject.AddComponent<AudioSource>();
 		music.clip = Clip("Music");

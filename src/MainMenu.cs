@@ -626,6 +626,7 @@ public class MainMenu : MonoBehaviour {
 		if(PlayerManager.A.playTime > 2 * 3600 * (askReviewCount + 1))
 		{
 			PlayerPrefs.SetInt("AskReviewCount", askReviewCount + 1);
+			PlayerPrefs.Save();
 			return true;
 		}
 		

@@ -10,8 +10,8 @@ public class DrivingTests
 	// control, the game offline in its local room once the connection has failed.
 	static VehiclePhysics Drive(RuntimePlatform platform = RuntimePlatform.WindowsPlayer, Action setUp = null)
 	{
-		Start(null, () => Host.platform = platform);
-		Run("press OnPress_WelcomeContinue", "press OnPress_Play");
+		Start(null, () => { Host.platform = platform; Returning(); });
+		Run("press OnPress_Play");
 		if (setUp != null)
 			setUp();
 		Run("press OnPress_PlayLevel");

@@ -10,8 +10,8 @@ public class EventTests
 {
 	static EventManager Level()
 	{
-		Start();
-		Run("press OnPress_WelcomeContinue", "press OnPress_Play", "press OnPress_PlayLevel");
+		Start(null, Returning);
+		Run("press OnPress_Play", "press OnPress_PlayLevel");
 		Until(() => PhotonNetwork.room != null);
 		return EventManager.A;
 	}
@@ -245,11 +245,12 @@ public class EventTests
 		System.Diagnostics.Process other = null;
 		try
 		{
-			Start(null, () => PhotonNetwork.ServerPort = relay.Port);
-			Run("press OnPress_WelcomeContinue", "press OnPress_Play", "press OnPress_PlayLevel");
+			Start(null, () => { PhotonNetwork.ServerPort = relay.Port; Returning(); });
+			Run("press OnPress_Play", "press OnPress_PlayLevel");
 			Until(() => PhotonNetwork.room != null && GameManager.A.GetPlayer() != null);
 			EventManager events = EventManager.A;
 			string prefs = System.IO.Path.GetTempFileName();
+			System.IO.File.WriteAllText(prefs, "i\tFirstTime\t1\n");
 			other = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("dotnet",
 				"\"" + typeof(Scenes).Assembly.Location + "\" --prefs " + prefs + " --server 127.0.0.1:" + relay.Port)
 				{ RedirectStandardInput = true, RedirectStandardOutput = true });
@@ -257,7 +258,7 @@ public class EventTests
 			sent = begun = 0;
 			other.OutputDataReceived += (sender, line) => { lock (output) output.AppendLine(line.Data); if (line.Data == "> wait 0") begun++; };
 			other.BeginOutputReadLine();
-			other.StandardInput.WriteLine("press OnPress_WelcomeContinue\npress OnPress_Play\npress OnPress_PlayLevel");
+			other.StandardInput.WriteLine("press OnPress_Play\npress OnPress_PlayLevel");
 			Until(() => { Both(0.6f, other); return PhotonNetwork.playerList.Length == 2; });
 			Both(1f, other);
 			lock (output) Assert.Contains("setting time for new guy", output.ToString());

@@ -93,6 +93,9 @@ static class Play
 		Run("wait 1.5");
 	}
 
+	// A returning player's profile: the first start's welcome, and the tutorial it starts, were passed.
+	public static void Returning() { PlayerPrefs.SetInt("FirstTime", 1); }
+
 	// The commands in turn; what the last one printed.
 	public static string Run(params string[] lines)
 	{

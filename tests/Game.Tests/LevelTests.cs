@@ -12,8 +12,7 @@ public class LevelTests
 	// A new run of the game (game server at the port, 9: none) through the menu's Play into scene 3.
 	static void Enter(int port = 9, Action setUp = null)
 	{
-		Start(null, () => { PhotonNetwork.ServerPort = port; if (setUp != null) setUp(); });
-		Run("type Ann", "press OnPress_WelcomeContinue");
+		Start(null, () => { PhotonNetwork.ServerPort = port; Returning(); if (setUp != null) setUp(); });
 		if (port != 9)
 			Until(() => PhotonNetwork.insideLobby);
 		Run("press OnPress_Play", "press OnPress_PlayLevel", "wait 1");

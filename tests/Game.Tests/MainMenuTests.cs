@@ -47,6 +47,19 @@ public class MainMenuTests
 	}
 
 	[Fact]
+	public void DuringTheTutorialOnlyItsButtonsShowFromTheWelcomeThroughTheGarageToTheFirstGame()
+	{
+		Start();
+		Run("press OnPress_WelcomeContinue");
+		Assert.Contains("\nbuttons: OnPress_Garage\n", Run("show") + "\n");
+		Assert.Equal("no button OnPress_Play", Run("press OnPress_Play"));
+		Run("press OnPress_Garage", "wait 2", "press OnPress_Unlock", "press OnPress_SelectCar", "press SelectCar", "wait 2");
+		Assert.Contains("\nbuttons: OnPress_PlayLevel\n", Run("show") + "\n");
+		Run("press OnPress_PlayLevel", "wait 1");
+		Assert.Equal(TutorialState.Game, Tutorial.tutorial_state);
+	}
+
+	[Fact]
 	public void ALaterDayPaysWelcomeBackAndAClockTurnedBackZeroesCashExceptOnSteam()
 	{
 		Start(null, () => PlayerPrefs.SetInt("PlayerDay", today - 3));
@@ -63,8 +76,8 @@ public class MainMenuTests
 	[Fact]
 	public void LevelSelectWrapsOverFiveLevelsAndPlaysOnlyAnUnlockedOne()
 	{
-		Start();
-		Run("press OnPress_WelcomeContinue", "press OnPress_Play");
+		Start(null, Returning);
+		Run("press OnPress_Play");
 		for (int i = 0; i < 5; i++)
 			Run("press OnPress_NextLevel");
 		Assert.Equal(0, PlayerManager.A.level);
@@ -84,8 +97,8 @@ public class MainMenuTests
 	[Fact]
 	public void PopupsShowAchievementsLeaderboardsCreditsOptionsAndLinksOneAtATime()
 	{
-		Start(null, () => LeaderboardServer.PostScore("Rival", 5000));
-		Run("press OnPress_WelcomeContinue", "press OnPress_OpenAchievements");
+		Start(null, () => { LeaderboardServer.PostScore("Rival", 5000); Returning(); });
+		Run("press OnPress_OpenAchievements");
 		MainMenuGUI gui = MainMenuGUI.instance;
 		int total = Achievements.instance.GetTotalAchievements();
 		Assert.Equal(total, gui.achievementsGrid.childCount);
@@ -111,17 +124,19 @@ public class MainMenuTests
 	}
 
 	[Fact]
-	public void QuitAsksForAReviewAfterTwoHoursElseEndsTheProcess()
+	public void QuitAsksForAReviewAfterTwoHoursAtMostTwiceElseEndsTheProcess()
 	{
-		Start(null, () => PlayerPrefs.SetFloat("playTime", 7300));
-		Run("press OnPress_WelcomeContinue", "press OnPress_QuitGame");
-		Assert.Contains("\nWe Hate You !\n", Run("show"));
-		Assert.Equal(1, PlayerPrefs.GetInt("AskReviewCount", 0));
-
 		string prefs = TempPrefs();
-		string output = Example("--prefs \"" + prefs + "\"", "press OnPress_WelcomeContinue\npress OnPress_QuitGame\nshow\n");
-		Assert.Contains("> press OnPress_QuitGame", output);
-		Assert.DoesNotContain("scene:", output);
+		File.WriteAllText(prefs, "i\tFirstTime\t1\n");
+		for (int i = 0; i < 4; i++)
+		{
+			if (i == 1)
+				File.AppendAllText(prefs, "f\tplayTime\t15000\n");
+			string output = Example("--prefs \"" + prefs + "\"", "press OnPress_QuitGame\nshow\npress OnPress_PopupNo\n");
+			Assert.Contains("> press OnPress_QuitGame", output);
+			Assert.Equal(i == 1 || i == 2, output.Contains("\nWe Hate You !\n"));
+			Assert.Equal(i == 1 || i == 2, output.Contains("scene:"));
+		}
 		File.Delete(prefs);
 	}
 
@@ -132,9 +147,9 @@ public class MainMenuTests
 		relay.Start();
 		try
 		{
-			Start(null, () => PhotonNetwork.ServerPort = relay.Port);
+			Start(null, () => { PhotonNetwork.ServerPort = relay.Port; Returning(); });
 			Until(() => PhotonNetwork.insideLobby);
-			Run("press OnPress_WelcomeContinue", "press OnPress_OpenFriendJoin", "type Ann", "press OnPress_FriendJoin");
+			Run("press OnPress_OpenFriendJoin", "type Ann", "press OnPress_FriendJoin");
 			Until(() => MainMenuGUI.instance.join_friend_button.activeSelf);
 			Assert.Equal("Ann" + rd.cM() + rd.Jt(), MainMenuGUI.instance.join_friend_location.text);
 
@@ -152,7 +167,7 @@ public class MainMenuTests
 	[Fact]
 	public void TheMenuStoresAQualityLevelSwaysSpawnsPersistentsOncePlaysMusicAndWebBadgesOpenStores()
 	{
-		Start(null, () => Host.platform = RuntimePlatform.WindowsWebPlayer);
+		Start(null, () => { Host.platform = RuntimePlatform.WindowsWebPlayer; Returning(); });
 		Run("wait 4");
 		Assert.Equal(0, PlayerPrefs.GetInt("QualityLevel", -1));
 		Quaternion view = Camera.main.transform.localRotation;
@@ -161,11 +176,11 @@ public class MainMenuTests
 
 		AudioSource music = ((MusicObject)UnityEngine.Object.FindObjectsOfType(typeof(MusicObject))[0]).audio;
 		Assert.True(music.isPlaying && !music.mute);
-		Run("press OnPress_WelcomeContinue", "press OnPress_OpenOptions", "press OnPress_ToggleMusic");
+		Run("press OnPress_OpenOptions", "press OnPress_ToggleMusic");
 		Assert.True(music.mute);
 
 		Run("press OnPress_Google");
-		Assert.StartsWith("market://", Host.openedURLs[0]);
+		Assert.Equal(new[] { "OpenGooglePlayLink" }, SpilGamesAPI.requests);
 		Application.LoadLevel(1);
 		Run("wait 1");
 		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(PlayerManager)));

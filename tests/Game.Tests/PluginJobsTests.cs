@@ -134,12 +134,12 @@ public class PluginJobsTests
 		GameUtils.buildSettings.steam = false;
 		Assert.Equal(shown + 1, Chartboost.shown.Count);
 
-		Host.platform = RuntimePlatform.WindowsWebPlayer;
-		Add<SpilGamesAPI>("spil");
-		int breaks = SpilGamesAPI.requests.FindAll(r => r == "GameBreak").Count;
-		Assert.True(ads.CheckShowInterstitialAd(5));
-		Assert.Equal(breaks + 1, SpilGamesAPI.requests.FindAll(r => r == "GameBreak").Count);
-		Host.platform = RuntimePlatform.WindowsPlayer;
+		// The web build, from the start: the menu's break asks the portal for one, the garage's comes too soon.
+		Play.Start(null, () => { Host.platform = RuntimePlatform.WindowsWebPlayer; Play.Returning(); PlayerPrefs.SetString("lastad", MinutesAgo(10).ToString()); });
+		Assert.Equal(new[] { "GameBreak" }, SpilGamesAPI.requests);
+		Play.Run("press OnPress_Garage", "wait 2");
+		Assert.Equal(2, Application.loadedLevel);
+		Assert.Single(SpilGamesAPI.requests);
 	}
 
 	[Fact]
@@ -188,11 +188,12 @@ public class PluginJobsTests
 	[Fact]
 	public void ImageEffects_RenderWithTheirMaterials()
 	{
-		Fresh.Run();
-		GameObject cam = new GameObject("cam");
-		MotionBlur blur = cam.AddComponent<MotionBlur>();
-		GrayscaleEffect gray = cam.AddComponent<GrayscaleEffect>();
-		blur.shader = gray.shader = Shader.Find("Hidden/ImageEffect");
+		// The menu camera's blur, switched on as the menu starts, stays on.
+		Play.Start();
+		MotionBlur blur = Camera.main.GetComponent<MotionBlur>();
+		Assert.True(blur.enabled);
+		GrayscaleEffect gray = Camera.main.gameObject.AddComponent<GrayscaleEffect>();
+		gray.shader = Shader.Find("Hidden/ImageEffect");
 		gray.m_Rampbitmap = new Texture2D(2, 2);
 		gray.m_fadeAmount = 0.3f;
 		Host.Step(2);

@@ -9,8 +9,8 @@ public class ShadyDealerTests
 	// A new start of a build on the platform, the profile set up first, played from the menu into level 1.
 	static void Level(RuntimePlatform platform, Action setUp = null)
 	{
-		Start(null, () => { Host.platform = platform; if (setUp != null) setUp(); });
-		Run("press OnPress_WelcomeContinue", "press OnPress_Play", "press OnPress_PlayLevel", "wait 3");
+		Start(null, () => { Host.platform = platform; Returning(); if (setUp != null) setUp(); });
+		Run("press OnPress_Play", "press OnPress_PlayLevel", "wait 3");
 	}
 
 	// The player's car comes into the dealer's trigger from the lane before it; the dealer's popup is answered.

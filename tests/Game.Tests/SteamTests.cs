@@ -35,8 +35,8 @@ public class SteamTests
 	[Fact]
 	public void SavingTheProfileUploadsLevelTimes100ToTheXPBoardWhichTheLeaderboardsButtonOpensInTheOverlay()
 	{
-		Start();
-		Run("press OnPress_WelcomeContinue", "press OnPress_OpenLeaderboards");
+		Start(Returning);
+		Run("press OnPress_OpenLeaderboards");
 		Assert.Equal("leaderboards", SteamFriends.overlaysOpened[SteamFriends.overlaysOpened.Count - 1]);
 		Assert.False(MainMenuGUI.instance.leaderBoardsGrid.gameObject.activeInHierarchy);
 		Run("press OnPress_Garage", "wait 2", "press OnPress_Color1");
@@ -50,9 +50,9 @@ public class SteamTests
 		relay.Start();
 		try
 		{
-			Start(() => PhotonNetwork.ServerPort = relay.Port);
+			Start(() => { PhotonNetwork.ServerPort = relay.Port; Returning(); });
 			Until(() => PhotonNetwork.insideLobby);
-			Run("press OnPress_WelcomeContinue", "press OnPress_Play", "press OnPress_PlayLevel");
+			Run("press OnPress_Play", "press OnPress_PlayLevel");
 			MINEVELSteamworks steam = MINEVELSteamworks.A;
 			Until(() => PhotonNetwork.room != null && steam.openSteamLobbyToJoinID.m_SteamID != 0);
 			string room = PhotonNetwork.room.name;
@@ -93,8 +93,8 @@ public class SteamTests
 	public void QuittingAfterTwoHoursAsksForAReviewWhoseYesOpensTheReviewPageAndQuits()
 	{
 		string prefs = Path.GetTempFileName();
-		File.WriteAllText(prefs, "f\tplayTime\t7300\n");
-		string output = Example("--steam --steam-client --prefs \"" + prefs + "\"", "press OnPress_WelcomeContinue\npress OnPress_QuitGame\nshow\npress OnPress_PopupYes\nshow\n");
+		File.WriteAllText(prefs, "f\tplayTime\t7300\ni\tFirstTime\t1\n");
+		string output = Example("--steam --steam-client --prefs \"" + prefs + "\"", "press OnPress_QuitGame\nshow\npress OnPress_PopupYes\nshow\n");
 		Assert.Contains("\nLove You !\n", output);
 		Assert.Equal(2, output.Split("scene: MainMenu").Length);
 		File.Delete(prefs);
