@@ -44,27 +44,34 @@ public static partial class Scenes
 		events.eventCheckpoint = Add<ParentObjectTo>(null, "EventIndicator").gameObject;
 		events.eventOffScreenIndicator = Add<ParentObjectTo>(null, "OffScreenIndicator").gameObject;
 		events.tagObjectsRoot = Obj(null, "TagObjects");
-		// Tag objects (claimed by hitting them in a combo) and named gaps (jumped for the level's goal and the
-		// find-the-gap event).
+		// Named gaps (driven through for the level's goal and the find-the-gap event): gates across a line
+		// run in +x along z = -60. Tag objects (claimed by hitting them in a combo) stand across that line
+		// just past its last gap, so a car can hit one while the gaps' combo runs.
 		for (int i = 0; i < 4; i++)
 		{
 			GameObject tagObject = Obj(events.tagObjectsRoot.transform, "TagObject" + i);
-			tagObject.transform.position = new Vector3(-60f - i * 20f, 1f, 60f);
+			tagObject.transform.position = new Vector3(175f, 1f, -75f + i * 15f);
+			tagObject.transform.localScale = new Vector3(5f, 2f, 5f);
 			tagObject.AddComponent<BoxCollider>();
 			tagObject.AddComponent<MeshRenderer>().sharedMaterial = (Material)Blank(typeof(Material), null, "TagObject");
 			SimpleGapTrigger gap = Add<SimpleGapTrigger>(null, "Gap" + i);
 			gap.gapName = "Gap" + i;
 			gap.scoreIncrease = 2500;
 			gap.transform.position = new Vector3(60f + i * 30f, 3f, -60f);
-			gap.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+			BoxCollider gate = gap.gameObject.AddComponent<BoxCollider>();
+			gate.isTrigger = true;
+			gate.size = new Vector3(2f, 6f, 16f);
 		}
 		// One race track: a loop of checkpoints, linked both ways, run either way round from the first one back to it.
+		// Each checkpoint's trigger reaches down to the road (the grid is 4 below it) and spans it.
 		RaceCheckpoint[] track = new RaceCheckpoint[6];
 		for (int i = 0; i < track.Length; i++)
 		{
 			track[i] = Add<RaceCheckpoint>(null, "Checkpoint" + i);
 			track[i].transform.position = new Vector3(Mathf.Sin(i * 1.05f) * 100f, 5f, Mathf.Cos(i * 1.05f) * 100f);
-			track[i].gameObject.AddComponent<BoxCollider>().isTrigger = true;
+			BoxCollider gate = track[i].gameObject.AddComponent<BoxCollider>();
+			gate.isTrigger = true;
+			gate.size = new Vector3(24f, 12f, 24f);
 			track[i].gameObject.AddComponent<MeshRenderer>().sharedMaterial = (Material)Blank(typeof(Material), null, "Checkpoint");
 		}
 		for (int i = 0; i < track.Length; i++)

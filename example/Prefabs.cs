@@ -151,8 +151,9 @@ public static partial class Scenes
 
 	// Driving tuning, as the prefab's inspector would hold it: the car's own gravity and suspension keep
 	// it on its wheels; thrust, drag and friction give a car a top speed near 60 units/s, reached in about 3 s
-	// (a tank 33), and 25 in reverse; steering narrows up to that speed; the top speed stat is twice it, as
-	// VehicleStatsModifier reads it against both accelerations.
+	// (a tank 33), and 25 in reverse; a car's steering narrows with speed so that it holds a turn without
+	// skidding; the top speed stat is twice the top speed, as VehicleStatsModifier reads it against both
+	// accelerations.
 	static void Tune(GameObject body)
 	{
 		body.rigidbody.useGravity = false;
@@ -163,8 +164,8 @@ public static partial class Scenes
 			frictionHandbrake = 1f, focusVelocityDamper = 0.5f, threshold = 0.2f, startFlippingThresholdX = 6f, stopFlippingThresholdX = 1f,
 			stopFlippingThresholdXDiff = 0.5f, useEuler = true, angularDragAir = 1f, angularDragGround = 10f,
 			driftForwardForce = car ? 60f : 20f, driftBackwardForce = car ? -25f : -15f };
-		physics.steering = new Steering { angle = 90f, angleMultiplierAtMaxSpeed = 45f, minVelocity = 10f, maxVelocity = 10f,
-			maxSpeed = car ? 60f : 35f, maxRotateDegreesPerSecond = 500f };
+		physics.steering = new Steering { angle = 90f, angleMultiplierAtMaxSpeed = car ? 28f : 45f, minVelocity = 10f, maxVelocity = 10f,
+			maxSpeed = 35f, maxRotateDegreesPerSecond = 500f };
 		physics.stunting = new Stunting { airRotationSpeed = 200f, smoothing = 3f, predictionDepth = 10, velocityDrag = 3f, velocityCurveStrength = 3f };
 		physics.stats = new VehicleStats { topSpeed = car ? 120f : 66f, acceleration = 1.5f, accelerationRev = 0.5f, boostPower = 15f, turnSpeed = 1f,
 			driftGrip = 1f, driftTurnSpeed = 1f };

@@ -112,7 +112,7 @@ public class BaseEvent : Photon.MonoBehaviour
 
 	/// <summary>
 	/// The goal starts at baseGoal and moves by step after each win: a positive step asks for a
-	/// higher score, a negative one for a lower (a faster time).
+	/// higher score, a negative one for a lower (a faster time, which must beat the goal).
 	/// </summary>
 	public void SetupSingleplayer(float baseGoal, float step, string goalText)
 	{
@@ -126,7 +126,7 @@ public class BaseEvent : Photon.MonoBehaviour
 	{
 		if (!IsSingleplayer())
 			return;
-		wonSingleplayer = singleplayerStep < 0 ? result <= singleplayerGoal : result >= singleplayerGoal;
+		wonSingleplayer = singleplayerStep < 0 ? result < singleplayerGoal : result >= singleplayerGoal;
 		if (wonSingleplayer)
 			PlayerPrefs.SetInt("SPWins" + GetType().Name, PlayerPrefs.GetInt("SPWins" + GetType().Name, 0) + 1);
 	}

@@ -24,11 +24,11 @@ public class LevelManager : MonoBehaviour
 	List<string>[] gapNames;
 
 	/// <summary>
-	/// The level being played, or -1 outside a game.
+	/// The level being played (scenes 3 on; in a room the last level is scene 8), or -1 outside a game.
 	/// </summary>
 	public int B
 	{
-		get { return GameUtils.AreWeInGame() ? PlayerManager.A.level : -1; }
+		get { return GameUtils.AreWeInGame() ? Mathf.Min(Application.loadedLevel - 3, GameInfo.A - 1) : -1; }
 	}
 
 	void Awake()

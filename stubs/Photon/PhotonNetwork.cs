@@ -348,27 +348,27 @@ public class NetworkingPeer
 		state = ConnectionState.Connecting;
 		TcpClient c = new TcpClient();
 		client = c;
-		string host = PhotonNetwork.ServerAddress, name = localPlayer.name;
-		int port = PhotonNetwork.ServerPort;
-		new Thread(() => Run(c, host, port, name)) { IsBackground = true, Name = "PhotonReader" }.Start();
-		return true;
-	}
-
-	void Run(TcpClient c, string host, int port, string name)
-	{
+		// The connection is made or refused here, so a failure reaches the game on the next frame however
+		// the threads run; the reader thread then takes the server's messages.
 		try
 		{
 			c.NoDelay = true;
-			if (!c.ConnectAsync(host, port).Wait(3000)) throw new TimeoutException();
-			if (client == c) stream = c.GetStream();
-			Protocol.WriteFrame(c.GetStream(), new object[] { "hello", name, (int)clock.ElapsedMilliseconds });
+			if (!c.ConnectAsync(PhotonNetwork.ServerAddress, PhotonNetwork.ServerPort).Wait(3000)) throw new TimeoutException();
+			stream = c.GetStream();
+			Protocol.WriteFrame(stream, new object[] { "hello", localPlayer.name, (int)clock.ElapsedMilliseconds });
 		}
 		catch (Exception)
 		{
 			incoming.Enqueue(new KeyValuePair<TcpClient, object[]>(c, new object[] { "_connectfail" }));
 			c.Close();
-			return;
+			return true;
 		}
+		new Thread(() => Run(c)) { IsBackground = true, Name = "PhotonReader" }.Start();
+		return true;
+	}
+
+	void Run(TcpClient c)
+	{
 		try
 		{
 			object[] m;

@@ -84,7 +84,7 @@ namespace UnityEngine
 				}
 
 			var relative = new Dictionary<KeyValuePair<Collider, Collider>, Vector3>();
-			foreach (var key in collisions) relative[key] = Resolve(key.Key, key.Value);
+			foreach (var key in collisions) relative[key] = Resolve(key.Key, key.Value, dt);
 
 			var before = touching;
 			touching = now;
@@ -102,21 +102,25 @@ namespace UnityEngine
 					Notify(pair.Key, pair.Value, "Exit", Vector3.zero);
 		}
 
-		// Pushes the dynamic side(s) out along the axis of least overlap and stops their motion into the other.
-		// Returns a's velocity minus b's before the contact (each side is told the other's velocity minus its own).
-		static Vector3 Resolve(Collider a, Collider b)
+		// Pushes the dynamic side(s) back out the side they came in from this step (else along the axis of least
+		// overlap) and stops their motion into the other. Returns a's velocity minus b's before the contact (each
+		// side is told the other's velocity minus its own).
+		static Vector3 Resolve(Collider a, Collider b, float dt)
 		{
 			Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
 			Vector3 va = ra != null ? ra.velocity : Vector3.zero, vb = rb != null ? rb.velocity : Vector3.zero;
 			Bounds ba = a.bounds, bb = b.bounds;
-			Vector3 n = Vector3.zero; // from b towards a
+			Vector3 n = Vector3.zero, moved = (va - vb) * dt; // n from b towards a; moved: a's step relative to b
 			float depth = float.MaxValue;
+			bool cameFrom = false;
 			for (int i = 0; i < 3; i++)
-			{
-				float up = bb.max[i] - ba.min[i], down = ba.max[i] - bb.min[i];
-				if (up < depth) { depth = up; n = Vector3.zero; n[i] = 1f; }
-				if (down < depth) { depth = down; n = Vector3.zero; n[i] = -1f; }
-			}
+				for (int side = 1; side >= -1; side -= 2)
+				{
+					float d = side > 0 ? bb.max[i] - ba.min[i] : ba.max[i] - bb.min[i];
+					// Clear of b on this side before the step: a fast body that sank deep goes back out here.
+					bool from = d <= -side * moved[i];
+					if ((from && !cameFrom) || (from == cameFrom && d < depth)) { depth = d; n = Vector3.zero; n[i] = side; cameFrom = from; }
+				}
 			bool da = Dynamic(ra), db = Dynamic(rb);
 			float share = da && db ? 0.5f : 1f;
 			if (da) Separate(ra, n, depth * share);

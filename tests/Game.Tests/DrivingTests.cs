@@ -50,7 +50,7 @@ public class DrivingTests
 
 		Hold(1.5f, KeyCode.UpArrow);
 		Assert.True(Forward(car) > 15f);
-		Hold(0.5f, KeyCode.UpArrow, KeyCode.RightArrow);
+		Hold(1f, KeyCode.UpArrow, KeyCode.RightArrow);
 		Assert.True(car.transform.forward.x > 0.3f);
 		Host.SetKey(KeyCode.Space, true);
 		Hold(0.3f, KeyCode.RightArrow);
@@ -92,16 +92,16 @@ public class DrivingTests
 		Assert.Equal(1f, car.input.throttle);
 		Touch(false, all);
 
-		Run("press OnPress_HornButton", "press OnPress_Gass 1");
+		// Backing away first keeps the car short of the shady dealer's trigger ahead, whose popup hides the buttons.
+		Run("press OnPress_HornButton", "press OnPress_Brake 2");
 		Assert.Equal(1, PlayerManager.A.horns);
+		Assert.True(Forward(car) < 0f);
+		Run("press OnPress_Gass 1");
 		Assert.True(Forward(car) > 10f);
 		Run("press OnPress_Right 0.5");
 		Assert.True(car.transform.forward.x > 0.3f);
-		Run("press OnPress_Brake 3");
-		Assert.True(Forward(car) < 0f);
-		// The gas alone gets to 4 m/s in this time.
-		Run("press OnPress_Nitro 0.5");
-		Assert.True(Forward(car) > 6f);
+		Run("press OnPress_Nitro 1");
+		Assert.True(Forward(car) > 6f && car.GetComponent<PlayerController>().boostCharge < 1f);
 	}
 
 	[Fact]

@@ -5,12 +5,13 @@ using static Play;
 
 // The events' jobs (issue 11): the first level of the example, reached from the menu and played offline,
 // waiting for events. The messages the car sends (CheckpointEnter, ComboEnded, OnObjectHit, gaps, crates)
-// come from putting the car into the level's triggers and objects.
+// come from driving it by the keys through the level's triggers and into its objects.
 public class EventTests
 {
-	static EventManager Level()
+	// A returning player's profile, set up further by profile, played into the first level.
+	static EventManager Level(Action profile = null)
 	{
-		Start(null, Returning);
+		Start(null, () => { Returning(); if (profile != null) profile(); });
 		Run("press OnPress_Play", "press OnPress_PlayLevel");
 		Until(() => PhotonNetwork.room != null);
 		return EventManager.A;
@@ -31,20 +32,17 @@ public class EventTests
 	// The event's time runs out; the rewards come 9 s later.
 	static void End(BaseEvent running)
 	{
-		running.timeLeft = 0f;
+		Host.Wait(running.timeLeft);
 		Run("wait 9.5");
 	}
 
-	static T Find<T>() where T : Component
+	// The player drives to the start of the gaps' line (z = -60) and east along it, until done or past x.
+	static void DriveAlongTheGaps(float x, Func<bool> done = null)
 	{
-		UnityEngine.Object[] found = UnityEngine.Object.FindObjectsOfType(typeof(T));
-		return found.Length > 0 ? (T)found[0] : null;
-	}
-
-	static void DriveInto(Component target)
-	{
-		GameManager.A.GetPlayer().transform.position = target.transform.position;
-		Run("wait 0.2");
+		Transform car = GameManager.A.GetPlayer().transform;
+		if (car.position.x < 0f || car.position.z > -50f)
+			DriveTo(() => new Vector3(-40f, 0f, -60f), () => Vector3.Distance(car.position, new Vector3(-40f, 0.7f, -60f)) < 15f);
+		DriveTo(() => new Vector3(car.position.x + 60f, 0f, -60f), () => car.position.x > x || (done != null && done()));
 	}
 
 	[Fact]
@@ -95,23 +93,39 @@ public class EventTests
 		Event_Race race = (Event_Race)Play(GameEventType.Race);
 		RaceCheckpoint start = events.GetRaceFirstCheckpoint();
 		Assert.True(Vector3.Distance(start.transform.position + Vector3.down * 4, car.transform.position) < 1f);
-		Vector3 grid = car.transform.position;
-		Run("key UpArrow 1");
-		Assert.True(Vector3.Distance(grid, car.transform.position) > 2f);
 		Assert.Equal(Color.yellow, race.nextCheckpoint.renderer.material.color);
 		Assert.False(start.renderer.enabled);
 		for (int passed = 1; !race.hasFinished; passed++)
 		{
-			DriveInto(race.nextCheckpoint);
+			RaceCheckpoint next = race.nextCheckpoint;
+			DriveTo(() => next.transform.position, () => race.nextCheckpoint != next);
 			Assert.True(race.hasFinished || passed == (int)Math.Round(race.score));
 		}
 		Assert.Equal(Color.green, start.renderer.material.color);
+		Assert.Contains("\nEVENT_RACE_WIN " + race.timePassed.ToString("00") + "\n", Run("show"));
 		int cash = PlayerManager.A.GetCash();
-		Run("wait 10");
+		Assert.Contains("\nYOU_WON 10,000$\n", Run("wait 10", "show"));
+		Assert.Contains("\n[d8d30b]1[-]\n", Run("show"));
 		Assert.Equal(cash + 10000, PlayerManager.A.GetCash());
 		Assert.Equal(1, PlayerManager.A.wins);
 		Assert.Equal(1f, PhotonNetwork.player.customProperties[PhotonPlayerPropKeys.EVENT_WIN]);
-		Assert.Equal(1, LevelManager.instance.axs[0]);
+		Assert.Equal(new[] { 1, 10000 }, new[] { LevelManager.instance.axs[0], LevelManager.instance.b[0] });
+	}
+
+	// A time goal is met only by beating it: a race driven but not finished when its goal time (here 30 s,
+	// after 30 wins) runs out is lost, pays nothing and says why.
+	[Fact]
+	public void ARaceNotFinishedInTheGoalTimeIsLostPaysNothingAndSaysWhy()
+	{
+		Level(() => PlayerPrefs.SetInt("SPWinsEvent_Race", 30));
+		Event_Race race = (Event_Race)Play(GameEventType.Race);
+		RaceCheckpoint first = race.nextCheckpoint;
+		DriveTo(() => first.transform.position, () => race.nextCheckpoint != first);
+		int cash = PlayerManager.A.GetCash();
+		End(race);
+		Assert.Equal(cash, PlayerManager.A.GetCash());
+		Assert.Equal(race.completeFeedback, EventGUI.A.ajw.text);
+		Assert.Equal(30, PlayerPrefs.GetInt("SPWinsEvent_Race"));
 	}
 
 	[Fact]
@@ -119,12 +133,11 @@ public class EventTests
 	{
 		Level();
 		Run("wait 10");
-		SimpleGapTrigger[] gaps = (SimpleGapTrigger[])UnityEngine.Object.FindObjectsOfType(typeof(SimpleGapTrigger));
-		DriveInto(gaps[0]);
+		DriveAlongTheGaps(62f);
 		Event_Stunt stunt = (Event_Stunt)Play(GameEventType.Stunt);
 		Assert.Equal(0f, stunt.score);
-		foreach (SimpleGapTrigger gap in gaps)
-			DriveInto(gap);
+		DriveAlongTheGaps(155f);
+		Run("wait 4");
 		Assert.InRange(stunt.score, 10000f, 100000f);
 		int cash = PlayerManager.A.GetCash();
 		End(stunt);
@@ -137,13 +150,14 @@ public class EventTests
 		EventManager events = Level();
 		Event_Collect collect = (Event_Collect)Play(GameEventType.Collect);
 		GameObject car = GameManager.A.GetPlayer();
-		events.photonView.RPC("SpawnPickup", PhotonTargets.All, car.transform.position + new Vector3(20f, 30f, 0f));
-		Run("wait 3");
+		// At the height the master spawns crates, over the level.
+		events.photonView.RPC("SpawnPickup", PhotonTargets.All, car.transform.position + new Vector3(20f, 290f, 0f));
+		Run("wait 8");
 		PickupCrate crate = Array.Find((PickupCrate[])UnityEngine.Object.FindObjectsOfType(typeof(PickupCrate)), c => c.transform.position.y < 1f);
 		Assert.Equal(car.transform.position.x + 20f, crate.transform.position.x, 1f);
-		DriveInto(crate);
+		DriveTo(() => crate.transform.position, () => crate == null);
 		Assert.Equal(1f, collect.score);
-		Assert.True(crate == null);
+		Assert.Contains("\n[d8d30b]1[-]\n", Run("wait 0.5", "show"));
 	}
 
 	[Fact]
@@ -159,13 +173,19 @@ public class EventTests
 		Vector3 toTarget = target - arrow.position;
 		toTarget.y = 0f;
 		Assert.True(Vector3.Angle(arrow.forward, toTarget) < 5f);
-		foreach (SimpleGapTrigger gap in (SimpleGapTrigger[])UnityEngine.Object.FindObjectsOfType(typeof(SimpleGapTrigger)))
-			if (gap.transform.position != target)
-				DriveInto(gap);
-		Assert.Equal(0f, find.score);
-		GameManager.A.GetPlayer().transform.position = target;
-		Run("wait 0.2");
+		// Along the line, the gaps before the target score nothing; then the target scores and the next is picked.
+		DriveAlongTheGaps(155f, () => find.score > 0f);
 		Assert.Equal(1f, find.score);
+		Assert.Equal(target.x, GameManager.A.GetPlayer().transform.position.x, 5f);
+		// Three gaps meet the goal; each pays a thousand.
+		while (find.score < 3f)
+		{
+			Vector3 next = find.GetIndicatorTarget();
+			DriveTo(() => next, () => find.GetIndicatorTarget() != next);
+		}
+		int cash = PlayerManager.A.GetCash();
+		End(find);
+		Assert.Equal(cash + 3000, PlayerManager.A.GetCash());
 	}
 
 	[Fact]
@@ -178,8 +198,7 @@ public class EventTests
 		Assert.True(GameManager.A.GetPlayer().GetComponent<PlayerController>().hasCrown);
 		Run("wait 2");
 		Assert.InRange(bomb.score, 2f, 4f);
-		bomb.score = 59.5f;
-		Run("wait 6");
+		Run("wait 58");
 		Assert.False(bomb.enabled);
 		Assert.NotNull(GameObject.Find("TheBombExplosion(Clone)"));
 		Assert.True(Achievements.GotAchievement(Achievement.EXPLODED_BOMB));
@@ -192,46 +211,29 @@ public class EventTests
 		Run("wait 10");
 		Event_Tag tag = (Event_Tag)Play(GameEventType.Tag);
 		Transform hit = events.tagObjectsRoot.transform.GetChild(1);
-		DriveInto(hit);
-		DriveInto(Find<SimpleGapTrigger>());
-		Run("wait 3");
+		// Through the gaps, then on into the tag object across the line while their combo runs.
+		DriveAlongTheGaps(155f);
+		DriveTo(() => hit.position, () => GameManager.A.GetPlayer().transform.position.x > 170f);
+		Run("wait 4");
 		Assert.Equal(1f, tag.score);
 		Assert.Equal(new Color(0.5f, 1f, 0f), hit.renderer.material.color);
 	}
 
+	// The profile holds the events won and the cash earned in the first level; its gaps are driven.
 	[Fact]
-	public void ALostSingleplayerEventPaysNothingAndSaysWhyTheScoreboardShowsTheScore()
+	public void GapsDrivenMoveTheLevelsGoalCompletingItUnlocksTheNextLevelWhoseGoalsShowThere()
 	{
-		EventManager events = Level();
-		Event_Collect collect = (Event_Collect)Play(GameEventType.Collect);
-		events.photonView.RPC("SpawnPickup", PhotonTargets.All, GameManager.A.GetPlayer().transform.position);
-		Run("wait 0.5");
-		Assert.Contains("\n[d8d30b]1[-]\n", Run("show"));
-		int cash = PlayerManager.A.GetCash();
-		End(collect);
-		Assert.Equal(cash, PlayerManager.A.GetCash());
-		Assert.Equal(collect.completeFeedback, EventGUI.A.ajw.text);
-	}
-
-	[Fact]
-	public void GapsEventsWonAndScoreMoveTheLevelsGoalsAndCompletingItUnlocksTheNextLevel()
-	{
-		Level();
+		Level(() => { PlayerPrefs.SetInt("Level0EventsWon", 3); PlayerPrefs.SetInt("Level0Score", 25000); });
 		Run("wait 10");
-		SimpleGapTrigger[] gaps = (SimpleGapTrigger[])UnityEngine.Object.FindObjectsOfType(typeof(SimpleGapTrigger));
-		DriveInto(gaps[0]);
-		PlayerManager.A.GiveCash(5000);
+		DriveAlongTheGaps(62f);
 		Run("press OnPress_OpenMenu");
-		Assert.Equal("1" + rd.cA() + "4", GameGUI.A.F.text);
-		Assert.Equal("0" + rd.cA() + "3", GameGUI.A.f.text);
-		Assert.Equal(5000, LevelManager.instance.b[0]);
+		Assert.Equal(new[] { "1" + rd.cA() + "4", "3" + rd.cA() + "3" }, new[] { GameGUI.A.F.text, GameGUI.A.f.text });
 		Run("press OnPress_CloseMenu");
-		LevelManager.instance.axs[0] = 3;
-		PlayerManager.A.GiveCash(20000);
-		for (int i = 1; i < gaps.Length; i++)
-			DriveInto(gaps[i]);
+		DriveAlongTheGaps(155f);
 		Assert.True(Achievements.GotAchievement(Achievement.COMPLETED_LEVEL_1));
-		Run("press OnPress_OpenMenu", "press OnPress_QuitGame", "wait 2", "press OnPress_Play", "press OnPress_NextLevel", "press OnPress_PlayLevel", "wait 1");
+		Run("press OnPress_OpenMenu", "press OnPress_OpenNextLevel", "wait 2", "press OnPress_OpenMenu");
+		Assert.Equal(new[] { "0" + rd.cA() + "4", "0" + rd.cA() + "5" }, new[] { GameGUI.A.F.text, GameGUI.A.f.text });
+		Run("press OnPress_QuitGame", "wait 2", "press OnPress_Play", "press OnPress_NextLevel", "press OnPress_PlayLevel", "wait 1");
 		Assert.Equal(4, Application.loadedLevel);
 	}
 
@@ -255,7 +257,7 @@ public class EventTests
 				"\"" + typeof(Scenes).Assembly.Location + "\" --prefs " + prefs + " --server 127.0.0.1:" + relay.Port)
 				{ RedirectStandardInput = true, RedirectStandardOutput = true });
 			var output = new System.Text.StringBuilder();
-			sent = begun = 0;
+			sent = begun = frames = 0;
 			other.OutputDataReceived += (sender, line) => { lock (output) output.AppendLine(line.Data); if (line.Data == "> wait 0") begun++; };
 			other.BeginOutputReadLine();
 			other.StandardInput.WriteLine("press OnPress_Play\npress OnPress_PlayLevel");
@@ -271,8 +273,8 @@ public class EventTests
 			Assert.Equal(7f, Vector3.Distance(GameManager.A.GetPlayer().transform.position, rival.transform.position), 0.5f);
 			while (!race.hasFinished)
 			{
-				GameManager.A.GetPlayer().transform.position = race.nextCheckpoint.transform.position;
-				Both(0.3f, other);
+				RaceCheckpoint next = race.nextCheckpoint;
+				DriveTo(() => next.transform.position, () => race.nextCheckpoint != next, () => Frame(other));
 			}
 			int cash = PlayerManager.A.GetCash();
 			Both(35f, other);
@@ -291,18 +293,25 @@ public class EventTests
 		}
 	}
 
-	// Both games run in step: the other process has begun each 0.6 s wait before this one takes the next.
-	static int sent, begun;
+	// Both games run in step: every 0.6 s (30 frames) the other process begins a wait of its own 30 frames,
+	// once it has begun the one before.
+	static int sent, begun, frames;
 
 	static void Both(float seconds, System.Diagnostics.Process other)
 	{
-		for (float t = 0f; t < seconds; t += 0.6f)
+		for (int i = (int)Math.Round(seconds / 0.02f); i > 0; i--)
+			Frame(other);
+	}
+
+	static void Frame(System.Diagnostics.Process other)
+	{
+		if (frames++ % 30 == 0)
 		{
-			other.StandardInput.WriteLine("wait 0");
-			sent++;
-			Host.Wait(0.6f);
 			while (begun < sent && !other.HasExited)
 				System.Threading.Thread.Sleep(1);
+			other.StandardInput.WriteLine("wait 0");
+			sent++;
 		}
+		Host.Step();
 	}
 }

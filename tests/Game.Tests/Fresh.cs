@@ -117,6 +117,25 @@ static class Play
 		}
 	}
 
+	// The player drives toward the target by the arrow keys as long as it takes to be done: throttle held while
+	// the target is ahead or the car is slow, steering left or right toward it. Each frame runs then.
+	public static void DriveTo(Func<Vector3> target, Func<bool> done, Action frame = null)
+	{
+		Transform car = GameManager.A.GetPlayer().transform;
+		for (int frames = 0; !done(); frames++)
+		{
+			Xunit.Assert.True(frames < 3000, "not reached");
+			Vector3 to = car.InverseTransformPoint(target());
+			float angle = Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg;
+			Host.SetKey(KeyCode.UpArrow, Mathf.Abs(angle) < 45f || car.rigidbody.velocity.magnitude < 8f);
+			Host.SetKey(KeyCode.RightArrow, angle > 3f);
+			Host.SetKey(KeyCode.LeftArrow, angle < -3f);
+			(frame ?? (() => Host.Step()))();
+		}
+		foreach (KeyCode key in new[] { KeyCode.UpArrow, KeyCode.RightArrow, KeyCode.LeftArrow })
+			Host.SetKey(key, false);
+	}
+
 	// The example as its own process (the game ends its process on quitting): its printed output.
 	public static string Example(string options, string input)
 	{

@@ -17,8 +17,10 @@ public class GameRulesTests
 	public void CompletingALevelsGoalsUnlocksTheNextAndIsSaved()
 	{
 		Fresh.Run();
+		Host.RegisterScene(3, "Level1", () => { });
+		Application.LoadLevel(3);
+		Host.Step();
 		PlayerManager.A = Asleep<PlayerManager>();
-		PlayerManager.A.level = 0;
 		GameManager.A = Asleep<GameManager>();
 		new GameObject("Achievements").AddComponent<Achievements>();
 		var levels = new GameObject("Levels").AddComponent<LevelManager>();

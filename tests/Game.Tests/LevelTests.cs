@@ -98,16 +98,18 @@ public class LevelTests
 			// Each car follows what its owner's NetworkRigidbody sends; the other's shows its name over it.
 			object[] sent = (object[])((object[])ExitGames.Client.Photon.Protocol.Deserialize((byte[])bob.Next("ser")[3]))[0];
 			Assert.Equal(mine, sent[0]);
-			object[] state = { new Vector3(5f, 3f, 20f), Quaternion.identity, Vector3.zero, Vector3.zero };
+			// Beside this player's car, in the view of its camera (which rises over a parked car); the name ends
+			// the label, which an event marks while Bob is its player.
+			object[] state = { GameManager.A.apr.transform.position + new Vector3(5f, 2.3f, 0f), Quaternion.identity, Vector3.zero, Vector3.zero };
 			bob.Send("ser", ExitGames.Client.Photon.Protocol.Serialize(new object[] { new object[] { bobView, state } }));
-			Until(() => car.transform.position.y > 0f && Host.Screen().Contains("Bob9"));
+			Until(() => car.transform.position.y > 0f && Host.Screen().Exists(line => line.EndsWith("Bob9")));
 
 			// The master client updates the free slots each minute.
 			Run("wait 61");
 			Assert.Equal(6, PhotonNetwork.room.customProperties["fs"]);
 
 			bob.Send("leave");
-			Until(() => car == null && !Host.Screen().Contains("Bob9"));
+			Until(() => car == null && !Host.Screen().Exists(line => line.EndsWith("Bob9")));
 			bob.Send("join", room, new W.Hashtable());
 			Until(() => PhotonNetwork.playerList.Length == 2);
 			Assert.Equal(met + 1, LevelManager.instance.racersMet);
