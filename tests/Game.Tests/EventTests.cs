@@ -36,6 +36,13 @@ public class EventTests
 		Run("wait 9.5");
 	}
 
+	// The player drives through the race's next checkpoint (each frame run by frame).
+	static void DriveThroughTheNextCheckpoint(Event_Race race, Action frame = null)
+	{
+		RaceCheckpoint next = race.nextCheckpoint;
+		DriveTo(() => next.transform.position, () => race.nextCheckpoint != next, frame);
+	}
+
 	// The player drives to the start of the gaps' line (z = -60) and east along it, until done or past x.
 	static void DriveAlongTheGaps(float x, Func<bool> done = null)
 	{
@@ -97,8 +104,7 @@ public class EventTests
 		Assert.False(start.renderer.enabled);
 		for (int passed = 1; !race.hasFinished; passed++)
 		{
-			RaceCheckpoint next = race.nextCheckpoint;
-			DriveTo(() => next.transform.position, () => race.nextCheckpoint != next);
+			DriveThroughTheNextCheckpoint(race);
 			Assert.True(race.hasFinished || passed == (int)Math.Round(race.score));
 		}
 		Assert.Equal(Color.green, start.renderer.material.color);
@@ -119,8 +125,7 @@ public class EventTests
 	{
 		Level(() => PlayerPrefs.SetInt("SPWinsEvent_Race", 30));
 		Event_Race race = (Event_Race)Play(GameEventType.Race);
-		RaceCheckpoint first = race.nextCheckpoint;
-		DriveTo(() => first.transform.position, () => race.nextCheckpoint != first);
+		DriveThroughTheNextCheckpoint(race);
 		int cash = PlayerManager.A.GetCash();
 		End(race);
 		Assert.Equal(cash, PlayerManager.A.GetCash());
@@ -272,10 +277,7 @@ public class EventTests
 			GameObject rival = GameManager.A.GetCarFromPlayer(PhotonNetwork.otherPlayers[0]);
 			Assert.Equal(7f, Vector3.Distance(GameManager.A.GetPlayer().transform.position, rival.transform.position), 0.5f);
 			while (!race.hasFinished)
-			{
-				RaceCheckpoint next = race.nextCheckpoint;
-				DriveTo(() => next.transform.position, () => race.nextCheckpoint != next, () => Frame(other));
-			}
+				DriveThroughTheNextCheckpoint(race, () => Frame(other));
 			int cash = PlayerManager.A.GetCash();
 			Both(35f, other);
 			Assert.Equal(cash + 10500, PlayerManager.A.GetCash());
