@@ -56,7 +56,9 @@ public static partial class Scenes
 		gui.g = Label(Obj(gui.transform, "NewCarsNext").transform, "Count");
 		gui.H = Label(Obj(gui.transform, "NewCarsPrev").transform, "Count");
 		FreeCredits(gui.transform, null, "CloseFreeCredits");
+		// The tutorial leads through the pulsing unlock and select buttons: the way back to the menu is hidden meanwhile.
+		gui.asm = new[] { gui.transform.Find("OnPress_BackToMain").gameObject };
 		Fill(garage, null);
-		Fill(gui, null, "asm=4");
+		Fill(gui, null);
 	}
 }

@@ -53,7 +53,9 @@ public class MainMenuTests
 		Run("press OnPress_WelcomeContinue");
 		Assert.Contains("\nbuttons: OnPress_Garage\n", Run("show") + "\n");
 		Assert.Equal("no button OnPress_Play", Run("press OnPress_Play"));
-		Run("press OnPress_Garage", "wait 2", "press OnPress_Unlock", "press OnPress_SelectCar", "press SelectCar", "wait 2");
+		Run("press OnPress_Garage", "wait 2");
+		Assert.Equal("no button OnPress_BackToMain", Run("press OnPress_BackToMain"));
+		Run("press OnPress_Unlock", "press OnPress_SelectCar", "press SelectCar", "wait 2");
 		Assert.Contains("\nbuttons: OnPress_PlayLevel\n", Run("show") + "\n");
 		Run("press OnPress_PlayLevel", "wait 1");
 		Assert.Equal(TutorialState.Game, Tutorial.tutorial_state);
