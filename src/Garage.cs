@@ -428,7 +428,6 @@ public class Garage : MonoBehaviour
 			{								
 				MINEVELAnalyticsLayer.TrackEvent(rd.LK(), rd.LL(), PlayerManager.A.selectedTank + string.Empty);
 				
-				
 				PlayerManager.A.GiveCash(-tankPrice);
 				PlayerManager.A.tanksUnlocked[PlayerManager.A.selectedTank] = true;
 				PlayerManager.A.SaveInfo();

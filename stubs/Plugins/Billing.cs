@@ -14,7 +14,6 @@ public static class Billing
 		return false;
 	}
 
-
 	// The buyer pays a purchase that is waiting; false when none waits for that product.
 	public static bool Pay(string productId)
 	{
