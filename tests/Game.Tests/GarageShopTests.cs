@@ -9,7 +9,7 @@ public class GarageShopTests
 	// A new run past the welcome screen (no tutorial), with a stored profile or flavour set up first.
 	static void New(Action setUp = null)
 	{
-		Start(null, () => { PlayerPrefs.SetInt("FirstTime", 1); PlayerPrefs.SetInt("firstGameTime", 1); if (setUp != null) setUp(); });
+		Start(null, () => { Returning(); PlayerPrefs.SetInt("firstGameTime", 1); if (setUp != null) setUp(); });
 	}
 
 	static PlayerManager P { get { return PlayerManager.A; } }
