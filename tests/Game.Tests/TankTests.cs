@@ -36,12 +36,18 @@ public class TankTests
 		return Bot(0);
 	}
 
-	// The fire key with the target 60 units ahead of the player's gun.
-	static void Shoot(Component target)
+	// The target, turned the player's way, that far ahead of the player's gun (behind it when negative).
+	static void Ahead(Component target, float distance)
 	{
 		Transform me = GameManager.A.GetPlayer().transform;
 		me.rotation = target.transform.rotation = Quaternion.Euler(0f, me.eulerAngles.y, 0f);
-		target.transform.position = me.position + me.forward * 60f;
+		target.transform.position = me.position + me.forward * distance;
+	}
+
+	// The fire key with the target 60 units ahead of the player's gun.
+	static void Shoot(Component target)
+	{
+		Ahead(target, 60f);
 		Run("key H");
 	}
 
@@ -137,9 +143,7 @@ public class TankTests
 		Alone(true);
 		Wait(() =>
 		{
-			Transform me = GameManager.A.GetPlayer().transform;
-			me.rotation = bot.transform.rotation = Quaternion.Euler(0f, me.eulerAngles.y, 0f);
-			bot.transform.position = me.position - me.forward * 15f;
+			Ahead(bot, -15f);
 			return bot.AIPlayerRef.customProperties["kill"] is float kill && kill > 0f;
 		}, 60f);
 		// Its target's car is replaced, as a new battle may do: it roams again.
@@ -152,9 +156,7 @@ public class TankTests
 		Run("wait 2");
 		Event_TankBattle battle = (Event_TankBattle)EventManager.A.eventBehaviour;
 		battle.hitPoints = 20f;
-		Transform me = GameManager.A.GetPlayer().transform;
-		me.rotation = bot.transform.rotation = Quaternion.Euler(0f, me.eulerAngles.y, 0f);
-		bot.transform.position = me.position + me.forward * 12f;
+		Ahead(bot, 12f);
 		Host.SetKey(KeyCode.H, true);
 		Host.Step();
 		Assert.Equal(1, bot.AIPlayerRef.customProperties["death"]);
