@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 using static Play;

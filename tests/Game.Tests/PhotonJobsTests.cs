@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using ExitGames.Client.DemoParticle;
