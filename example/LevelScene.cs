@@ -166,25 +166,31 @@ public static partial class Scenes
 	}
 
 	// The shady dealer of scenes 3 to 6: a start (its trigger and flag, scaled so the player's grid slot 0.4 to its
-	// left sits beside the dealer's car), the dealer's own look and a finish 200 ahead, under one root. The start's
-	// trigger spans the lane ahead of the spawn points. Its popup asks Yes or No.
+	// left sits beside the dealer's car), the dealer's own look and two finishes, 200 and 100 ahead (a race goes to
+	// one of them), under one root. The start's trigger spans the lane ahead of the spawn points. Its popup asks Yes
+	// or No.
 	static void ShadyDealer(GameGUI gui)
 	{
 		gui.apc = Panel(gui.transform, "ShadyDealerPopup", false);
 		Buttons(gui.apc.transform, gui, "ShadyYesPressed", "ShadyNoPressed");
 		Transform root = Obj(null, "ShadyDealer").transform;
 		Obj(root, "Shady").AddComponent<MeshRenderer>();
-		GameObject end = Obj(root, "Finish");
-		end.transform.position = new Vector3(35f, 1f, 230f);
-		Obj(end.transform, "Flag").AddComponent<MeshRenderer>().sharedMaterial = (Material)Blank(typeof(Material), null, "Flag");
-		end.AddComponent<BoxCollider>().size = new Vector3(40f, 6f, 6f);
-		end.GetComponent<BoxCollider>().isTrigger = true;
+		ShadyDealerEnd[] ends = new ShadyDealerEnd[2];
+		for (int i = 0; i < ends.Length; i++)
+		{
+			GameObject end = Obj(root, "Finish");
+			end.transform.position = new Vector3(35f, 1f, 230f - i * 100f);
+			Obj(end.transform, "Flag").AddComponent<MeshRenderer>().sharedMaterial = (Material)Blank(typeof(Material), null, "Flag");
+			end.AddComponent<BoxCollider>().size = new Vector3(40f, 6f, 6f);
+			end.GetComponent<BoxCollider>().isTrigger = true;
+			ends[i] = end.AddComponent<ShadyDealerEnd>();
+		}
 		GameObject start = Obj(root, "Start");
 		start.transform.position = new Vector3(35f, 1f, 30f);
 		start.transform.localScale = new Vector3(6f, 6f, 6f);
 		Obj(start.transform, "Flag");
 		start.AddComponent<BoxCollider>().size = new Vector3(14f, 1f, 1f);
 		start.GetComponent<BoxCollider>().isTrigger = true;
-		start.AddComponent<ShadyDealerStart>().endPos = new[] { end.AddComponent<ShadyDealerEnd>() };
+		start.AddComponent<ShadyDealerStart>().endPos = ends;
 	}
 }

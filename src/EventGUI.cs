@@ -417,12 +417,12 @@ public class EventGUI : MonoBehaviour
 
     private IEnumerator SpecialMessageRoutine(float textShowTime)
     {
-        // This tweens the same ajw scale that FeedbackRoutine uses.
-        this.ajw.transform.localScale = Vector3.zero;
-        float tweenTime = 0.25f;
-        TweenScale.Begin(this.ajw.gameObject, tweenTime, Vector3.one * 75f).method = UITweener.Method.EaseOut;
-        yield return new WaitForSeconds(tweenTime + textShowTime);
-        TweenScale.Begin(this.ajw.gameObject, tweenTime, Vector3.one * 0.001f).method = UITweener.Method.EaseIn;
+        // The special message's two labels, hidden since Awake, show for textShowTime.
+        this.d.gameObject.SetActive(true);
+        this.E.gameObject.SetActive(true);
+        yield return new WaitForSeconds(textShowTime);
+        this.d.gameObject.SetActive(false);
+        this.E.gameObject.SetActive(false);
     }
     public class FeedbackText
     {

@@ -270,7 +270,8 @@ public class EventManager : Photon.MonoBehaviour {
 			
 		} else if (eventState == GameEventState.InEvent) {
 
-			if(warmupLoopAudio == null && PlayerManager.A.musicEnabled)
+			// The loop plays while the behaviour runs; the post-event countdown below ends it.
+			if(warmupLoopAudio == null && PlayerManager.A.musicEnabled && eventBehaviour && eventBehaviour.enabled)
 				warmupLoopAudio = AudioManager.A.PlaySound("EventRace"+Random.Range(1,4)+"Loop", Camera.main.transform, true);
 			else if(warmupLoopAudio != null && !PlayerManager.A.musicEnabled)
 				Destroy (warmupLoopAudio.gameObject);
@@ -635,12 +636,14 @@ public class EventManager : Photon.MonoBehaviour {
 	public void CollectPickup(GameObject go)
 	{
 		// Crates are identified by list index, since GameObject references differ between clients.
+		// The removal goes through the server, so every client, the collector too, applies it in
+		// the server's order.
 		for(int i = 0; i < pickupCrates.Count; i++)
 		{
 			if(pickupCrates[i] == go)
 			{
 				if(PhotonNetwork.connected)
-					photonView.RPC ("RemovePickup", PhotonTargets.All, i);
+					photonView.RPC ("RemovePickup", PhotonTargets.AllViaServer, i);
 				else
 					RemovePickup(i);
 				

@@ -38,6 +38,7 @@ public class Event_KingOfTheCrown : BaseEvent
 	void OnPhotonPlayerDisconnected(PhotonPlayer disconnected)
 	{
 		if (disconnected == target && PhotonNetwork.isMasterClient) {
+			target = null;
 			AssignRandomNewTarget(disconnected);
 		}
 	}
@@ -51,12 +52,12 @@ public class Event_KingOfTheCrown : BaseEvent
 		}
 		double timeElapsed = PhotonNetwork.time - lastTargetTime;
 		if (PhotonNetwork.isMasterClient) {
-			if (timeElapsed > 2.0) {
+			// Within 2 s of a change the crown can't be taken, but a holder that gives it up
+			// (respawned) or has left passes it on.
+			if (timeElapsed > 2.0 || target == null || info.sender == target) {
 				photonView.RPC("NewTarget", PhotonTargets.Others, newTarget);
 			} else {
-				if (target != null) {
-					return;
-				}
+				return;
 			}
 		}
 
@@ -130,7 +131,7 @@ public class Event_KingOfTheCrown : BaseEvent
 					continue;
 				}
 				if (startTime <= Time.realtimeSinceStartup - 5f) {
-					EventEnd(null);
+					EventEnd(player);
 					continue;
 				}
 			}

@@ -27,9 +27,9 @@ public class Event_Stunt : BaseEvent
 
 	public override void EventEnd(PhotonPlayer winner)
 	{
-		CheckSPWin((int)score);
 		vs.EndSequence();
 		EventUpdate();
+		CheckSPWin((int)score);
 		EventGUI.A.SetEventText(Language.Get("EVENT_VICTORY", "EventGoal"));
 		EventGUI.A.SetEventAnnouncement(Language.Get("EVENT_STUNT_VICTORY", "EventAnnouncer") + " " + score.ToString("0"), -1f);
 		if (EventManager.A.myRank == 1 && (!IsSingleplayer () || WonSingleplayer ())) {

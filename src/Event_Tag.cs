@@ -39,7 +39,7 @@ public class Event_Tag : BaseEvent
 	public override void EventUpdate()
 	{
 		if (vs.currentCombo == null || vs.currentCombo.stuntScoreMultiplier == 0) {
-			for (int i = 0; i < hitObjects.Count; i++) {
+			for (int i = hitObjects.Count - 1; i >= 0; i--) {
 				if (Time.time > hitTimes[i] + hitTimeout) {
 					hitObjects.RemoveAt(i);
 					hitTimes.RemoveAt(i);

@@ -43,7 +43,7 @@ public class ExternalControlExample : MonoBehaviour {
 			// Stop the current path before switching so it does not keep playing alongside the new
 			// one.
 			activePath.Stop();
-			if (activePath == path1) {activePath = path2;}
+			if (activePath == path1 && path2 != null) {activePath = path2;}
 			else {activePath = path1;}
 			activePath.Play();
 		}

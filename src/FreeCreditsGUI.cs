@@ -134,12 +134,12 @@ public class FreeCreditsGUI : MonoBehaviour
 	}
 	void OnPress_WatchSubscribeEVTENIX()
 	{
-		MINEVELAnalyticsLayer.TrackEvent("Free_Credits", "Watch_Ad", "Subscribe_EVTENIX");
+		MINEVELAnalyticsLayer.TrackEvent("Free_Credits", "Watch_Ad", "Like_EVTENIX");
 		GetFreeCredits("likeEVTENIX", "https://apps.example/app/game", likeReward);
 	}
 	void OnPress_WatchSubscribeMINEVEL()
 	{
-		MINEVELAnalyticsLayer.TrackEvent("Free_Credits", "Watch_Ad", "Subscribe_MINEVEL");
+		MINEVELAnalyticsLayer.TrackEvent("Free_Credits", "Watch_Ad", "Like_MINEVEL");
 		GetFreeCredits("likeMINEVEL", "https://social.example/studio", likeReward);
 	}
 	void OnPress_WatchFollowMINEVEL()
@@ -149,12 +149,12 @@ public class FreeCreditsGUI : MonoBehaviour
 	}
 	void OnPress_WatchLikeEVTENIX()
 	{
-		MINEVELAnalyticsLayer.TrackEvent("Free_Credits", "Watch_Ad", "Like_EVTENIX");
+		MINEVELAnalyticsLayer.TrackEvent("Free_Credits", "Watch_Ad", "Subscribe_EVTENIX");
 		GetFreeCredits("subscribeEVTENIX", "https://apps.example/app/game", subscribeReward);
 	}
 	void OnPress_WatchLikeMINEVEL()
 	{
-		MINEVELAnalyticsLayer.TrackEvent("Free_Credits", "Watch_Ad", "Like_MINEVEL");
+		MINEVELAnalyticsLayer.TrackEvent("Free_Credits", "Watch_Ad", "Subscribe_MINEVEL");
 		GetFreeCredits("subscribeMINEVEL", "https://social.example/portal", subscribeReward);
 	}
 	void OnPress_WatchAd()

@@ -165,6 +165,7 @@ public class GUIUtils : MonoBehaviour {
 	public void ShowPopupYesNo( string title, string message, string buttonTitleYes, string buttonNo, System.Action<bool> callback )
 	{
 		popUpTab.SetActive(true);
+		steamGreenlightObject.SetActive(false);
 		popUpButtonTextYes.text = buttonTitleYes;
 		popUpButtonTextNo.text = buttonNo;
 		popUpTitle.text = title;

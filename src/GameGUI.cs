@@ -122,7 +122,7 @@ public class GameGUI : MonoBehaviour
 			float F100Percentage = (float)value / target;
 			int fR = F100Percentage <= 0.5f ? 255 : ((int)((1 - F100Percentage) * 255 * 2));
 			int fG = F100Percentage <= 0.5f ? ((int)(F100Percentage * 2 * 255)) : 255;
-			if(F100Percentage > 0.5f) { F.color = new Color(fR, fG, 0, 255); }
+			if(F100Percentage > 0.5f) { F.color = new Color(fR / 255f, fG / 255f, 0, 1); }
 			
 			target = LevelManager.instance.GetLevelTargetEventsWon(level);
 			value = LevelManager.instance.axs[level];
@@ -130,7 +130,7 @@ public class GameGUI : MonoBehaviour
 			float PASSPercentage = (float)value / target;
 			int pR = PASSPercentage <= 0.5f ? 255 : ((int)((1 - PASSPercentage) * 255 * 2));
 			int pG = PASSPercentage <= 0.5f ? ((int)(PASSPercentage * 2 * 255)) : 255;
-			if(PASSPercentage > 0.5f) { f.color = new Color(pR, pG, 0, 255); }
+			if(PASSPercentage > 0.5f) { f.color = new Color(pR / 255f, pG / 255f, 0, 1); }
 
 			target = LevelManager.instance.GetLevelTargetScore(level);
 			value = LevelManager.instance.b[level];
@@ -138,7 +138,7 @@ public class GameGUI : MonoBehaviour
 			float scorePercentage = (float)value / target;
 			int r = scorePercentage <= 0.5f ? 255 : ((int)((1 - scorePercentage) * 255 * 2));
 			int g = scorePercentage <= 0.5f ? ((int)(scorePercentage * 2 * 255)) : 255;
-			if(scorePercentage > 0.5f) { e.color = new Color(r, g, 0, 255); }
+			if(scorePercentage > 0.5f) { e.color = new Color(r / 255f, g / 255f, 0, 1); }
 			
 			// The follow-up hint appears only while level + 1 is below 4.
 			if(level + 1 < 4) {

@@ -166,9 +166,9 @@ public class GarageGUI : MonoBehaviour
             asa.sliderValue = (carLevel - 0.1f) / 0.9f;
 
             D.text = Language.Get(Symbols.Top_speed_colon, Symbols.Level) + Symbols.multspace + topspeed;
-            d.text = Language.Get(Symbols.Top_speed_colon, Symbols.Level) + Symbols.multspace + accel;
-            E.text = Language.Get(Symbols.Top_speed_colon, Symbols.Level) + Symbols.multspace + nitro;
-            e.text = Language.Get(Symbols.Top_speed_colon, Symbols.Level) + Symbols.multspace + handling;
+            d.text = Language.Get(Symbols.Acceleration_colon, Symbols.Level) + Symbols.multspace + accel;
+            E.text = Language.Get(Symbols.Nitro_colon, Symbols.Level) + Symbols.multspace + nitro;
+            e.text = Language.Get(Symbols.Handling_colon, Symbols.Level) + Symbols.multspace + handling;
 
             // Stats run 1–10 here: 1 gives 0, 10 gives 1, 5 gives about 0.44.
             asc.sliderValue = (handling - 1) / (10 - 1.0f);

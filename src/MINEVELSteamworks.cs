@@ -223,7 +223,10 @@ public partial class MINEVELSteamworks : Photon.MonoBehaviour
 	}
 	void OnLobbyCreated (LobbyCreated_t pCallback, bool bIOFailure)
 	{
+		if (bIOFailure) return;
 		openSteamLobbyToJoinID = new CSteamID (pCallback.m_ulSteamIDLobby);
+		// A room left while the lobby was being made leaves the lobby too.
+		if (PhotonNetwork.room == null) { LeaveSteamLobby (); return; }
 		// The "room" value is what FindGUIDFromSteamLobbyID reads to find the room name when a
 		// friend joins through this lobby.
 		SteamMatchmaking.SetLobbyData (openSteamLobbyToJoinID, "room", PhotonNetwork.room.name);

@@ -517,7 +517,9 @@ public class MainMenu : MonoBehaviour {
 	
 	public static void RealQuit()
 	{
-		// Ends the process at once, without going through Application.Quit.
+		// Ends the process at once, without going through Application.Quit, so the preferences
+		// are written first.
+		PlayerPrefs.Save();
 		System.Diagnostics.Process.GetCurrentProcess().Kill();
 	}
 	
@@ -626,7 +628,6 @@ public class MainMenu : MonoBehaviour {
 		if(PlayerManager.A.playTime > 2 * 3600 * (askReviewCount + 1))
 		{
 			PlayerPrefs.SetInt("AskReviewCount", askReviewCount + 1);
-			PlayerPrefs.Save();
 			return true;
 		}
 		

@@ -233,7 +233,7 @@ public class PlayerManager : MonoBehaviour
         }
 
         collectingFreebies = PlayerPrefs.GetInt("collectingFreebies", 1) == 1;
-        sawIntroHelpMessage = PlayerPrefs.GetInt("sawIntroHelpMessage", 1) == 1;
+        sawIntroHelpMessage = PlayerPrefs.GetInt("sawIntroHelpMessage", 0) == 1;
 
         numAvailableCars = 0;
 

@@ -69,9 +69,9 @@ public class ShadyDealer : MonoBehaviour
         lights.parent = _rootTransform;
         lights.localPosition = Vector3.zero;
 
-        foreach(Transform trans in transform)
+        for(int i=transform.childCount-1; i>=0; --i)
         {
-            trans.parent = _rootTransform;
+            transform.GetChild(i).parent = _rootTransform;
         }
     }
 

@@ -10,6 +10,8 @@ public class ShadyDealerStart : MonoBehaviour
     public static ShadyDealerStart A;
 
 	public ShadyDealerEnd[] endPos;
+	// The finish of the running race, shown to the player and driven to by the dealer.
+	private int _finish;
 	
 	public static bool raceRunning;
 	private Transform _dummy;
@@ -72,8 +74,8 @@ public class ShadyDealerStart : MonoBehaviour
 
     private void CleanupEvent()
     {
-        // Only the first finish is hidden here, matching StartRace, which shows only the first.
-        endPos[0].gameObject.SetActive(false);
+        foreach(ShadyDealerEnd end in endPos)
+            end.gameObject.SetActive(false);
         raceRunning = false;
 
         Transform trans = transform.Find("Flag");
@@ -189,7 +191,8 @@ public class ShadyDealerStart : MonoBehaviour
         raceRunning = true;
         SetInitialPosRot();
 
-        endPos[0].gameObject.SetActive(true);
+        _finish = Random.Range(0,endPos.Length);
+        endPos[_finish].gameObject.SetActive(true);
 
         Transform trans = transform.Find("Flag");
         trans.gameObject.SetActive(false);
@@ -222,7 +225,7 @@ public class ShadyDealerStart : MonoBehaviour
 
         EventGUI.A.SetEventAnnouncement(string.Empty, -1);
         GameManager.A.GetPlayer().GetComponent<PlayerController>().AllowControl();
-        ShadyDealer.A.Go(endPos[Random.Range(0,endPos.Length)].transform.position);
+        ShadyDealer.A.Go(endPos[_finish].transform.position);
     }
 
     public void RaceFinished(bool playerWon)

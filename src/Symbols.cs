@@ -3,6 +3,7 @@
 /// </summary>
 public static class Symbols
 {
+	public const string Acceleration_colon = "Acceleration_colon";
 	public const string Accuracy = "Accuracy";
 	public const string Assists = "Assists";
 	public const string Captures = "Captures";
@@ -13,11 +14,13 @@ public static class Symbols
 	public const string GREEN_COLOR_TAG = "GREEN_COLOR_TAG";
 	public const string Games_played = "Games_played";
 	public const string Garage_GUI_is_not_available_right_now = "Garage_GUI_is_not_available_right_now";
+	public const string Handling_colon = "Handling_colon";
 	public const string Hits = "Hits";
 	public const string KD = "KD";
 	public const string Kills = "Kills";
 	public const string Level = "Level";
 	public const string M = "M";
+	public const string Nitro_colon = "Nitro_colon";
 	public const string Play_time_lower_case = "Play_time_lower_case";
 	public const string RED_COLOR_TAG = "RED_COLOR_TAG";
 	public const string Shots_fired = "Shots_fired";

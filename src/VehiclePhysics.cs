@@ -489,9 +489,9 @@ public class VehiclePhysics : MonoBehaviour
     private void CalculateWheelBase()
     {
         // World z is used, so the span equals the wheelbase only if the car faces along world z at
-        // Awake. With no wheels the result is -2000.
-        float minZ = 1000f;
-        float maxZ = -1000f;
+        // Awake. With no wheels the result is negative infinity.
+        float minZ = Mathf.Infinity;
+        float maxZ = -Mathf.Infinity;
 
         //Calculate wheel base
         foreach (Wheel wheel in wheels)

@@ -18,7 +18,7 @@ using ExitGames.Client.Photon;
 using Debug = UnityEngine.Debug;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered }
+public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer }
 
 public enum ConnectionState { Disconnected, Connecting, Connected, Disconnecting, InitializingApplication }
 
@@ -552,6 +552,13 @@ public class NetworkingPeer
 			local = PhotonNetwork.isMasterClient;
 			remote = !local;
 			to = -2;
+		}
+		else if (target == PhotonTargets.AllViaServer)
+		{
+			// The sender gets its own call back from the server, in the server's order; offline, at once.
+			local = offline;
+			remote = true;
+			to = -3;
 		}
 		else
 		{

@@ -196,13 +196,13 @@ namespace PhotonServer
 					Others(c, "roomprops", m[1]);
 					LobbyUpdate();
 					break;
-				case "rpc": // { "rpc", to (-1 others, -2 master, actor), buffered, viewId, payload }
+				case "rpc": // { "rpc", to (-1 others, -2 master, -3 all with the sender, actor), buffered, viewId, payload }
 					if (c.room == null) break;
 					int to = (int)m[1];
 					object[] msg = new object[] { "rpc", c.actor, ServerTime, m[4] };
 					foreach (Conn p in c.room.players)
 					{
-						if (p != c && (to == -1 || (to == -2 && p.actor == c.room.master) || p.actor == to)) Send(p, msg);
+						if ((p != c && (to == -1 || (to == -2 && p.actor == c.room.master) || p.actor == to)) || to == -3) Send(p, msg);
 					}
 					if ((bool)m[2]) c.room.buffered.Add(new object[] { c.actor, (int)m[3], msg });
 					Log("rpc from " + c.name + " to " + to + (((bool)m[2]) ? " (buffered)" : ""));

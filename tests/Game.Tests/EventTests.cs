@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 using static Play;
+using W = PhotonServer.Wire;
 
 // The events' jobs (issue 11): the first level of the example, reached from the menu and played offline,
 // waiting for events. The messages the car sends (CheckpointEnter, ComboEnded, OnObjectHit, gaps, crates)
@@ -193,6 +194,13 @@ public class EventTests
 		Assert.Equal(cash + 3000, PlayerManager.A.GetCash());
 	}
 
+	// Counts the frames in which an event's music loop plays (seen before the frame's destroyed objects go).
+	public class MusicLoops : MonoBehaviour
+	{
+		public int frames;
+		void LateUpdate() { if (Array.Exists(Camera.main.GetComponentsInChildren<AudioSource>(), s => s.name.StartsWith("EventRace"))) frames++; }
+	}
+
 	[Fact]
 	public void TheBombHoldersTimeCountsAndTheEndExplodes()
 	{
@@ -201,12 +209,67 @@ public class EventTests
 		Assert.Equal(PhotonNetwork.player, bomb.target);
 		Assert.Equal(PhotonNetwork.player, events.eventPlayer);
 		Assert.True(GameManager.A.GetPlayer().GetComponent<PlayerController>().hasCrown);
+		MusicLoops music = new GameObject("MusicLoops").AddComponent<MusicLoops>();
 		Run("wait 2");
 		Assert.InRange(bomb.score, 2f, 4f);
+		Assert.True(music.frames > 0);
 		Run("wait 58");
 		Assert.False(bomb.enabled);
 		Assert.NotNull(GameObject.Find("TheBombExplosion(Clone)"));
 		Assert.True(Achievements.GotAchievement(Achievement.EXPLODED_BOMB));
+		// The music ends with the event and does not start again while the rewards wait.
+		music.frames = 0;
+		Run("wait 1");
+		Assert.Equal(0, music.frames);
+	}
+
+	// This player in a level on the game server, another player (a peer speaking the server's protocol) in its
+	// room; then play.
+	static void WithAnotherPlayer(Action<Peer> play)
+	{
+		var relay = new PhotonServer.Relay(0);
+		relay.Start();
+		try
+		{
+			Start(null, () => { PhotonNetwork.ServerPort = relay.Port; Returning(); });
+			Run("press OnPress_Play", "press OnPress_PlayLevel");
+			Until(() => PhotonNetwork.room != null && GameManager.A.GetPlayer() != null);
+			Peer other = new Peer(relay.Port, "Bea");
+			other.Send("join", PhotonNetwork.room.name, new W.Hashtable());
+			Until(() => PhotonNetwork.otherPlayers.Length == 1);
+			play(other);
+		}
+		finally { relay.Stop(); }
+	}
+
+	// The other player's time reaches the bomb's: the event ends naming it.
+	[Fact]
+	public void AnotherPlayerReachingTheBombsTimeEndsTheEventNamingThem()
+	{
+		WithAnotherPlayer(other =>
+		{
+			BaseEvent bomb = Play(GameEventType.PassTheBomb);
+			other.Send("props", PhotonNetwork.otherPlayers[0].ID, new W.Hashtable { { PhotonPlayerPropKeys.EVENT_SCORE, 60f }, { PhotonPlayerPropKeys.TEAM, 0f } });
+			Until(() => !bomb.enabled);
+			Assert.Contains("\nBeaEVENT_KINGOFTHECROWN_VICTORY_OTHER\n", Run("show"));
+		});
+	}
+
+	// Two players take different crates at nearly the same moment: this one's car takes a crate spawned where it
+	// stands while the other's removal of a later crate is on its way. Both removals are made here as everywhere.
+	[Fact]
+	public void CratesTakenByTwoPlayersAtOnceAreAllRemoved()
+	{
+		WithAnotherPlayer(other =>
+		{
+			PhotonView view = EventManager.A.photonView;
+			int before = UnityEngine.Object.FindObjectsOfType(typeof(PickupCrate)).Length;
+			view.RPC("SpawnPickup", PhotonTargets.All, GameManager.A.GetPlayer().transform.position);
+			view.RPC("SpawnPickup", PhotonTargets.All, new Vector3(500f, 300f, 500f));
+			other.Send("rpc", -3, false, view.viewID, W.Protocol.Serialize(new object[] { view.viewID, "RemovePickup", new object[] { before + 1 } }));
+			System.Threading.Thread.Sleep(300);
+			Until(() => UnityEngine.Object.FindObjectsOfType(typeof(PickupCrate)).Length == before);
+		});
 	}
 
 	[Fact]

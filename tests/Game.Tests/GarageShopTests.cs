@@ -37,6 +37,8 @@ public class GarageShopTests
 		Assert.Contains("\n4" + rd.LJ() + "Muscle\n", screen);
 		Assert.Contains("\nunlocked_on_level_prefixmultspace2multspaceor_aftermultspace1multspacebattles_prefix\n", screen);
 		Assert.Contains("\nlight_weight\n", screen);
+		foreach (string caption in new[] { "Top_speed", "Acceleration", "Nitro", "Handling" })
+			Assert.Contains("\n" + caption + "_colonmultspace", screen);
 		Assert.Equal(0f, GarageGUI.A.asa.sliderValue);
 		Material paint = GameObject.Find("CarHolder").transform.GetChild(0).GetComponentInChildren<Renderer>().material;
 		Assert.True(paint.color == Color.black);

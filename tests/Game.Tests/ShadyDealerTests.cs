@@ -72,6 +72,8 @@ public class ShadyDealerTests
 		NavMeshAgent dealer = ShadyDealer.A.GetComponent<NavMeshAgent>();
 		Run("wait 1");
 		Assert.Equal(230f, dealer.destination.z);
+		// Of the level's two finishes, the one shown is the one the dealer races to.
+		Assert.Equal(dealer.destination.z, Assert.Single(ShadyDealerStart.A.endPos, end => end.gameObject.activeSelf).transform.position.z);
 		Assert.True(dealer.speed > 55f);
 		Run("wait 1.5");
 		Assert.Equal(50f, dealer.speed);
