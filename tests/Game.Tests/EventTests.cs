@@ -343,7 +343,10 @@ public class EventTests
 				DriveThroughTheNextCheckpoint(race, () => Frame(other));
 			int cash = PlayerManager.A.GetCash();
 			Both(35f, other);
-			Assert.Equal(cash + 10500, PlayerManager.A.GetCash());
+			// Paid for the time (the drive takes 19 s, at times about 25 with the other process's timing: 11,000
+			// capped at 10,000, or 9,000) and 500 for beating the other.
+			Assert.InRange(race.GetPlayerReward(), 9000, 11000);
+			Assert.Equal(cash + Math.Min(race.GetPlayerReward(), 10000) + 500, PlayerManager.A.GetCash());
 			other.StandardInput.WriteLine("show\nquit");
 			other.WaitForExit();
 			System.IO.File.Delete(prefs);
