@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// Driving (issue 10): the first level of the example, then held keys.
+// Driving: the first level of the example, then held keys.
 public class DrivingTests
 {
 	// A new run of the game into the first level (the profile set up first): the car spawned and given

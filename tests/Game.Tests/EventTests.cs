@@ -4,7 +4,7 @@ using Xunit;
 using static Play;
 using W = PhotonServer.Wire;
 
-// The events' jobs (issue 11): the first level of the example, reached from the menu and played offline,
+// The events' jobs: the first level of the example, reached from the menu and played offline,
 // waiting for events. The messages the car sends (CheckpointEnter, ComboEnded, OnObjectHit, gaps, crates)
 // come from driving it by the keys through the level's triggers and into its objects.
 public class EventTests

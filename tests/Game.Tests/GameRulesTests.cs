@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Rules of the game's own classes written for issue 6: level progress, achievements, the tutorial,
+// Rules of the game's own classes: level progress, achievements, the tutorial,
 // car levels and names.
 public class GameRulesTests
 {

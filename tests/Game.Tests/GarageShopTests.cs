@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// The garage, shop, boosts, free credits, sharing and new-car jobs (issue 8), run from the example's start.
+// The garage, shop, boosts, free credits, sharing and new-car jobs, run from the example's start.
 public class GarageShopTests
 {
 	// A new run past the welcome screen (no tutorial), with a stored profile or flavour set up first.

@@ -5,7 +5,7 @@ using Xunit;
 using static Play;
 using W = PhotonServer.Wire;
 
-// Entering a level and playing with others (issue 9): the example's level scene, from the menu's Play.
+// Entering a level and playing with others: the example's level scene, from the menu's Play.
 public class LevelTests
 {
 	// A new run of the game (game server at the port, 9: none) through the menu's Play into scene 3.

@@ -6,7 +6,7 @@ using Xunit;
 using W = PhotonServer.Wire;
 using static Play;
 
-// The main menu's jobs (issue 7): the example's scenes on the engine stand-in, driven by the typed commands.
+// The main menu's jobs: the example's scenes on the engine stand-in, driven by the typed commands.
 public class MainMenuTests
 {
 	static readonly int today = (int)(DateTime.UtcNow - new DateTime(2013, 1, 1)).TotalSeconds / 86400;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The NGUI helper components (issue 3), on the NGUI and engine stand-ins.
+// The NGUI helper components, on the NGUI and engine stand-ins.
 public class NguiJobsTests
 {
 	static GameObject Child(GameObject parent, string name)

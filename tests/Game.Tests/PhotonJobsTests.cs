@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 using W = PhotonServer.Wire;
 
-// PUN jobs (issue 4): PlayerScoreSort, the PUN demo components, and two clients meeting on the game-server stand-in.
+// PUN jobs: PlayerScoreSort, the PUN demo components, and two clients meeting on the game-server stand-in.
 public class PhotonJobsTests
 {
 	public class PunRecorder : MonoBehaviour

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// The shady dealer's race (issue 12), from the start into level 1 (scene 3) with the typed commands.
+// The shady dealer's race, from the start into level 1 (scene 3) with the typed commands.
 public class ShadyDealerTests
 {
 	// A new start of a build on the platform, the profile set up first, played from the menu into level 1.

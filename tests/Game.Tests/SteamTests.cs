@@ -7,7 +7,7 @@ using Xunit;
 using W = PhotonServer.Wire;
 using static Play;
 
-// The Steam build's jobs (issue 14): the example's scenes started with the Steam flavour and the Steam client
+// The Steam build's jobs: the example's scenes started with the Steam flavour and the Steam client
 // stand-in running, driven by the typed commands.
 public class SteamTests
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// Tank mode's jobs (issue 13), each from the start in tank mode, driven by the typed commands.
+// Tank mode's jobs, each from the start in tank mode, driven by the typed commands.
 public class TankTests
 {
 	// A start in tank mode, past the welcome screen; "battle" goes on from the menu into level 7, where the
