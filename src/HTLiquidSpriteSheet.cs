@@ -45,22 +45,22 @@ public class HTLiquidSpriteSheet : MonoBehaviour {
 	public void InitSpriteTexture(){
 		Texture2D originTexture = (Texture2D)renderer.material.GetTexture ("_MainTex");
 		// Integer division, so leftover pixels are ignored. For example, 1000 / 3 = 333.
-		int tmp1 = renderer.material.mainTexture.width / dividerX;
-		int tmp2 = renderer.material.mainTexture.height / dividerY;
+		int frameWidth = renderer.material.mainTexture.width / dividerX;
+		int frameHeight = renderer.material.mainTexture.height / dividerY;
 		int indexImage = 0;
-		int tmpX = 0;
+		int x = 0;
 		// Texture rows start at the bottom, so frames are taken left to right from the top row
 		// down.
 		for (int y=dividerY-1; y>=0&&indexImage<numberOfImages; y--) 
 		{
-			for(;tmpX<dividerX&&indexImage<numberOfImages; tmpX++,indexImage++)
+			for(;x<dividerX&&indexImage<numberOfImages; x++,indexImage++)
 			{
-				Color[] color = originTexture.GetPixels(tmp1 * tmpX, tmp2 * y, tmp1 , tmp2 );
-				spriteSheetTexture[indexImage] = new Texture2D( tmp1, tmp2 );
+				Color[] color = originTexture.GetPixels(frameWidth * x, frameHeight * y, frameWidth , frameHeight );
+				spriteSheetTexture[indexImage] = new Texture2D( frameWidth, frameHeight );
 				spriteSheetTexture[indexImage].SetPixels( color );
 				spriteSheetTexture[indexImage].Apply();
 			}
-			tmpX = 0;
+			x = 0;
 		}
 	}
 }
