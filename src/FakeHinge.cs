@@ -13,10 +13,10 @@ public class FakeHinge : MonoBehaviour {
 	public Vector3 centerOfMass = new Vector3(0, -2.5f, 2.5f);
 	
 	private Vector3 lastPos = Vector3.zero;
-	private Vector3 pos = Vector3.zero;
+	private Vector3 displacement = Vector3.zero;
 	
-	private Vector3 lastPos2 = Vector3.zero;
-	private Vector3 pos2 = Vector3.zero;
+	private Vector3 angularVelocity = Vector3.zero;
+	private Vector3 lastDisplacement = Vector3.zero;
 	
 	public float damper = 1.0f;
 	
@@ -54,14 +54,14 @@ public class FakeHinge : MonoBehaviour {
 	
 	void FixedUpdate () 
 	{
-		// pos is this step's displacement; _v is its change from the last step.
-		pos = transform.position - lastPos;
-		Vector3 _v = pos - pos2;
+		// displacement is this step's movement; _v is its change from the last step.
+		displacement = transform.position - lastPos;
+		Vector3 _v = displacement - lastDisplacement;
 		
 		// Updated before the early return, so a jump over 10 units skips only one step.
 		lastPos = transform.position;
 		
-		pos2 = pos;
+		lastDisplacement = displacement;
 		
 		if (_v.magnitude > 10) return;
 		
@@ -73,23 +73,23 @@ public class FakeHinge : MonoBehaviour {
 		
 		Vector3 _sprintU = Vector3.Cross(_force, _moveU);
 		
-		// lastPos2 holds the local angular velocity in degrees per second.
-		lastPos2 += transform.InverseTransformDirection(_sprintU)*Time.fixedDeltaTime;
+		// angularVelocity is the local angular velocity in degrees per second.
+		angularVelocity += transform.InverseTransformDirection(_sprintU)*Time.fixedDeltaTime;
 		
 		// Decays by damper*dt per step. Example: damper 1 at dt 0.02 removes 2% each step.
-		lastPos2 -= lastPos2*damper*Time.fixedDeltaTime;
+		angularVelocity -= angularVelocity*damper*Time.fixedDeltaTime;
 		
 		if (hingeAxis == HingeAxis.X_Axis) 
 		{
-			transform.Rotate(lastPos2.x*Time.fixedDeltaTime,0,0);
+			transform.Rotate(angularVelocity.x*Time.fixedDeltaTime,0,0);
 		}
 		else if (hingeAxis == HingeAxis.Y_Axis) 
 		{
-			transform.Rotate(0,lastPos2.y*Time.fixedDeltaTime,0);
+			transform.Rotate(0,angularVelocity.y*Time.fixedDeltaTime,0);
 		}
 		else if (hingeAxis == HingeAxis.Z_Axis) 
 		{
-			transform.Rotate(0,0,lastPos2.z*Time.fixedDeltaTime);	
+			transform.Rotate(0,0,angularVelocity.z*Time.fixedDeltaTime);	
 		}
 		
 		Vector3 _euler = transform.localEulerAngles;
@@ -100,17 +100,17 @@ public class FakeHinge : MonoBehaviour {
 		if (hingeAxis == HingeAxis.X_Axis) 
 		{
 			_angle = _euler.x;
-			_axisVelocity = lastPos2.x;
+			_axisVelocity = angularVelocity.x;
 		}
 		else if (hingeAxis == HingeAxis.Y_Axis) 
 		{
 			_angle = _euler.y;
-			_axisVelocity = lastPos2.y;
+			_axisVelocity = angularVelocity.y;
 		}
 		else if (hingeAxis == HingeAxis.Z_Axis) 
 		{
 			_angle = _euler.z;
-			_axisVelocity = lastPos2.z;
+			_axisVelocity = angularVelocity.z;
 		}
 		
 		//total hack to set axis rotation within -180 to 180
@@ -154,17 +154,17 @@ public class FakeHinge : MonoBehaviour {
 		if (hingeAxis == HingeAxis.X_Axis) 
 		{
 			_euler.x = _angle;
-			lastPos2.x = _axisVelocity;
+			angularVelocity.x = _axisVelocity;
 		}
 		else if (hingeAxis == HingeAxis.Y_Axis) 
 		{
 			_euler.y = _angle;
-			lastPos2.y = _axisVelocity;
+			angularVelocity.y = _axisVelocity;
 		}
 		else if (hingeAxis == HingeAxis.Z_Axis) 
 		{
 			_euler.z = _angle;
-			lastPos2.z = _axisVelocity;
+			angularVelocity.z = _axisVelocity;
 		}	
 		
 		transform.localEulerAngles = _euler;
