@@ -12,9 +12,9 @@ public class ExampleGUI : MonoBehaviour
 		// Start the SDK.
 		if (GUI.Button(new Rect(0, Screen.height * 0 / buttonsCount, Screen.width, Screen.height / buttonsCount), "Track event"))
 		{
-			// Setting flag marks the SDK as started, so the last button reads "Disable".
+			// Setting isEnabled marks the SDK as started, so the last button reads "Disable".
 			Adjust.appDidLaunch ("{YourAppToken}", AdjustUtil.AdjustEnvironment.Sandbox, AdjustUtil.LogLevel.Verbose, false);
-			flag = true;
+			isEnabled = true;
 		}
 
 		// Track event with and without parameters.
@@ -50,13 +50,13 @@ public class ExampleGUI : MonoBehaviour
 		}
 
 		// Enable/Disable SDK.
-		string enabledText = flag ? "Disable" : "Enable";
+		string enabledText = isEnabled ? "Disable" : "Enable";
 		if (GUI.Button(new Rect(0, Screen.height * 4 / buttonsCount, Screen.width, Screen.height / buttonsCount), enabledText))
 		{
 			// Reads the SDK's current state and sets the opposite, so the label follows the real
 			// state.
-			flag = !Adjust.isEnabled ();
-			Adjust.setEnabled (flag);
+			isEnabled = !Adjust.isEnabled ();
+			Adjust.setEnabled (isEnabled);
 		}
 	}
 
@@ -98,5 +98,5 @@ public class ExampleGUI : MonoBehaviour
 	/// <summary>
 	/// Static, so the toggle state outlives any single instance of this component.
 	/// </summary>
-	private static bool flag = false;
+	private static bool isEnabled = false;
 }
