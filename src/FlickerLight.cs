@@ -11,7 +11,7 @@ public class FlickerLight : MonoBehaviour {
 	public bool isOffTimeEnabled;
 	public bool isOnTimeEnabled;
 	
-	private Color _color;
+	private Color _colorTarget;
 	
 	private float _intensity;
 	private float _intensityTarget;
@@ -71,7 +71,7 @@ public class FlickerLight : MonoBehaviour {
 		myObj.light.range = _range;
 		
 		
-		colour = Color.Lerp(colour,_color,Time.deltaTime*colourMultiplier);
+		colour = Color.Lerp(colour,_colorTarget,Time.deltaTime*colourMultiplier);
 		myObj.light.color = colour;
 
 	}
@@ -86,7 +86,7 @@ public class FlickerLight : MonoBehaviour {
 		_intensityTarget = Random.Range(minIntensity,maxIntensity);
 		_rangeTarget = Random.Range(minRange,maxRange);
 		
-		_color = Color.Lerp(startColour,endColour,Random.value);
+		_colorTarget = Color.Lerp(startColour,endColour,Random.value);
 
 	
 		//reset time step gap
@@ -95,7 +95,7 @@ public class FlickerLight : MonoBehaviour {
 		_intensityTarget = Random.Range(minIntensity,maxIntensity);
 		_rangeTarget = Random.Range(minRange,maxRange);
 		
-		_color = Color.Lerp(startColour,endColour,Random.value);
+		_colorTarget = Color.Lerp(startColour,endColour,Random.value);
 		
 		//wait to turn on again
 		yield return new WaitForSeconds (minAndMaxOffTime);
@@ -104,7 +104,7 @@ public class FlickerLight : MonoBehaviour {
 		_intensityTarget = Random.Range(minIntensity,maxIntensity);
 		_rangeTarget = Random.Range(minRange,maxRange);
 		
-		_color = Color.Lerp(startColour,endColour,Random.value);
+		_colorTarget = Color.Lerp(startColour,endColour,Random.value);
 		
 		yield return null;
 	}
