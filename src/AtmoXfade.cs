@@ -29,7 +29,7 @@ public class AtmoXfade : MonoBehaviour {
     public float SecondsForFade = 80.0f;
     public Light sun; // assign directional light in scene to toggle
 
-    float origIntensity;
+    float sunIntensity;
 
     void Start() {
         if (horizon) {
@@ -49,7 +49,7 @@ public class AtmoXfade : MonoBehaviour {
 
         // Tracks the sun intensity during fades. Starting at nightIntensity lets FadeDark's loop
         // run, since that loop continues while the value is above dayIntensity.
-        origIntensity = nightIntensity;
+        sunIntensity = nightIntensity;
     }
 
     void OnTriggerEnter(Collider c) {
@@ -73,12 +73,12 @@ public class AtmoXfade : MonoBehaviour {
         // SecondsForFade seconds (80 by default), and SmoothStep then lands on the target, ending
         // the loop one frame later. Unlike Start, this assumes horizon and sun are assigned.
         float t = 0.00001f;
-        while (State == FadeState.FadeDark && origIntensity > dayIntensity) {
+        while (State == FadeState.FadeDark && sunIntensity > dayIntensity) {
             horizon.SetColor("_SkyColor", Color.Lerp(horizon.GetColor("_SkyColor"), nightSkyColor, t));
 
             sun.color = Color.Lerp(sun.color, nightBottomColor, t);
-            origIntensity = sun.intensity;
-            sun.intensity = Mathf.SmoothStep(origIntensity, dayIntensity, t);
+            sunIntensity = sun.intensity;
+            sun.intensity = Mathf.SmoothStep(sunIntensity, dayIntensity, t);
 
             if (fogEnabled) {
                 RenderSettings.fogColor = Color.Lerp(RenderSettings.fogColor, nightFogColor, t);
@@ -92,12 +92,12 @@ public class AtmoXfade : MonoBehaviour {
 
     IEnumerator FadeBright() {
         float t = 0.00001f;
-        while (State == FadeState.FadeBright && origIntensity < nightIntensity) {
+        while (State == FadeState.FadeBright && sunIntensity < nightIntensity) {
             horizon.SetColor("_SkyColor", Color.Lerp(horizon.GetColor("_SkyColor"), daySkyColor, t));
 
             sun.color = Color.Lerp(sun.color, dayBottomColor, t);
-            origIntensity = sun.intensity;
-            sun.intensity = Mathf.SmoothStep(origIntensity, nightIntensity, t);
+            sunIntensity = sun.intensity;
+            sun.intensity = Mathf.SmoothStep(sunIntensity, nightIntensity, t);
 
             if (fogEnabled) {
                 RenderSettings.fogColor = Color.Lerp(RenderSettings.fogColor, dayFogColor, t);
