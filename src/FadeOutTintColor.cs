@@ -15,14 +15,14 @@ public class FadeOutTintColor : MonoBehaviour {
 	void Update () {
 	
 		// Reading renderer.material gives this renderer its own material copy.
-		Color _temp = renderer.material.GetColor(rd.gY());
+		Color _tint = renderer.material.GetColor(rd.gY());
 		
 		// Scaled by frame time: with fadeSpeed 0.5, alpha goes from 1 to 0 in 2 seconds.
-		_temp.a -= (fadeSpeed*Time.deltaTime);
+		_tint.a -= (fadeSpeed*Time.deltaTime);
 		
-		renderer.material.SetColor(rd.gY(), _temp);
+		renderer.material.SetColor(rd.gY(), _tint);
 		
-		if (_temp.a <= 0) 
+		if (_tint.a <= 0) 
 		{
 			// Removes the whole object, not just the renderer.
 			Destroy(gameObject);
