@@ -153,29 +153,29 @@ static class Play
 // Another player's game on the game-server stand-in, speaking the server's protocol as PhotonNetwork does.
 class Peer
 {
-	readonly System.Net.Sockets.NetworkStream s;
+	readonly System.Net.Sockets.NetworkStream stream;
 
 	public Peer(int port, string name)
 	{
-		s = new System.Net.Sockets.TcpClient("127.0.0.1", port).GetStream();
-		s.ReadTimeout = 5000;
+		stream = new System.Net.Sockets.TcpClient("127.0.0.1", port).GetStream();
+		stream.ReadTimeout = 5000;
 		Send("hello", name, 0);
 	}
 
-	public void Send(params object[] m) { PhotonServer.Wire.Protocol.WriteFrame(s, m); }
+	public void Send(params object[] message) { PhotonServer.Wire.Protocol.WriteFrame(stream, message); }
 
-	public void Close() { s.Close(); }
+	public void Close() { stream.Close(); }
 
 	// The next message of that kind; frames run while it comes.
 	public object[] Next(string op)
 	{
-		object[] m;
+		object[] message;
 		do
 		{
-			Play.Until(() => s.DataAvailable);
-			m = PhotonServer.Wire.Protocol.ReadFrame(s);
+			Play.Until(() => stream.DataAvailable);
+			message = PhotonServer.Wire.Protocol.ReadFrame(stream);
 		}
-		while ((string)m[0] != op);
-		return m;
+		while ((string)message[0] != op);
+		return message;
 	}
 }
