@@ -42,7 +42,7 @@ namespace ExitGames.Client.Photon
 	/// <summary>Binary serialization: one type code byte, then the value (big-endian numbers).</summary>
 	public static class Protocol
 	{
-		class Custom { public Type type; public byte code; public Func<object, byte[]> ser; public Func<byte[], object> de; }
+		class Custom { public Type type; public byte code; public Func<object, byte[]> serialize; public Func<byte[], object> deserialize; }
 		static readonly Dictionary<Type, Custom> byType = new Dictionary<Type, Custom>();
 		static readonly Dictionary<byte, Custom> byCode = new Dictionary<byte, Custom>();
 
@@ -51,7 +51,7 @@ namespace ExitGames.Client.Photon
 
 		public static void RegisterType(Type type, byte code, Func<object, byte[]> serialize, Func<byte[], object> deserialize)
 		{
-			Custom c = new Custom { type = type, code = code, ser = serialize, de = deserialize };
+			Custom c = new Custom { type = type, code = code, serialize = serialize, deserialize = deserialize };
 			byType[type] = c;
 			byCode[code] = c;
 		}
@@ -144,7 +144,7 @@ namespace ExitGames.Client.Photon
 					if (raw != null) { w.Write(raw.code); WriteBytes(w, raw.data); break; }
 					Custom cu = byType[o.GetType()];
 					w.Write(cu.code);
-					WriteBytes(w, cu.ser(o));
+					WriteBytes(w, cu.serialize(o));
 					break;
 				case 'y':
 					Array arr = (Array)o;
@@ -155,7 +155,7 @@ namespace ExitGames.Client.Photon
 					WriteBE(w, BitConverter.GetBytes(arr.Length));
 					foreach (object e in arr)
 					{
-						if (ec == 'c') WriteBytes(w, byType[et].ser(e));
+						if (ec == 'c') WriteBytes(w, byType[et].serialize(e));
 						else WriteBody(w, ec, e);
 					}
 					break;
@@ -171,7 +171,7 @@ namespace ExitGames.Client.Photon
 				byte code = r.ReadByte();
 				byte[] data = ReadBytes(r);
 				Custom cu;
-				if (byCode.TryGetValue(code, out cu)) return cu.de(data);
+				if (byCode.TryGetValue(code, out cu)) return cu.deserialize(data);
 				return new RawCustom { code = code, data = data };
 			}
 			if (c == 'y')
@@ -182,7 +182,7 @@ namespace ExitGames.Client.Photon
 				Type et = cu != null ? cu.type : TypeOf(ec, r);
 				int n = ReadInt(r);
 				Array arr = Array.CreateInstance(et, n);
-				for (int i = 0; i < n; i++) arr.SetValue(cu != null ? cu.de(ReadBytes(r)) : ReadBody(r, ec), i);
+				for (int i = 0; i < n; i++) arr.SetValue(cu != null ? cu.deserialize(ReadBytes(r)) : ReadBody(r, ec), i);
 				return arr;
 			}
 			return ReadBody(r, c);
