@@ -155,27 +155,27 @@ namespace PhotonServer
 					}
 					break;
 				case "create":
-					string rn = (string)m[1] ?? Guid.NewGuid().ToString();
-					if (c.room != null || rooms.ContainsKey(rn))
+					string roomName = (string)m[1] ?? Guid.NewGuid().ToString();
+					if (c.room != null || rooms.ContainsKey(roomName))
 					{
-						Send(c, "createfailed", "A game with the name " + rn + " already exists.");
+						Send(c, "createfailed", "A game with the name " + roomName + " already exists.");
 						break;
 					}
 					GameRoom r = new GameRoom
 					{
-						name = rn, visible = (bool)m[2], open = (bool)m[3], maxPlayers = (int)m[4],
+						name = roomName, visible = (bool)m[2], open = (bool)m[3], maxPlayers = (int)m[4],
 						props = (Hashtable)m[5] ?? new Hashtable(), lobbyProps = (string[])m[6] ?? new string[0]
 					};
-					rooms[rn] = r;
-					Log(c.name + " created room " + rn);
+					rooms[roomName] = r;
+					Log(c.name + " created room " + roomName);
 					Join(c, r, (Hashtable)m[7], true);
 					break;
 				case "join":
-					GameRoom jr;
-					if (c.room != null || !rooms.TryGetValue((string)m[1], out jr)) Send(c, "joinfailed", "Game does not exist");
-					else if (!jr.open) Send(c, "joinfailed", "Game closed");
-					else if (jr.maxPlayers > 0 && jr.players.Count >= jr.maxPlayers) Send(c, "joinfailed", "Game full");
-					else Join(c, jr, (Hashtable)m[2], false);
+					GameRoom room;
+					if (c.room != null || !rooms.TryGetValue((string)m[1], out room)) Send(c, "joinfailed", "Game does not exist");
+					else if (!room.open) Send(c, "joinfailed", "Game closed");
+					else if (room.maxPlayers > 0 && room.players.Count >= room.maxPlayers) Send(c, "joinfailed", "Game full");
+					else Join(c, room, (Hashtable)m[2], false);
 					break;
 				case "leave":
 					LeaveRoom(c);
