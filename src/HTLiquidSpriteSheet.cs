@@ -12,7 +12,7 @@ public class HTLiquidSpriteSheet : MonoBehaviour {
 	public Vector2 direction;
 
 	private float timeStart;
-	private Vector2 offsetVelocity;
+	private Vector2 textureOffset;
 	
 	void Start () {
 		// Must be sized before InitSpriteTexture fills it.
@@ -36,9 +36,9 @@ public class HTLiquidSpriteSheet : MonoBehaviour {
 			timeValue = 0;
 		}
 		renderer.material.SetTextureScale ("_MainTex", tiling);
-		offsetVelocity +=  direction * Time.deltaTime;
+		textureOffset +=  direction * Time.deltaTime;
 
-		renderer.material.SetTextureOffset ("_MainTex", offsetVelocity);
+		renderer.material.SetTextureOffset ("_MainTex", textureOffset);
 		renderer.material.SetTexture ("_MainTex", spriteSheetTexture [(int)timeValue]);
 	}
 
