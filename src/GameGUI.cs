@@ -106,7 +106,7 @@ public class GameGUI : MonoBehaviour
 
 	void SetLevelProgress()
 	{
-		int level = LevelManager.instance.B;
+		int level = LevelManager.instance.currentLevel;
 		float levelProgress = LevelManager.instance.GetLevelProgress(level);
 		// Goals are shown only while the level is unfinished and a level is set; otherwise the
 		// goals block is hidden.
@@ -114,8 +114,8 @@ public class GameGUI : MonoBehaviour
 			int target = 0;
 			int value = 0;
 			
-			target = LevelManager.instance.axm[level];
-			value = LevelManager.instance.axn[level];
+			target = LevelManager.instance.totalGaps[level];
+			value = LevelManager.instance.gapsFound[level];
 			F.text = value + rd.cA() + target;
 			// A zero target gives an infinite or NaN ratio rather than an exception. Colour
 			// changes only above half: at 0.75 red is (1 - 0.75) * 255 * 2 = 127 and green is 255.
@@ -125,7 +125,7 @@ public class GameGUI : MonoBehaviour
 			if(F100Percentage > 0.5f) { F.color = new Color(fR / 255f, fG / 255f, 0, 1); }
 			
 			target = LevelManager.instance.GetLevelTargetEventsWon(level);
-			value = LevelManager.instance.axs[level];
+			value = LevelManager.instance.eventsWon[level];
 			f.text = value + rd.cA() + target;
 			float PASSPercentage = (float)value / target;
 			int pR = PASSPercentage <= 0.5f ? 255 : ((int)((1 - PASSPercentage) * 255 * 2));
@@ -133,7 +133,7 @@ public class GameGUI : MonoBehaviour
 			if(PASSPercentage > 0.5f) { f.color = new Color(pR / 255f, pG / 255f, 0, 1); }
 
 			target = LevelManager.instance.GetLevelTargetScore(level);
-			value = LevelManager.instance.b[level];
+			value = LevelManager.instance.scores[level];
 			e.text = value.ToString(rd.hE()) + rd.cA() + target.ToString(rd.hE());
 			float scorePercentage = (float)value / target;
 			int r = scorePercentage <= 0.5f ? 255 : ((int)((1 - scorePercentage) * 255 * 2));

@@ -12,10 +12,10 @@ public class LevelManager : MonoBehaviour
 	public static LevelManager instance;
 
 	// Per level: gaps the level holds (counted when it is played), gaps found, events won and score.
-	public int[] axm;
-	public int[] axn;
-	public int[] axs;
-	public int[] b;
+	public int[] totalGaps;
+	public int[] gapsFound;
+	public int[] eventsWon;
+	public int[] scores;
 
 	public int racersMet;
 	public int eventsDone;
@@ -26,7 +26,7 @@ public class LevelManager : MonoBehaviour
 	/// <summary>
 	/// The level being played (scenes 3 on; in a room the last level is scene 8), or -1 outside a game.
 	/// </summary>
-	public int B
+	public int currentLevel
 	{
 		get { return GameUtils.AreWeInGame() ? Mathf.Min(Application.loadedLevel - 3, GameInfo.A - 1) : -1; }
 	}
@@ -36,22 +36,22 @@ public class LevelManager : MonoBehaviour
 		instance = this;
 
 		int levels = GameInfo.A;
-		axm = new int[levels];
-		axn = new int[levels];
-		axs = new int[levels];
-		b = new int[levels];
+		totalGaps = new int[levels];
+		gapsFound = new int[levels];
+		eventsWon = new int[levels];
+		scores = new int[levels];
 		gapNames = new List<string>[levels];
 
 		for (int i = 0; i < levels; i++)
 		{
-			axm[i] = PlayerPrefs.GetInt("Level" + i + "TotalGaps", 0);
-			axs[i] = PlayerPrefs.GetInt("Level" + i + "EventsWon", 0);
-			b[i] = PlayerPrefs.GetInt("Level" + i + "Score", 0);
+			totalGaps[i] = PlayerPrefs.GetInt("Level" + i + "TotalGaps", 0);
+			eventsWon[i] = PlayerPrefs.GetInt("Level" + i + "EventsWon", 0);
+			scores[i] = PlayerPrefs.GetInt("Level" + i + "Score", 0);
 			gapNames[i] = new List<string>();
 			string saved = PlayerPrefs.GetString("Level" + i + "Gaps", string.Empty);
 			if (saved != string.Empty)
 				gapNames[i].AddRange(saved.Split(';'));
-			axn[i] = gapNames[i].Count;
+			gapsFound[i] = gapNames[i].Count;
 		}
 
 		racersMet = PlayerPrefs.GetInt("RacersMet", 0);
@@ -61,7 +61,7 @@ public class LevelManager : MonoBehaviour
 
 	void OnLevelWasLoaded(int sceneIndex)
 	{
-		int level = B;
+		int level = currentLevel;
 		if (level < 0)
 			return;
 
@@ -72,16 +72,16 @@ public class LevelManager : MonoBehaviour
 			if (gap.gapName != string.Empty && !names.Contains(gap.gapName))
 				names.Add(gap.gapName);
 		}
-		axm[level] = names.Count;
+		totalGaps[level] = names.Count;
 	}
 
 	public void SaveStuff()
 	{
-		for (int i = 0; i < axm.Length; i++)
+		for (int i = 0; i < totalGaps.Length; i++)
 		{
-			PlayerPrefs.SetInt("Level" + i + "TotalGaps", axm[i]);
-			PlayerPrefs.SetInt("Level" + i + "EventsWon", axs[i]);
-			PlayerPrefs.SetInt("Level" + i + "Score", b[i]);
+			PlayerPrefs.SetInt("Level" + i + "TotalGaps", totalGaps[i]);
+			PlayerPrefs.SetInt("Level" + i + "EventsWon", eventsWon[i]);
+			PlayerPrefs.SetInt("Level" + i + "Score", scores[i]);
 			PlayerPrefs.SetString("Level" + i + "Gaps", string.Join(";", gapNames[i].ToArray()));
 		}
 		PlayerPrefs.SetInt("RacersMet", racersMet);
@@ -105,11 +105,11 @@ public class LevelManager : MonoBehaviour
 	/// </summary>
 	public float GetLevelProgress(int level)
 	{
-		if (level < 0 || level >= axm.Length)
+		if (level < 0 || level >= totalGaps.Length)
 			return 0f;
-		float gaps = axm[level] > 0 ? Mathf.Clamp01((float)axn[level] / axm[level]) : 0f;
-		float events = Mathf.Clamp01((float)axs[level] / GetLevelTargetEventsWon(level));
-		float score = Mathf.Clamp01((float)b[level] / GetLevelTargetScore(level));
+		float gaps = totalGaps[level] > 0 ? Mathf.Clamp01((float)gapsFound[level] / totalGaps[level]) : 0f;
+		float events = Mathf.Clamp01((float)eventsWon[level] / GetLevelTargetEventsWon(level));
+		float score = Mathf.Clamp01((float)scores[level] / GetLevelTargetScore(level));
 		return (gaps + events + score) / 3f;
 	}
 
@@ -131,7 +131,7 @@ public class LevelManager : MonoBehaviour
 	public int GetNumGapsHit()
 	{
 		int sum = 0;
-		foreach (int hit in axn)
+		foreach (int hit in gapsFound)
 			sum += hit;
 		return sum;
 	}
@@ -139,7 +139,7 @@ public class LevelManager : MonoBehaviour
 	public int GetTotalNumGaps()
 	{
 		int sum = 0;
-		foreach (int total in axm)
+		foreach (int total in totalGaps)
 			sum += total;
 		return sum;
 	}
@@ -149,20 +149,20 @@ public class LevelManager : MonoBehaviour
 	/// </summary>
 	public void AddGapHit(string gapName)
 	{
-		int level = B;
+		int level = currentLevel;
 		if (level < 0 || gapNames[level].Contains(gapName))
 			return;
 		gapNames[level].Add(gapName);
-		axn[level] = gapNames[level].Count;
+		gapsFound[level] = gapNames[level].Count;
 		CheckLevelCompleted(level);
 	}
 
 	public void AddEventWon()
 	{
-		int level = B;
+		int level = currentLevel;
 		if (level < 0)
 			return;
-		axs[level]++;
+		eventsWon[level]++;
 		CheckLevelCompleted(level);
 	}
 
@@ -171,10 +171,10 @@ public class LevelManager : MonoBehaviour
 	/// </summary>
 	public void AddStatCashEarned(int cash)
 	{
-		int level = B;
+		int level = currentLevel;
 		if (level < 0)
 			return;
-		b[level] += cash;
+		scores[level] += cash;
 		CheckLevelCompleted(level);
 	}
 

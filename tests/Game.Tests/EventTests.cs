@@ -116,7 +116,7 @@ public class EventTests
 		Assert.Equal(cash + 10000, PlayerManager.A.GetCash());
 		Assert.Equal(1, PlayerManager.A.wins);
 		Assert.Equal(1f, PhotonNetwork.player.customProperties[PhotonPlayerPropKeys.EVENT_WIN]);
-		Assert.Equal(new[] { 1, 10000 }, new[] { LevelManager.instance.axs[0], LevelManager.instance.b[0] });
+		Assert.Equal(new[] { 1, 10000 }, new[] { LevelManager.instance.eventsWon[0], LevelManager.instance.scores[0] });
 	}
 
 	// A time goal is met only by beating it: a race driven but not finished when its goal time (here 30 s,

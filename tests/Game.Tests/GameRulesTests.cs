@@ -24,7 +24,7 @@ public class GameRulesTests
 		GameManager.A = Asleep<GameManager>();
 		new GameObject("Achievements").AddComponent<Achievements>();
 		var levels = new GameObject("Levels").AddComponent<LevelManager>();
-		levels.axm[0] = 2;
+		levels.totalGaps[0] = 2;
 
 		levels.AddGapHit("bridge");
 		levels.AddGapHit("bridge");
