@@ -276,9 +276,9 @@ public class EventGUI : MonoBehaviour
         {
             Event_TankBattle tankBattle = (Event_TankBattle) EventManager.A.eventBehaviour;
             this.j.text = Language.Get("Team", "Score") + "\n" + Language.Get("Thor", "Code") + "\n" + Language.Get("Loki", "Code") + "\n" + Language.Get("Boss", "Code") + "\n" + Language.Get("Frostvite", "Code") + "\n" + Language.Get("Boss2", "Code");
-            this.K.text = (PlayerManager.A.GetCash() - tankBattle.g) + "\n" + tankBattle.c + "\n" + tankBattle.D + "\n" + tankBattle.d + "\n" + tankBattle.E + "\n" + tankBattle.e;
+            this.K.text = (PlayerManager.A.GetCash() - tankBattle.cashAtStart) + "\n" + tankBattle.thorLine + "\n" + tankBattle.lokiLine + "\n" + tankBattle.bossLine + "\n" + tankBattle.frostviteLine + "\n" + tankBattle.boss2Line;
             this.k.text = Language.Get("Asist Kill", "Code") + "\n" + Language.Get("Time", "Code") + "\n" + Language.Get("Damage", "Code") + "\n" + Language.Get("Stars", "Code") + "\n" + Language.Get("Boss Killed", "Code") + "\n" + Language.Get("Score", "Code");
-            this.L.text = tankBattle.GetPlayerReward() + "\n" + PhotonNetwork.player.customProperties["asistkill"] + "\n" + PhotonNetwork.player.customProperties["death"] + "\n" + tankBattle.G + "\n" + tankBattle.F + "\n" + tankBattle.f;
+            this.L.text = tankBattle.GetPlayerReward() + "\n" + PhotonNetwork.player.customProperties["asistkill"] + "\n" + PhotonNetwork.player.customProperties["death"] + "\n" + tankBattle.starsLine + "\n" + tankBattle.bossKilledLine + "\n" + tankBattle.scoreLine;
         }
     }
 

@@ -3,28 +3,28 @@ using System.Collections.Generic;
 using ExitGames.Client.Photon;
 
 /// <summary>
-/// Tank battle, the only event in tank mode: the players' tanks against the AI tanks, ajs tanks a side.
+/// Tank battle, the only event in tank mode: the players' tanks against the AI tanks, tanksPerSide tanks a side.
 /// A shot's explosion (VehicleGraphics.TriggerExplosion) damages the tanks it reaches; a tank whose hit
 /// points run out is lost to its side and respawns, its shooter gets the kill and the others who damaged
 /// it an assist. The counts are the player properties the scoreboards read: "kill" and "dmg" (float),
 /// "asistkill" and "death" (int), and rd.IG() the AI side's tanks left (float). The battle ends when a
 /// side has no tanks left or the time is up; the tank scoreboard then shows the battle level rising with
-/// the reward. Fields: a the players' side's tanks left (GameGUI's bars); g the cash held when the battle
-/// started, c D d E e the team lines and G F f the stars, boss and score lines of the tank scoreboard.
+/// the reward. Fields: playerTanksLeft the players' side's tanks left (GameGUI's bars); cashAtStart the cash
+/// held when the battle started; each ...Line field the value on that line of the tank scoreboard.
 /// </summary>
 public class Event_TankBattle : BaseEvent
 {
-	public float ajs = 5f;
-	public int a = 5;
-	public int g;
-	public int c;
-	public int D;
-	public int d;
-	public int E;
-	public int e;
-	public int G;
-	public int F;
-	public int f;
+	public float tanksPerSide = 5f;
+	public int playerTanksLeft = 5;
+	public int cashAtStart;
+	public int thorLine;
+	public int lokiLine;
+	public int bossLine;
+	public int frostviteLine;
+	public int boss2Line;
+	public int starsLine;
+	public int bossKilledLine;
+	public int scoreLine;
 	public float hitPoints = 100f;
 
 	int aiTanksLeft;
@@ -35,7 +35,7 @@ public class Event_TankBattle : BaseEvent
 	// publish their own score every frame, so theirs start at zero too.
 	void Awake()
 	{
-		a = aiTanksLeft = (int)ajs;
+		playerTanksLeft = aiTanksLeft = (int)tanksPerSide;
 		foreach (GameObject tank in GameManager.A.GetAllPlayers())
 		{
 			Hashtable props = new Hashtable();
@@ -43,7 +43,7 @@ public class Event_TankBattle : BaseEvent
 			props["dmg"] = 0f;
 			props["asistkill"] = 0;
 			props["death"] = 0;
-			props[rd.IG()] = ajs;
+			props[rd.IG()] = tanksPerSide;
 			PlayerOf(tank).SetCustomProperties(props);
 			AIPlayer ai = tank.GetComponent<AIPlayer>();
 			if (ai)
@@ -55,14 +55,14 @@ public class Event_TankBattle : BaseEvent
 	{
 		timeLeft = 180f;
 		scoreSent = false;
-		g = PlayerManager.A.GetCash();
+		cashAtStart = PlayerManager.A.GetCash();
 		EventGUI.A.akg = PlayerManager.A.GetPlayerBattleLevelFloat();
 		EventGUI.A.EnableTankBattleScoreboard(false);
 	}
 
 	public override void EventUpdate()
 	{
-		f = (int)score;
+		scoreLine = (int)score;
 		EventGUI.A.SetEventText(Language.Get("EVENT_TANK_BATTLE_MODE") + " " + Language.Get("EVENT_TIMELEFT", "EventGoal") + "<br>", (int)timeLeft);
 	}
 
@@ -122,13 +122,13 @@ public class Event_TankBattle : BaseEvent
 		}
 		else
 		{
-			a--;
+			playerTanksLeft--;
 			if (PlayerOf(victim) == PhotonNetwork.player)
 				PlayerManager.A.L++;
 		}
 		GameManager.A.Rerespawnvehicle(victim);
 
-		if (a <= 0 || aiTanksLeft <= 0)
+		if (playerTanksLeft <= 0 || aiTanksLeft <= 0)
 			timeLeft = 0f;
 	}
 

@@ -255,8 +255,8 @@ public class GameGUI : MonoBehaviour
 					// these bars.
 					if(EventManager.A.eventBehaviour.GetType() == typeof(Event_TankBattle) && EventManager.A.eventBehaviour.enabled) {
 						Event_TankBattle evT = (Event_TankBattle)EventManager.A.eventBehaviour;
-						float tankCount = evT.ajs;
-						int yourtanks = evT.a;
+						float tankCount = evT.tanksPerSide;
+						int yourtanks = evT.playerTanksLeft;
 						float oppotanks = 0;
 						// Opponent tanks stay 0 while the first entry has no such property. The
 						// float divisor keeps 3 of 5 tanks at 0.6 rather than 0.
