@@ -704,7 +704,7 @@ public class EventManager : Photon.MonoBehaviour {
 		// client's level type.
 		if (this.eventType == GameEventType.TankBattle && PhotonNetwork.room != null &&
 		    PhotonNetwork.room.customProperties.ContainsKey (PhotonRoomPropKeys.EVENT_RASTER_CHANGED) &&
-		    GameManager.A.C != (int)PhotonNetwork.room.customProperties [PhotonRoomPropKeys.EVENT_RASTER_CHANGED]) 
+		    GameManager.A.levelType != (int)PhotonNetwork.room.customProperties [PhotonRoomPropKeys.EVENT_RASTER_CHANGED]) 
 		{
 			GameManager.A.RespawnVehicle();
 		}

@@ -39,7 +39,7 @@ public class GameManager : Photon.MonoBehaviour
 	
 	private static List<string>		_racersMet				=new List<string>();
 	
-	public int						C						=0;
+	public int						levelType				=0;
 	private GameObject				_myCar					=null;
 	
 	void Awake()
@@ -855,19 +855,19 @@ public class GameManager : Photon.MonoBehaviour
 	
 	public SpawnPoint GetSpawnPoint ()
 	{
-		C = 0;
+		levelType = 0;
 		
 		if (GameUtils.IsInTankMode () && PhotonNetwork.connected && PhotonNetwork.room != null)
 		{
 			if (PhotonNetwork.offlineMode)
 			{
 				//in tank mode while offline continue with stored area
-				C=_storedLevelArea;
+				levelType=_storedLevelArea;
 			}
 			else
 			{
 				// If no area is set, this client picks one and reads the property again. If it is
-				// still unset, C stays 0.
+				// still unset, levelType stays 0.
 				if (PhotonNetwork.room.customProperties["h"] == null)
 				{
 					GetNewLevelArea ();
@@ -875,7 +875,7 @@ public class GameManager : Photon.MonoBehaviour
 				
 				if (PhotonNetwork.room.customProperties["h"] != null)
 				{
-					C = (int)PhotonNetwork.room.customProperties["h"];
+					levelType = (int)PhotonNetwork.room.customProperties["h"];
 				}
 			}
 		}
@@ -885,7 +885,7 @@ public class GameManager : Photon.MonoBehaviour
 		
 		foreach (SpawnPoint s in apu)
 		{
-			if (s.spawnIndex == C)
+			if (s.spawnIndex == levelType)
 			{
 				areaSpawnPoints.Add (s);
 			}
