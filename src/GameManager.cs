@@ -7,13 +7,13 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 public class GameManager : Photon.MonoBehaviour
 {
 	public static GameManager		A						=null;
-	public VehiclePhysics			apr						=null;
+	public VehiclePhysics			playerVehicle			=null;
 	
 	private int						_playerCount			=0;
 	private GameObject[]			_allPlayers				=null;
 	
 	[HideInInspector]
-	public SpawnPoint[]				apu						=null;
+	public SpawnPoint[]				spawnPoints				=null;
 	[HideInInspector]
 	public bool						apv						=false;
 	
@@ -69,11 +69,11 @@ public class GameManager : Photon.MonoBehaviour
 	
 	public GameObject GetPlayer()
 	{
-		if (apr == null)
+		if (playerVehicle == null)
 		{
 			return null;
 		}
-		return apr.gameObject;
+		return playerVehicle.gameObject;
 	}
 	
 	IEnumerator Start()
@@ -745,7 +745,7 @@ public class GameManager : Photon.MonoBehaviour
 	
 	public void Rerespawnvehicle (GameObject vehicleToRespawn=null)
 	{
-		if ((apr == null) && (vehicleToRespawn == null))
+		if ((playerVehicle == null) && (vehicleToRespawn == null))
 		{
 			return;
 		}
@@ -753,18 +753,18 @@ public class GameManager : Photon.MonoBehaviour
 		GameObject r=vehicleToRespawn;
 		if (vehicleToRespawn == null)
 		{
-			r=apr.gameObject;
+			r=playerVehicle.gameObject;
 		}
 		
 		// Used when the scene has no spawn points.
 		Vector3 teleportPosition 		=new Vector3 (500.0f, 10.0f, 500.0f);
 		Quaternion teleportRotation 	=Quaternion.identity;
-		if (apu.Length == 0)
+		if (spawnPoints.Length == 0)
 		{
 			// It is possible the area has changed since start
-			apu = (SpawnPoint[])FindObjectsOfType (typeof(SpawnPoint));
+			spawnPoints = (SpawnPoint[])FindObjectsOfType (typeof(SpawnPoint));
 		}
-		if (apu.Length != 0)
+		if (spawnPoints.Length != 0)
 		{
 			//random spawnpoint
 			SpawnPoint teleportAt			=GetSpawnPoint ();
@@ -793,26 +793,26 @@ public class GameManager : Photon.MonoBehaviour
 	public void RespawnVehicle ()
 	{
 		//remove control from current one first
-		if (apr)
+		if (playerVehicle)
 		{
-			apr.GetComponent<PlayerController> ().RemoveControl ();
+			playerVehicle.GetComponent<PlayerController> ().RemoveControl ();
 			
 			//destory the current car (i.e. one that exploded, is flipped or fell off)
 			Debug.Log ("Destroying old car ...");
-			Destroy (apr.gameObject);
+			Destroy (playerVehicle.gameObject);
 		}
 		
 		//get random position to spawn on
 		Vector3 teleportPosition 		=new Vector3 (500.0f, 10.0f, 500.0f);
 		Quaternion teleportRotation 	=Quaternion.identity;
 		
-		if (apu == null || apu.Length == 0)
+		if (spawnPoints == null || spawnPoints.Length == 0)
 		{
 			// It is possible the area has changed since start
-			apu = (SpawnPoint[])FindObjectsOfType (typeof(SpawnPoint));
+			spawnPoints = (SpawnPoint[])FindObjectsOfType (typeof(SpawnPoint));
 		}
 		
-		if (apu.Length != 0)
+		if (spawnPoints.Length != 0)
 		{
 			//random spawnpoint
 			SpawnPoint teleportAt		=GetSpawnPoint ();
@@ -834,9 +834,9 @@ public class GameManager : Photon.MonoBehaviour
 		
 		//camera
 		AssignNewCarViewID(myCar, _internalCurrentViewID);
-		apr							=myCar.GetComponent<VehiclePhysics>();
-		Camera.main.GetComponent<FollowCamera>().SetTarget(apr.transform);
-		apr.GetComponent<PlayerController> ().AllowControl ();
+		playerVehicle					=myCar.GetComponent<VehiclePhysics>();
+		Camera.main.GetComponent<FollowCamera>().SetTarget(playerVehicle.transform);
+		playerVehicle.GetComponent<PlayerController> ().AllowControl ();
 		
 		GetComponent<EventManager> ().enabled	=true;
 	}
@@ -883,7 +883,7 @@ public class GameManager : Photon.MonoBehaviour
 		//build a list of spawnpoints in our area		
 		List<SpawnPoint> areaSpawnPoints = new List<SpawnPoint>();
 		
-		foreach (SpawnPoint s in apu)
+		foreach (SpawnPoint s in spawnPoints)
 		{
 			if (s.spawnIndex == levelType)
 			{

@@ -50,7 +50,7 @@ public class LevelTests
 				PhotonNetwork.player.customProperties["skin"], PhotonNetwork.player.customProperties["playerLevel"],
 				PhotonNetwork.player.customProperties["battleLevel"], PlayerManager.A.bmu, PlayerManager.A.bmt });
 
-			VehiclePhysics car = GameManager.A.apr;
+			VehiclePhysics car = GameManager.A.playerVehicle;
 			Assert.StartsWith(PlayerManager.A.GetCarOrTankResource(PlayerManager.A.selectedCar).Substring(5), car.name);
 			Assert.Equal(car.GetComponent<PhotonView>().viewID, Args(rob.Next("rpc"), "SetPlayerViewIDAndCar")[1]);
 			Assert.Contains((SpawnPoint[])UnityEngine.Object.FindObjectsOfType(typeof(SpawnPoint)), p => p.isOccupied && Mathf.Abs(p.transform.position.x - car.transform.position.x) < 1f);
@@ -77,7 +77,7 @@ public class LevelTests
 		{
 			Enter(relay.Port);
 			Until(() => PhotonNetwork.room != null);
-			int met = LevelManager.instance.racersMet, mine = GameManager.A.apr.GetComponent<PhotonView>().viewID;
+			int met = LevelManager.instance.racersMet, mine = GameManager.A.playerVehicle.GetComponent<PhotonView>().viewID;
 			Other bob = new Other(relay.Port, "Bob9");
 			bob.Send("lobby");
 			W.Hashtable listed = (W.Hashtable)((object[])bob.Next("lobby")[1])[0];
@@ -99,7 +99,7 @@ public class LevelTests
 			Assert.Equal(mine, sent[0]);
 			// Beside this player's car, in the view of its camera (which rises over a parked car); the name ends
 			// the label, which an event marks while Bob is its player.
-			object[] state = { GameManager.A.apr.transform.position + new Vector3(5f, 2.3f, 0f), Quaternion.identity, Vector3.zero, Vector3.zero };
+			object[] state = { GameManager.A.playerVehicle.transform.position + new Vector3(5f, 2.3f, 0f), Quaternion.identity, Vector3.zero, Vector3.zero };
 			bob.Send("ser", ExitGames.Client.Photon.Protocol.Serialize(new object[] { new object[] { bobView, state } }));
 			Until(() => car.transform.position.y > 0f && Host.Screen().Exists(line => line.EndsWith("Bob9")));
 
