@@ -25,7 +25,7 @@ public class GameManager : Photon.MonoBehaviour
 	private int						_fpsFrameStart			=-1;
 		
 	private int						_internalMyCarViewID	=-1;
-	private int						_teleportType			=-1;
+	private int						_instantiatingViewID	=-1;
 	private int						_internalCurrentViewID	=-1;
 	
 	private Dictionary<PhotonPlayer, GameObject>	_playerCars		=new Dictionary<PhotonPlayer, GameObject>();
@@ -822,13 +822,13 @@ public class GameManager : Photon.MonoBehaviour
 		
 		// Expose the current view id during Instantiate so CheckMyViewID can assign it, then clear
 		// it.
-		_teleportType					=_internalCurrentViewID;
+		_instantiatingViewID			=_internalCurrentViewID;
 		
 		string carRes					=PlayerManager.A.GetCarOrTankResource (PlayerManager.A.GetSelectedCarOrTank ());
 		GameObject l					=(GameObject)Resources.Load (carRes, typeof(GameObject));
 		
 		GameObject myCar				=(GameObject)Instantiate (l, teleportPosition, teleportRotation);		
-		_teleportType					=-1;
+		_instantiatingViewID			=-1;
 
 		_myCar=myCar;
 		
@@ -918,7 +918,7 @@ public class GameManager : Photon.MonoBehaviour
 			return;
 		}
 		
-		if (_teleportType == -1)
+		if (_instantiatingViewID == -1)
 		{
 			if (!ShadyDealerStart.spawningDummy)
 			{
@@ -926,7 +926,7 @@ public class GameManager : Photon.MonoBehaviour
 			}
 			return;
 		}
-		AssignNewCarViewID (gameObject, _teleportType);
+		AssignNewCarViewID (gameObject, _instantiatingViewID);
 	}
 	void OnJoinedRoom ()
 	{
@@ -1077,11 +1077,11 @@ public class GameManager : Photon.MonoBehaviour
 		}
 		
 		//viewid for the next instantiate
-		_teleportType=viewID;
+		_instantiatingViewID=viewID;
 		GameObject carInstance = (GameObject)Instantiate (carPrefab, new Vector3 (0, -1000.0f, 0), Quaternion.identity);
 		//assign new viewid
 		AssignNewCarViewID (carInstance, viewID);
-		_teleportType=-1;
+		_instantiatingViewID=-1;
 		PlayerNameTextFollow nameText	=(PlayerNameTextFollow)Instantiate (GameGUI.A.playerNameText);
 		nameText.transform.parent		=GameGUI.A.playerNameText.transform.parent;
 		nameText.gameObject.SetActive (true);
