@@ -31,8 +31,8 @@ public class GameManager : Photon.MonoBehaviour
 	private Dictionary<PhotonPlayer, GameObject>	_playerCars		=new Dictionary<PhotonPlayer, GameObject>();
 	private List<PhotonPlayer>		_resendRequested		=new List<PhotonPlayer>();
 	
-	private float					_lastMintTime			=-1.0f;
-	private int						_internalLastMint		=-1;
+	private float					_peakTime				=-1.0f;
+	private int						_peakPlayerCount		=-1;
 	private static int				_storedLevelArea		=0;
 	private bool					_internalAFKDisconnected=false;
 	private float					_fpsTimeStart			=-1.0F;
@@ -1238,21 +1238,21 @@ public class GameManager : Photon.MonoBehaviour
 		
 		// The free-slot count uses the peak player count, held for 90 s, e.g. a peak of 6 gives fs
 		// = 8 - 6 = 2. Nine or more players give 0.
-		if (PhotonNetwork.playerList.Length > _internalLastMint)
+		if (PhotonNetwork.playerList.Length > _peakPlayerCount)
 		{
 			//we do it over a minute, as this determines how many slots are available in total
-			_internalLastMint	=PhotonNetwork.playerList.Length;
-			_lastMintTime	=Time.realtimeSinceStartup;
+			_peakPlayerCount	=PhotonNetwork.playerList.Length;
+			_peakTime	=Time.realtimeSinceStartup;
 		}
 		
-		if (_lastMintTime < Time.realtimeSinceStartup - 90.0f)
+		if (_peakTime < Time.realtimeSinceStartup - 90.0f)
 		{
-			_internalLastMint	=PhotonNetwork.playerList.Length;
-			_lastMintTime	=Time.realtimeSinceStartup;
+			_peakPlayerCount	=PhotonNetwork.playerList.Length;
+			_peakTime	=Time.realtimeSinceStartup;
 		}
 		
 		//now recalculate the free slots
-		int freeSlots		=8 - _internalLastMint;
+		int freeSlots		=8 - _peakPlayerCount;
 		if (freeSlots < 0)
 		{
 			freeSlots=0;
