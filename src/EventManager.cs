@@ -59,19 +59,19 @@ public class EventManager : Photon.MonoBehaviour {
 	public int myRank;
 
 	private AudioSource warmupLoopAudio;
-	private PhotonView pv;
+	private PhotonView eventView;
 	public PhotonPlayer eventPlayer;
 
 	void Awake ()
 	{
 		A = this;
-		// The object carries two PhotonViews. The inherited photonView carries crate RPCs and pv,
+		// The object carries two PhotonViews. The inherited photonView carries crate RPCs and eventView,
 		// the other view, carries event RPCs. With only one view, views[1] is out of range.
 		PhotonView[] views = GetComponents<PhotonView>();
 		if (views [0] == photonView) {
-			pv = views [1];
+			eventView = views [1];
 		} else {
-			pv = views [0];
+			eventView = views [0];
 		}
 	}
 	// Use this for initialization
@@ -106,7 +106,7 @@ public class EventManager : Photon.MonoBehaviour {
 			MCSharePickups (newPlayer);
 			//End Crate ID Share
 			if(raceTrack > 0)
-				PhotonNetwork.RPC(pv, "SetRaceTrack", newPlayer, raceTrack);
+				PhotonNetwork.RPC(eventView, "SetRaceTrack", newPlayer, raceTrack);
 			if(networkStartTime != 0)
 			{
 				double refTime = networkStartTime;
@@ -117,10 +117,10 @@ public class EventManager : Photon.MonoBehaviour {
 				{
 					refTime -= 1000;
 				}
-				PhotonNetwork.RPC(pv, "SetNextEvent", newPlayer, refTime, eventType );
+				PhotonNetwork.RPC(eventView, "SetNextEvent", newPlayer, refTime, eventType );
 			}
 			else
-				pv.RPC("SetTimeLeft", newPlayer, PhotonNetwork.time + timeToNextEvent);
+				eventView.RPC("SetTimeLeft", newPlayer, PhotonNetwork.time + timeToNextEvent);
 			
 		}
 	}
@@ -189,7 +189,7 @@ public class EventManager : Photon.MonoBehaviour {
 				}
 
 				//master sets everyone elses time to the correct synced value
-				PhotonNetwork.RPC (pv, "SetNextEvent", PhotonTargets.All, PhotonNetwork.time + eventWarmupTime, eventType);
+				PhotonNetwork.RPC (eventView, "SetNextEvent", PhotonTargets.All, PhotonNetwork.time + eventWarmupTime, eventType);
 
 			}
 		} else if (eventState == GameEventState.Warmup) {
@@ -229,7 +229,7 @@ public class EventManager : Photon.MonoBehaviour {
 			// frame a race passes the 10 s mark.
 			if(!wasWarmingUp && onCountDownWarmUpFinished && (eventType == GameEventType.Race))
 			{
-				pv.RPC("PreLoadCheckpoints", PhotonTargets.All);
+				eventView.RPC("PreLoadCheckpoints", PhotonTargets.All);
 			}
 
 
@@ -462,8 +462,8 @@ public class EventManager : Photon.MonoBehaviour {
 		RemoveNetworkProperties ();
 
 		// Removes this view's buffered RPCs, and only from the client that owns the view.
-		if (pv.isMine) {
-			PhotonNetwork.RemoveRPCs (pv);
+		if (eventView.isMine) {
+			PhotonNetwork.RemoveRPCs (eventView);
 		}
 
 		//End warmup loop audio
@@ -788,7 +788,7 @@ public class EventManager : Photon.MonoBehaviour {
 
 			spawnPoint += startPoint.transform.TransformDirection(offset);
 		
-			pv.RPC("RespawnVehicleRace", info.sender, spawnPoint, spawnRotation);
+			eventView.RPC("RespawnVehicleRace", info.sender, spawnPoint, spawnRotation);
 		}
 		// Counted on every client that receives the request, so a new master carries on the same
 		// grid.
@@ -804,7 +804,7 @@ public class EventManager : Photon.MonoBehaviour {
 		if (info.sender != null && !info.sender.isLocal)
 			return;
 		GetRaceFirstCheckpoint().SetAllColors(0);
-		pv.RPC("GetSpawnPoint", PhotonTargets.All);
+		eventView.RPC("GetSpawnPoint", PhotonTargets.All);
 	}
 
 	[RPC]
@@ -937,7 +937,7 @@ public class EventManager : Photon.MonoBehaviour {
 		if (Random.value > 0.5f)
 			race = -race;
 
-		PhotonNetwork.RPC(pv, "SetRaceTrack", PhotonTargets.All, race);
+		PhotonNetwork.RPC(eventView, "SetRaceTrack", PhotonTargets.All, race);
 	}
 	
 	[RPC]
@@ -972,8 +972,8 @@ public class EventManager : Photon.MonoBehaviour {
 		if (GameUtils.IsInTankMode ())
 			return 7;
 		int randInt = Random.Range (1, 7);
-		bool isOnline = randInt == 6 && PhotonNetwork.playerList.Length == 1;
-		if (randInt == (int)prevEventType || isOnline) {
+		bool tagWhileAlone = randInt == 6 && PhotonNetwork.playerList.Length == 1;
+		if (randInt == (int)prevEventType || tagWhileAlone) {
 			return GetRandomEvent();
 		}	
 		return randInt;
