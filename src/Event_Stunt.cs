@@ -2,22 +2,22 @@ using UnityEngine;
 
 public class Event_Stunt : BaseEvent
 {
-	VehicleStunting vs;
+	VehicleStunting stunting;
 	int startScore;
 
 	public override void EventStart()
 	{
 		this.timeLeft = 120f;
-		vs = GameManager.A.GetPlayer().GetComponent<VehicleStunting>();
-		vs.EndSequence();
-		vs.stuntScoreMultiplier = 1f;
-		startScore = vs.score;
+		stunting = GameManager.A.GetPlayer().GetComponent<VehicleStunting>();
+		stunting.EndSequence();
+		stunting.stuntScoreMultiplier = 1f;
+		startScore = stunting.score;
 		SetupSingleplayer(10000, 2500, Language.Get("RACE", "EventGoal"));
 	}
 
 	public override void EventUpdate()
 	{
-		score = vs.GetRealtimeScore() - startScore;
+		score = stunting.GetRealtimeScore() - startScore;
 		if (IsSingleplayer()) {
 			EventGUI.A.SetEventText(Language.Get("EVENT_SCORE", "EventGoal") + " " + singleplayerGoal.ToString("0") + "/" + Language.Get("EVENT_SCORE2", "EventGoal") + " " + Language.Get("EVENT_TIMELEFT", "EventGoal") + "<br>", (int)this.timeLeft);
 		} else {
@@ -27,7 +27,7 @@ public class Event_Stunt : BaseEvent
 
 	public override void EventEnd(PhotonPlayer winner)
 	{
-		vs.EndSequence();
+		stunting.EndSequence();
 		EventUpdate();
 		CheckSPWin((int)score);
 		EventGUI.A.SetEventText(Language.Get("EVENT_VICTORY", "EventGoal"));

@@ -11,13 +11,13 @@ public class Event_Tag : BaseEvent
 	List<int> hitObjects = new List<int>();
 	List<float> hitTimes = new List<float>();
 	float hitTimeout = 5f;
-	VehicleStunting vs;
+	VehicleStunting stunting;
 
 	public override void EventStart()
 	{
 		EventGUI.A.SetScoreTabText(Language.Get("EVENT_TAG_SCORE_TAB", "EventScore"));
 		this.timeLeft = 180f;
-		vs = GameManager.A.GetPlayer().GetComponent<VehicleStunting>();
+		stunting = GameManager.A.GetPlayer().GetComponent<VehicleStunting>();
 		SetupSingleplayer(6, 2, Language.Get("RACE", "EventGoal"));
 		ResetStats();
 	}
@@ -38,7 +38,7 @@ public class Event_Tag : BaseEvent
 
 	public override void EventUpdate()
 	{
-		if (vs.currentCombo == null || vs.currentCombo.stuntScoreMultiplier == 0) {
+		if (stunting.currentCombo == null || stunting.currentCombo.stuntScoreMultiplier == 0) {
 			for (int i = hitObjects.Count - 1; i >= 0; i--) {
 				if (Time.time > hitTimes[i] + hitTimeout) {
 					hitObjects.RemoveAt(i);
@@ -141,8 +141,8 @@ public class Event_Tag : BaseEvent
 			PlatformQualitySettings.SetMobileShader();
 		}
 		CheckSPWin((int)score);
-		if (vs != null) {
-			vs.EndCombo();
+		if (stunting != null) {
+			stunting.EndCombo();
 		} else {
 			Debug.LogError("No vs?");
 		}
