@@ -112,25 +112,25 @@ public class Event_Tag : BaseEvent
 	[RPC]
 	void ObjectsClaimed(int newScore, int[] propsList, PhotonMessageInfo info)
 	{
-		int peshChange = 0;
-		foreach (int lolObject in propsList) {
-			if (lolObject < 0 || lolObject >= objectScores.Length || lolObject >= tagObjects.Count) {
+		int objectsLost = 0;
+		foreach (int objectIndex in propsList) {
+			if (objectIndex < 0 || objectIndex >= objectScores.Length || objectIndex >= tagObjects.Count) {
 				continue;
 			}
-			if (newScore >= objectScores[lolObject]) {
+			if (newScore >= objectScores[objectIndex]) {
 				if (enabled) {
-					SetColorOfObject(tagObjects[lolObject], new Color(0.95f, 0.1f, 0.1f));
+					SetColorOfObject(tagObjects[objectIndex], new Color(0.95f, 0.1f, 0.1f));
 				}
-				objectScores[lolObject] = newScore;
-				if (objectOwned[lolObject]) {
-					objectOwned[lolObject] = false;
-					peshChange++;
+				objectScores[objectIndex] = newScore;
+				if (objectOwned[objectIndex]) {
+					objectOwned[objectIndex] = false;
+					objectsLost++;
 				}
 			}
 		}
-		if (peshChange > 0) {
-			score -= peshChange;
-			EventGUI.A.ShowFeedback(GameManager.A.GetName(info.sender) + " " + Language.Get("EVENT_TAG_FEEDBACK_OTHER", "EventFeedback") + " " + peshChange + " " + Language.Get("EVENT_TAG_FEEDBACK_TAKEN2", "EventFeedback"), new Color(0.95f, 0.1f, 0.1f), 3f);
+		if (objectsLost > 0) {
+			score -= objectsLost;
+			EventGUI.A.ShowFeedback(GameManager.A.GetName(info.sender) + " " + Language.Get("EVENT_TAG_FEEDBACK_OTHER", "EventFeedback") + " " + objectsLost + " " + Language.Get("EVENT_TAG_FEEDBACK_TAKEN2", "EventFeedback"), new Color(0.95f, 0.1f, 0.1f), 3f);
 			AudioManager.A.PlaySound("Event_Tag");
 		}
 	}
