@@ -32,9 +32,9 @@ public class Chassis
 	public Vector3 angularMomentumVelocity;
 	// Some wheel touches the ground.
 	[System.NonSerialized]
-	public bool angularMomentumReady;
+	public bool isGrounded;
 	[System.NonSerialized]
-	public bool angularMomentumFlipped;
+	public bool wasGrounded;
 	[System.NonSerialized]
 	public float suspensionModifier;
 	[System.NonSerialized]
@@ -42,7 +42,7 @@ public class Chassis
 	[System.NonSerialized]
 	public bool previousIsSkidding;
 	[System.NonSerialized]
-	public float velocitySideways;
+	public float forwardSpeed;
 	[System.NonSerialized]
 	public float previousLocalVelX;
 	[System.NonSerialized]

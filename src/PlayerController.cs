@@ -73,7 +73,7 @@ public class PlayerController : MonoBehaviour
 
 	void FixedUpdate()
 	{
-		physics.stats.isAccelerating = physics.input.throttle > 0f && physics.chassis.angularMomentumReady;
+		physics.stats.isAccelerating = physics.input.throttle > 0f && physics.chassis.isGrounded;
 		physics.stats.isDrifting = physics.chassis.isSkidding;
 		if (!hasControl)
 			return;

@@ -49,12 +49,12 @@ public class VehiclePhysics : MonoBehaviour
         rigidbody.angularVelocity = Vector3.zero;
 
         chassis.angularMomentumVelocity = Vector3.zero;
-        chassis.angularMomentumReady = false;
-        chassis.angularMomentumFlipped = false;
+        chassis.isGrounded = false;
+        chassis.wasGrounded = false;
         chassis.suspensionModifier = 0f;
         chassis.isSkidding = false;
         chassis.previousIsSkidding = true;
-        chassis.velocitySideways = 0f;
+        chassis.forwardSpeed = 0f;
         chassis.previousLocalVelX = 0f;
         chassis.surfaceNormal = Vector3.zero;
 
@@ -105,7 +105,7 @@ public class VehiclePhysics : MonoBehaviour
 
 
         // Friction Calculations
-        if (rigidbody.velocity.magnitude != 0 && chassis.angularMomentumReady)
+        if (rigidbody.velocity.magnitude != 0 && chassis.isGrounded)
         {
             // Transform world velocity to local velocity in relation to the car, to know how slippy the wheels are
             Vector3 localVelocity = transform.InverseTransformDirection(rigidbody.velocity);
@@ -169,12 +169,12 @@ public class VehiclePhysics : MonoBehaviour
 
             // This holds the local z (forward) speed. Its sign sets the steering direction in
             // ApplyTurning.
-            chassis.velocitySideways = localVelocity.z;
+            chassis.forwardSpeed = localVelocity.z;
             // Change in local x since the last step. It is zeroed unless the car was also grounded
             // on the previous suspension pass, so a stale previousLocalVelX from before takeoff
             // has no effect.
             chassis.localAngVelFriction = localVelocity.x - chassis.previousLocalVelX;
-            if (!chassis.angularMomentumFlipped)
+            if (!chassis.wasGrounded)
             {
                 chassis.localAngVelFriction = 0f;
             }
@@ -186,7 +186,7 @@ public class VehiclePhysics : MonoBehaviour
             {
                 // While still or airborne with no steering, the sign is forced positive so
                 // steering is not left inverted.
-                chassis.velocitySideways = Mathf.Abs(chassis.velocitySideways);
+                chassis.forwardSpeed = Mathf.Abs(chassis.forwardSpeed);
             }
         }
     }
@@ -196,8 +196,8 @@ public class VehiclePhysics : MonoBehaviour
     {
         // Sideways velocity threshold for when we follow the direction of the car
         // for each wheel instead of moving it apart in the direction of our thrust
-        Vector3 tempLocalVelocity = new Vector3(chassis.previousLocalVelX, 0f, chassis.velocitySideways);
-        if (input.handbrakePressed && tempLocalVelocity.magnitude > chassis.threshold && chassis.angularMomentumReady)
+        Vector3 tempLocalVelocity = new Vector3(chassis.previousLocalVelX, 0f, chassis.forwardSpeed);
+        if (input.handbrakePressed && tempLocalVelocity.magnitude > chassis.threshold && chassis.isGrounded)
         {
             chassis.isSkidding = true;
         }
@@ -214,7 +214,7 @@ public class VehiclePhysics : MonoBehaviour
                 absLocalVelXDiff < chassis.stopFlippingThresholdXDiff &&
                 !input.handbrakePressed ||
                 (tempLocalVelocity.magnitude < chassis.threshold ||
-                !chassis.angularMomentumReady))
+                !chassis.isGrounded))
             {
                 chassis.isSkidding = false;
             }
@@ -224,7 +224,7 @@ public class VehiclePhysics : MonoBehaviour
             // Separate start and stop thresholds give hysteresis, so skidding does not toggle
             // every step near one value.
             if (absLocalVelX > chassis.startFlippingThresholdX &&
-                chassis.angularMomentumReady)
+                chassis.isGrounded)
             {
                 chassis.isSkidding = true;
             }
@@ -240,10 +240,10 @@ public class VehiclePhysics : MonoBehaviour
         // so the grounded flags and suspensionModifier keep their last values.
         bool camDist = Vector3.Distance(mainCameraTransform.position, transform.position) > (!GameUtils.IsMobile() ? 200 : 75);
         if (camDist) return;
-        // angularMomentumFlipped keeps last step's grounded state; ApplyFriction uses it to ignore
+        // wasGrounded keeps last step's grounded state; ApplyFriction uses it to ignore
         // the first grounded step.
-        chassis.angularMomentumFlipped = chassis.angularMomentumReady;
-        chassis.angularMomentumReady = false;
+        chassis.wasGrounded = chassis.isGrounded;
+        chassis.isGrounded = false;
         chassis.suspensionModifier = 0;
         // A tiny up vector means Normalize yields straight up when no wheel hits, and barely
         // shifts the sum when wheels do hit.
@@ -268,7 +268,7 @@ public class VehiclePhysics : MonoBehaviour
                         GameManager.A.SendMessage(rd.pS(), hit.transform, SendMessageOptions.DontRequireReceiver);
                     }
 
-                    chassis.angularMomentumReady = true;
+                    chassis.isGrounded = true;
                     wheel.isGrounded = true;
 
                     float surfaceMod = 1f;
@@ -339,7 +339,7 @@ public class VehiclePhysics : MonoBehaviour
             float drag = chassis.angularDragAir;
 
             // If on ground, apply specific drag
-            if (chassis.angularMomentumReady)
+            if (chassis.isGrounded)
             {
                 drag = chassis.angularDragGround;
             }
@@ -356,7 +356,7 @@ public class VehiclePhysics : MonoBehaviour
         {
             // Set the drag of the car body to match the state of the car
             rigidbody.angularDrag = chassis.angularDragAir;
-            if (chassis.angularMomentumReady)
+            if (chassis.isGrounded)
             {
                 rigidbody.angularDrag = chassis.angularDragGround;
             }
@@ -368,7 +368,7 @@ public class VehiclePhysics : MonoBehaviour
     // Calculate how to apply engine thrust forces
     private void ApplyThrust()
     {
-        if (chassis.angularMomentumReady)
+        if (chassis.isGrounded)
         {
             // Forwards
             if (!input.handbrakePressed)
@@ -394,8 +394,8 @@ public class VehiclePhysics : MonoBehaviour
         // car cannot turn.
         float velocityMagnitude = Mathf.InverseLerp(0, steering.maxVelocity, rigidbody.velocity.magnitude);
         float speedModifier = 1;
-        float signedSpeedFloat = Mathf.Sign(chassis.velocitySideways);
-        if (chassis.angularMomentumReady && !chassis.isSkidding)
+        float signedSpeedFloat = Mathf.Sign(chassis.forwardSpeed);
+        if (chassis.isGrounded && !chassis.isSkidding)
         {
             Vector3 localVel = rigidbody.velocity;
             if (localVel.magnitude > steering.minVelocity)
@@ -437,7 +437,7 @@ public class VehiclePhysics : MonoBehaviour
         }
         else
         {
-            if (!chassis.angularMomentumReady)
+            if (!chassis.isGrounded)
             {
                 // In the air, turning is not scaled by speed.
                 velocityMagnitude = 1;
@@ -546,13 +546,13 @@ public class VehiclePhysics : MonoBehaviour
 
         // On ground or while braking, the prediction restarts from the current position and
         // velocity every step.
-        if (chassis.angularMomentumReady || input.brakePressed)
+        if (chassis.isGrounded || input.brakePressed)
         {
             stunting.previousIsAirBorneCalculation = false;
             stunting.prevPosLandingPred = transform.position;
             stunting.prevVelLandingPred = rigidbody.velocity;
 
-            if (chassis.angularMomentumReady)
+            if (chassis.isGrounded)
             {
                 stunting.airRotationModifier = 0;
                 stunting.prevHitNormal = Vector3.zero;
@@ -608,7 +608,7 @@ public class VehiclePhysics : MonoBehaviour
             stunting.prevVelLandingPred = simulatedVel;
         }
 
-        if (!chassis.angularMomentumReady &&
+        if (!chassis.isGrounded &&
             stunting.prevHitNormal != Vector3.zero)
         {
             // Eases the modifier toward 1. It is reset to 0 on ground, so alignment strength ramps

@@ -64,7 +64,7 @@ public class VehicleStunting : MonoBehaviour
 
 	void Update()
 	{
-		if (!physics.chassis.angularMomentumReady)
+		if (!physics.chassis.isGrounded)
 		{
 			airTime += Time.deltaTime;
 			Vector3 turn = (Quaternion.Inverse(lastRotation) * transform.rotation).eulerAngles;

@@ -42,10 +42,10 @@ public class DrivingTests
 		Assert.True(car.wheels[0].isGrounded);
 		car.rigidbody.velocity = car.transform.forward * 10f + Vector3.up * 15f;
 		Hold(1f, KeyCode.UpArrow);
-		Assert.False(car.chassis.angularMomentumReady);
+		Assert.False(car.chassis.isGrounded);
 		Assert.True(car.transform.forward.y < -0.2f);
 		Host.Wait(2.5f);
-		Assert.True(car.chassis.angularMomentumReady);
+		Assert.True(car.chassis.isGrounded);
 		Assert.True(car.transform.up.y > 0.95f);
 
 		Hold(1.5f, KeyCode.UpArrow);
