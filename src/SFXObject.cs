@@ -32,16 +32,16 @@ public class SFXObject : MonoBehaviour
 	{
 		if(PlayerManager.A.refreshPlayerStats)
 		{	
-			bool mute = true;
+			bool audible = true;
 			if(MuteDistant && GameUtils.AreWeInGame())
 			{
 				float dist = Vector3.Distance(_camera.position,transform.position);
-				mute = dist < (GameUtils.IsMobile()?125:200);
-				if(mute == false)
+				audible = dist < (GameUtils.IsMobile()?125:200);
+				if(audible == false)
 					audio.mute = true;
 			}
 			
-			if(mute)
+			if(audible)
 			{
 				// Play is started only once; later ticks just toggle mute.
 				if(PlayerManager.A.isSFX == true && _firstTime)
