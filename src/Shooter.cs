@@ -83,7 +83,7 @@ public class Shooter : MonoBehaviour
 
 		Vector3 rayPos = transform.root.position+transform.root.up*1;
 		Vector3 rayDirection = transform.root.forward;
-        PhotonView enemyView = transform.root.GetComponent<PhotonView>();
+        PhotonView ownView = transform.root.GetComponent<PhotonView>();
 
         // The offset grows with speed so the missile starts ahead of a moving vehicle; at 20
         // units/s it is 9 units out.
@@ -109,19 +109,19 @@ public class Shooter : MonoBehaviour
                 _missileMaxDist = dist;
             }
 
-            if (enemyView && GameUtils.IsLocalPlayer(enemyView, true))
+            if (ownView && GameUtils.IsLocalPlayer(ownView, true))
             {
                 transform.root.GetComponent<VehicleGraphics>().TriggerExplosion(explodePos, _shotDamage, cardShotDmg, transform.root.gameObject);
 			}
 
-            if (GameUtils.IsLocalPlayer(enemyView, false))
+            if (GameUtils.IsLocalPlayer(ownView, false))
             {
                 if(GameUtils.IsInTankMode())
                     PlayerManager.A.tankModeHits ++;
             }
 		}
 
-        if (GameUtils.IsLocalPlayer(enemyView, false) && GameUtils.IsInTankMode())
+        if (GameUtils.IsLocalPlayer(ownView, false) && GameUtils.IsInTankMode())
             PlayerManager.A.l ++;
 
         // Uses the cooldown from the last Update, so the halved value applies while the card timer
