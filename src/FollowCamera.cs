@@ -223,9 +223,9 @@ public class FollowCamera : MonoBehaviour {
 			
 			// FOV is 60 at speed 20 or less and 100 at 80 or more, plus 10 while sprinting. It
 			// eases 10% per step, on desktop only.
-			float _quality = Mathf.InverseLerp(20,80,_v3);
+			float _speedFactor = Mathf.InverseLerp(20,80,_v3);
 			
-			float _maxFOV = Mathf.Lerp(60,100,_quality);
+			float _maxFOV = Mathf.Lerp(60,100,_speedFactor);
 			
 			if (targetVehiclePhysics.boost.isBoosting)
 			{
@@ -247,15 +247,15 @@ public class FollowCamera : MonoBehaviour {
 			// Shake is 0 up to speed 40 and reaches 1.75 at 200. It also feeds into the next
 			// step's smoothing, which starts from transform.rotation.
 			float _amp = Mathf.InverseLerp(40,200,_v3);
-			float _timeDilate = Mathf.Lerp(0.0f,1.75f,_amp);
+			float _shake = Mathf.Lerp(0.0f,1.75f,_amp);
 			
 			
 			if (targetVehiclePhysics.boost.isBoosting)
 			{
-				_timeDilate += 0.25f;
+				_shake += 0.25f;
 			}
 			
-			transform.Rotate(Random.onUnitSphere*_timeDilate);
+			transform.Rotate(Random.onUnitSphere*_shake);
 		}
 	}
 	
