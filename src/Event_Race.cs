@@ -46,9 +46,9 @@ public class Event_Race : BaseEvent
 			}
 			Vector3 deltaPos = GameManager.A.GetPlayer().transform.position - previousCheckpoint.transform.position;
 			Vector3 trackDiff = nextCheckpoint.transform.position - previousCheckpoint.transform.position;
-			float sqrTrackDiffMag = trackDiff.magnitude;
-			Vector3 dirTrackDiffMag = trackDiff / sqrTrackDiffMag;
-			float traveled = Vector3.Dot(deltaPos, dirTrackDiffMag) / sqrTrackDiffMag;
+			float segmentLength = trackDiff.magnitude;
+			Vector3 segmentDirection = trackDiff / segmentLength;
+			float traveled = Vector3.Dot(deltaPos, segmentDirection) / segmentLength;
 			traveled = Mathf.Clamp(traveled, -3f, 3f);
 			score = checkpointsPassed + traveled;
 			float raceTimeoutAjusted = 20f;
@@ -71,14 +71,14 @@ public class Event_Race : BaseEvent
 				firstCheckpoint.SetAllColors(-1);
 			}
 		} else {
-			bool notYet = true;
+			bool allFinished = true;
 			foreach (PhotonPlayer player in PhotonNetwork.playerList) {
 				if (player.customProperties[PhotonPlayerPropKeys.EVENT_SCORE] == null) continue;
 				if ((float)player.customProperties[PhotonPlayerPropKeys.EVENT_SCORE] < 4000f) {
-					notYet = false;
+					allFinished = false;
 				}
 			}
-			if (notYet) {
+			if (allFinished) {
 				EventEnd(null);
 			}
 		}
