@@ -15,7 +15,7 @@ public class PlayerNameTextFollow : MonoBehaviour
 
     public float fontSize = 30.0f;
 
-    bool debugOn = true;
+    bool skipFirstUpdate = true;
 
     UILabel labelComponent;
 
@@ -42,9 +42,9 @@ public class PlayerNameTextFollow : MonoBehaviour
         if (GameUtils.IsMobile())
         {
             // On mobile, only the first FixedUpdate is skipped.
-            if (debugOn)
+            if (skipFirstUpdate)
             {
-                debugOn = !debugOn;
+                skipFirstUpdate = !skipFirstUpdate;
                 return;
             }
         }
