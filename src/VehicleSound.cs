@@ -316,11 +316,11 @@ public class VehicleSound : Photon.MonoBehaviour {
 
 			//Suspension Sounds
 			if (vStunt.enabled) {
-				int boostCount = vStunt.stuntsV.boost;
-				int susV = 0;
+				int boostCount = vStunt.stunts.boost;
+				int wheelBoostCount = 0;
 
-				if (vStunt.wheelS!=null) {
-					susV = vStunt.wheelS.boost;
+				if (vStunt.wheelStunts!=null) {
+					wheelBoostCount = vStunt.wheelStunts.boost;
 				}
 
 				// A rising stunt boost count swaps any one-shot for the looping clip. Once the
@@ -333,13 +333,13 @@ public class VehicleSound : Photon.MonoBehaviour {
 					}
 				} else {
 					if (suspension_as!=null && suspension_as.loop){
-						if (!vStunt.springStretch || susV == 0){
+						if (!vStunt.springStretch || wheelBoostCount == 0){
 							Destroy(suspension_as.gameObject);
 							suspension_as = AudioManager.A.PlaySound(rd.pX(), soundObject, false, suspensionLoopVolume, true, 1.0F);
 						} 
 					}
 				}
-				lastBoostCount = vStunt.stuntsV.boost;
+				lastBoostCount = vStunt.stunts.boost;
 			}
 		} else {
 			if (engineIdle_audio != null){ engineIdle_audio.mute = true; }

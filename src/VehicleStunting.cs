@@ -36,11 +36,11 @@ public class VehicleStunting : MonoBehaviour
 	public int score;
 	[System.NonSerialized]
 	public Combo currentCombo;
-	// Stunts that gave boost; wheelS the same for wheel stunts, null while the car has none.
+	// Stunts that gave boost; wheelStunts the same for wheel stunts, null while the car has none.
 	[System.NonSerialized]
-	public StuntCount stuntsV = new StuntCount();
+	public StuntCount stunts = new StuntCount();
 	[System.NonSerialized]
-	public StuntCount wheelS;
+	public StuntCount wheelStunts;
 	[System.NonSerialized]
 	public bool springStretch;
 
@@ -108,7 +108,7 @@ public class VehicleStunting : MonoBehaviour
 		}
 		currentCombo.score += (int)(scoreIncrease * currentCombo.stuntScoreMultiplier);
 		lastStuntTime = Time.time;
-		stuntsV.boost++;
+		stunts.boost++;
 		PlayerController controller = GetComponent<PlayerController>();
 		if (controller != null)
 			controller.boostCharge = Mathf.Clamp01(controller.boostCharge + stuntBoost);
