@@ -46,7 +46,7 @@ public class Chassis
 	[System.NonSerialized]
 	public float previousLocalVelX;
 	[System.NonSerialized]
-	public float localAngVelFriction;
+	public float localVelXDiff;
 	[System.NonSerialized]
 	public Vector3 surfaceNormal;
 }

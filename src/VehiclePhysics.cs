@@ -173,10 +173,10 @@ public class VehiclePhysics : MonoBehaviour
             // Change in local x since the last step. It is zeroed unless the car was also grounded
             // on the previous suspension pass, so a stale previousLocalVelX from before takeoff
             // has no effect.
-            chassis.localAngVelFriction = localVelocity.x - chassis.previousLocalVelX;
+            chassis.localVelXDiff = localVelocity.x - chassis.previousLocalVelX;
             if (!chassis.wasGrounded)
             {
-                chassis.localAngVelFriction = 0f;
+                chassis.localVelXDiff = 0f;
             }
             chassis.previousLocalVelX = localVelocity.x;
         }
@@ -203,7 +203,7 @@ public class VehiclePhysics : MonoBehaviour
         }
 
         float absLocalVelX = Mathf.Abs(chassis.previousLocalVelX);
-        float absLocalVelXDiff = Mathf.Abs(chassis.localAngVelFriction);
+        float absLocalVelXDiff = Mathf.Abs(chassis.localVelXDiff);
 
         if (chassis.isSkidding)
         {
