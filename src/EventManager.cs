@@ -857,10 +857,10 @@ public class EventManager : Photon.MonoBehaviour {
 		myRank = 0;
 		
 		//First decided who's finished
-		string postFix = PhotonPlayerPropKeys.EVENT_SCORE;
+		string scoreKey = PhotonPlayerPropKeys.EVENT_SCORE;
 		
 		if(eventBehaviour==null)
-			postFix = PhotonPlayerPropKeys.EVENT_WIN;
+			scoreKey = PhotonPlayerPropKeys.EVENT_WIN;
 		
 		List<PhotonPlayer> hasScoreL = new List<PhotonPlayer>();
 		List<PhotonPlayer> hasNoScoreL = new List<PhotonPlayer>();
@@ -868,7 +868,7 @@ public class EventManager : Photon.MonoBehaviour {
 		foreach(PhotonPlayer p in PhotonNetwork.playerList)
 		{
 			
-			if(p.customProperties[postFix] != null)
+			if(p.customProperties[scoreKey] != null)
 				hasScoreL.Add(p);
 			else
 				hasNoScoreL.Add(p);
@@ -880,7 +880,7 @@ public class EventManager : Photon.MonoBehaviour {
 			if(g.GetComponent<AIPlayer>())
 			{
 				PhotonPlayer p = g.GetComponent<AIPlayer>().AIPlayerRef;
-				if(p.customProperties[postFix] != null)
+				if(p.customProperties[scoreKey] != null)
 					hasScoreL.Add(p);
 				else
 					hasNoScoreL.Add(p);
@@ -890,7 +890,7 @@ public class EventManager : Photon.MonoBehaviour {
 		
 		
 		// The rank loop below expects scores to fall along the sorted list.
-		hasScoreL.Sort(new PlayerScoreSort ( postFix ));
+		hasScoreL.Sort(new PlayerScoreSort ( scoreKey ));
 		
 		hasScoreL.AddRange(hasNoScoreL);
 		
@@ -906,12 +906,12 @@ public class EventManager : Photon.MonoBehaviour {
 		for(int i = 0; i < playerRankings.Length; i++)
 		{
 			PhotonPlayer p = playerRankings[i];
-			if(p.customProperties[postFix] != null)
+			if(p.customProperties[scoreKey] != null)
 			{
-				if((float)p.customProperties[postFix] < prevScore)
+				if((float)p.customProperties[scoreKey] < prevScore)
 				{
 					currRank++;
-					prevScore = (float)p.customProperties[postFix];
+					prevScore = (float)p.customProperties[scoreKey];
 				}
 				ranks[i] = currRank;
 				
