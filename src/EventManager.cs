@@ -585,20 +585,20 @@ public class EventManager : Photon.MonoBehaviour {
 	int maxNumOfPickupCrates = 15;
 
 	/// <summary>
-	/// Sends the positions of all pickup crates to pl.
+	/// Sends the positions of all pickup crates to newPlayer.
 	/// </summary>
-	/// <param name="pl">new player</param>
-	void MCSharePickups(PhotonPlayer pl)
+	/// <param name="newPlayer">new player</param>
+	void MCSharePickups(PhotonPlayer newPlayer)
 	{
 		// List indices act as crate IDs, so the joiner rebuilds the list in the same order.
 		// Positions are raised 10 units.
-		List<Vector3> newPlayerCreates = new List<Vector3>();
+		List<Vector3> cratePositions = new List<Vector3>();
 		foreach(GameObject go in pickupCrates)
 		{
-			newPlayerCreates.Add(go.transform.position + new Vector3(0, 10, 0));
+			cratePositions.Add(go.transform.position + new Vector3(0, 10, 0));
 		}
 		
-		photonView.RPC ("NewPlayerGetPickups", pl, newPlayerCreates.ToArray ());
+		photonView.RPC ("NewPlayerGetPickups", newPlayer, cratePositions.ToArray ());
 	}
 	
 	/// <summary>
