@@ -171,7 +171,7 @@ public class EventManager : Photon.MonoBehaviour {
 				int eventType = GetRandomEvent ();
 
 				//1 = Race is selected
-				if (eventType == 1) {
+				if (eventType == (int)GameEventType.Race) {
 					SelectRaceTrack();
 				}
 
@@ -970,9 +970,9 @@ public class EventManager : Photon.MonoBehaviour {
 	private int GetRandomEvent ()
 	{
 		if (GameUtils.IsInTankMode ())
-			return 7;
+			return (int)GameEventType.TankBattle;
 		int randInt = Random.Range (1, 7);
-		bool tagWhileAlone = randInt == 6 && PhotonNetwork.playerList.Length == 1;
+		bool tagWhileAlone = randInt == (int)GameEventType.Tag && PhotonNetwork.playerList.Length == 1;
 		if (randInt == (int)prevEventType || tagWhileAlone) {
 			return GetRandomEvent();
 		}	
