@@ -169,13 +169,13 @@ public class GameManager : Photon.MonoBehaviour
 	
 	void AFKCheck()
 	{
-		float rem=180.0f;
+		float afkTimeout=180.0f;
 		if ((Input.anyKey) || (Input.GetMouseButton (0)))
 		{
 			_lastInputTime				=Time.realtimeSinceStartup;
 			_internalAFKDisconnected=false;
 		}
-		else if (!_internalAFKDisconnected && _lastInputTime != -1.0f && _lastInputTime < Time.realtimeSinceStartup - rem)
+		else if (!_internalAFKDisconnected && _lastInputTime != -1.0f && _lastInputTime < Time.realtimeSinceStartup - afkTimeout)
 		{
 			//disconnect				
 			if (!PhotonNetwork.offlineMode)
