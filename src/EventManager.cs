@@ -59,19 +59,19 @@ public class EventManager : Photon.MonoBehaviour {
 	public int myRank;
 
 	private AudioSource warmupLoopAudio;
-	private PhotonView pv;
+	private PhotonView eventView;
 	public PhotonPlayer eventPlayer;
 
 	void Awake ()
 	{
 		A = this;
-		// The object carries two PhotonViews. The inherited photonView carries crate RPCs and pv,
+		// The object carries two PhotonViews. The inherited photonView carries crate RPCs and eventView,
 		// the other view, carries event RPCs. With only one view, views[1] is out of range.
 		PhotonView[] views = GetComponents<PhotonView>();
 		if (views [0] == photonView) {
-			pv = views [1];
+			eventView = views [1];
 		} else {
-			pv = views [0];
+			eventView = views [0];
 		}
 	}
 	// Use this for initialization
@@ -106,7 +106,7 @@ public class EventManager : Photon.MonoBehaviour {
 			MCSharePickups (newPlayer);
 			//End Crate ID Share
 			if(raceTrack > 0)
-				PhotonNetwork.RPC(pv, "SetRaceTrack", newPlayer, raceTrack);
+				PhotonNetwork.RPC(eventView, "SetRaceTrack", newPlayer, raceTrack);
 			if(networkStartTime != 0)
 			{
 				double refTime = networkStartTime;
@@ -117,10 +117,10 @@ public class EventManager : Photon.MonoBehaviour {
 				{
 					refTime -= 1000;
 				}
-				PhotonNetwork.RPC(pv, "SetNextEvent", newPlayer, refTime, eventType );
+				PhotonNetwork.RPC(eventView, "SetNextEvent", newPlayer, refTime, eventType );
 			}
 			else
-				pv.RPC("SetTimeLeft", newPlayer, PhotonNetwork.time + timeToNextEvent);
+				eventView.RPC("SetTimeLeft", newPlayer, PhotonNetwork.time + timeToNextEvent);
 			
 		}
 	}
@@ -171,7 +171,7 @@ public class EventManager : Photon.MonoBehaviour {
 				int eventType = GetRandomEvent ();
 
 				//1 = Race is selected
-				if (eventType == 1) {
+				if (eventType == (int)GameEventType.Race) {
 					SelectRaceTrack();
 				}
 
@@ -189,7 +189,7 @@ public class EventManager : Photon.MonoBehaviour {
 				}
 
 				//master sets everyone elses time to the correct synced value
-				PhotonNetwork.RPC (pv, "SetNextEvent", PhotonTargets.All, PhotonNetwork.time + eventWarmupTime, eventType);
+				PhotonNetwork.RPC (eventView, "SetNextEvent", PhotonTargets.All, PhotonNetwork.time + eventWarmupTime, eventType);
 
 			}
 		} else if (eventState == GameEventState.Warmup) {
@@ -229,7 +229,7 @@ public class EventManager : Photon.MonoBehaviour {
 			// frame a race passes the 10 s mark.
 			if(!wasWarmingUp && onCountDownWarmUpFinished && (eventType == GameEventType.Race))
 			{
-				pv.RPC("PreLoadCheckpoints", PhotonTargets.All);
+				eventView.RPC("PreLoadCheckpoints", PhotonTargets.All);
 			}
 
 
@@ -462,8 +462,8 @@ public class EventManager : Photon.MonoBehaviour {
 		RemoveNetworkProperties ();
 
 		// Removes this view's buffered RPCs, and only from the client that owns the view.
-		if (pv.isMine) {
-			PhotonNetwork.RemoveRPCs (pv);
+		if (eventView.isMine) {
+			PhotonNetwork.RemoveRPCs (eventView);
 		}
 
 		//End warmup loop audio
@@ -585,20 +585,20 @@ public class EventManager : Photon.MonoBehaviour {
 	int maxNumOfPickupCrates = 15;
 
 	/// <summary>
-	/// Sends the positions of all pickup crates to pl.
+	/// Sends the positions of all pickup crates to newPlayer.
 	/// </summary>
-	/// <param name="pl">new player</param>
-	void MCSharePickups(PhotonPlayer pl)
+	/// <param name="newPlayer">new player</param>
+	void MCSharePickups(PhotonPlayer newPlayer)
 	{
 		// List indices act as crate IDs, so the joiner rebuilds the list in the same order.
 		// Positions are raised 10 units.
-		List<Vector3> newPlayerCreates = new List<Vector3>();
+		List<Vector3> cratePositions = new List<Vector3>();
 		foreach(GameObject go in pickupCrates)
 		{
-			newPlayerCreates.Add(go.transform.position + new Vector3(0, 10, 0));
+			cratePositions.Add(go.transform.position + new Vector3(0, 10, 0));
 		}
 		
-		photonView.RPC ("NewPlayerGetPickups", pl, newPlayerCreates.ToArray ());
+		photonView.RPC ("NewPlayerGetPickups", newPlayer, cratePositions.ToArray ());
 	}
 	
 	/// <summary>
@@ -704,7 +704,7 @@ public class EventManager : Photon.MonoBehaviour {
 		// client's level type.
 		if (this.eventType == GameEventType.TankBattle && PhotonNetwork.room != null &&
 		    PhotonNetwork.room.customProperties.ContainsKey (PhotonRoomPropKeys.EVENT_RASTER_CHANGED) &&
-		    GameManager.A.C != (int)PhotonNetwork.room.customProperties [PhotonRoomPropKeys.EVENT_RASTER_CHANGED]) 
+		    GameManager.A.levelType != (int)PhotonNetwork.room.customProperties [PhotonRoomPropKeys.EVENT_RASTER_CHANGED]) 
 		{
 			GameManager.A.RespawnVehicle();
 		}
@@ -788,7 +788,7 @@ public class EventManager : Photon.MonoBehaviour {
 
 			spawnPoint += startPoint.transform.TransformDirection(offset);
 		
-			pv.RPC("RespawnVehicleRace", info.sender, spawnPoint, spawnRotation);
+			eventView.RPC("RespawnVehicleRace", info.sender, spawnPoint, spawnRotation);
 		}
 		// Counted on every client that receives the request, so a new master carries on the same
 		// grid.
@@ -804,7 +804,7 @@ public class EventManager : Photon.MonoBehaviour {
 		if (info.sender != null && !info.sender.isLocal)
 			return;
 		GetRaceFirstCheckpoint().SetAllColors(0);
-		pv.RPC("GetSpawnPoint", PhotonTargets.All);
+		eventView.RPC("GetSpawnPoint", PhotonTargets.All);
 	}
 
 	[RPC]
@@ -857,10 +857,10 @@ public class EventManager : Photon.MonoBehaviour {
 		myRank = 0;
 		
 		//First decided who's finished
-		string postFix = PhotonPlayerPropKeys.EVENT_SCORE;
+		string scoreKey = PhotonPlayerPropKeys.EVENT_SCORE;
 		
 		if(eventBehaviour==null)
-			postFix = PhotonPlayerPropKeys.EVENT_WIN;
+			scoreKey = PhotonPlayerPropKeys.EVENT_WIN;
 		
 		List<PhotonPlayer> hasScoreL = new List<PhotonPlayer>();
 		List<PhotonPlayer> hasNoScoreL = new List<PhotonPlayer>();
@@ -868,7 +868,7 @@ public class EventManager : Photon.MonoBehaviour {
 		foreach(PhotonPlayer p in PhotonNetwork.playerList)
 		{
 			
-			if(p.customProperties[postFix] != null)
+			if(p.customProperties[scoreKey] != null)
 				hasScoreL.Add(p);
 			else
 				hasNoScoreL.Add(p);
@@ -880,7 +880,7 @@ public class EventManager : Photon.MonoBehaviour {
 			if(g.GetComponent<AIPlayer>())
 			{
 				PhotonPlayer p = g.GetComponent<AIPlayer>().AIPlayerRef;
-				if(p.customProperties[postFix] != null)
+				if(p.customProperties[scoreKey] != null)
 					hasScoreL.Add(p);
 				else
 					hasNoScoreL.Add(p);
@@ -890,7 +890,7 @@ public class EventManager : Photon.MonoBehaviour {
 		
 		
 		// The rank loop below expects scores to fall along the sorted list.
-		hasScoreL.Sort(new PlayerScoreSort ( postFix ));
+		hasScoreL.Sort(new PlayerScoreSort ( scoreKey ));
 		
 		hasScoreL.AddRange(hasNoScoreL);
 		
@@ -906,12 +906,12 @@ public class EventManager : Photon.MonoBehaviour {
 		for(int i = 0; i < playerRankings.Length; i++)
 		{
 			PhotonPlayer p = playerRankings[i];
-			if(p.customProperties[postFix] != null)
+			if(p.customProperties[scoreKey] != null)
 			{
-				if((float)p.customProperties[postFix] < prevScore)
+				if((float)p.customProperties[scoreKey] < prevScore)
 				{
 					currRank++;
-					prevScore = (float)p.customProperties[postFix];
+					prevScore = (float)p.customProperties[scoreKey];
 				}
 				ranks[i] = currRank;
 				
@@ -937,7 +937,7 @@ public class EventManager : Photon.MonoBehaviour {
 		if (Random.value > 0.5f)
 			race = -race;
 
-		PhotonNetwork.RPC(pv, "SetRaceTrack", PhotonTargets.All, race);
+		PhotonNetwork.RPC(eventView, "SetRaceTrack", PhotonTargets.All, race);
 	}
 	
 	[RPC]
@@ -970,10 +970,10 @@ public class EventManager : Photon.MonoBehaviour {
 	private int GetRandomEvent ()
 	{
 		if (GameUtils.IsInTankMode ())
-			return 7;
+			return (int)GameEventType.TankBattle;
 		int randInt = Random.Range (1, 7);
-		bool isOnline = randInt == 6 && PhotonNetwork.playerList.Length == 1;
-		if (randInt == (int)prevEventType || isOnline) {
+		bool tagWhileAlone = randInt == (int)GameEventType.Tag && PhotonNetwork.playerList.Length == 1;
+		if (randInt == (int)prevEventType || tagWhileAlone) {
 			return GetRandomEvent();
 		}	
 		return randInt;

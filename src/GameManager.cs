@@ -7,13 +7,13 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 public class GameManager : Photon.MonoBehaviour
 {
 	public static GameManager		A						=null;
-	public VehiclePhysics			apr						=null;
+	public VehiclePhysics			playerVehicle			=null;
 	
 	private int						_playerCount			=0;
 	private GameObject[]			_allPlayers				=null;
 	
 	[HideInInspector]
-	public SpawnPoint[]				apu						=null;
+	public SpawnPoint[]				spawnPoints				=null;
 	[HideInInspector]
 	public bool						apv						=false;
 	
@@ -25,21 +25,21 @@ public class GameManager : Photon.MonoBehaviour
 	private int						_fpsFrameStart			=-1;
 		
 	private int						_internalMyCarViewID	=-1;
-	private int						_teleportType			=-1;
+	private int						_instantiatingViewID	=-1;
 	private int						_internalCurrentViewID	=-1;
 	
 	private Dictionary<PhotonPlayer, GameObject>	_playerCars		=new Dictionary<PhotonPlayer, GameObject>();
 	private List<PhotonPlayer>		_resendRequested		=new List<PhotonPlayer>();
 	
-	private float					_lastMintTime			=-1.0f;
-	private int						_internalLastMint		=-1;
+	private float					_peakTime				=-1.0f;
+	private int						_peakPlayerCount		=-1;
 	private static int				_storedLevelArea		=0;
 	private bool					_internalAFKDisconnected=false;
 	private float					_fpsTimeStart			=-1.0F;
 	
 	private static List<string>		_racersMet				=new List<string>();
 	
-	public int						C						=0;
+	public int						levelType				=0;
 	private GameObject				_myCar					=null;
 	
 	void Awake()
@@ -69,11 +69,11 @@ public class GameManager : Photon.MonoBehaviour
 	
 	public GameObject GetPlayer()
 	{
-		if (apr == null)
+		if (playerVehicle == null)
 		{
 			return null;
 		}
-		return apr.gameObject;
+		return playerVehicle.gameObject;
 	}
 	
 	IEnumerator Start()
@@ -169,13 +169,13 @@ public class GameManager : Photon.MonoBehaviour
 	
 	void AFKCheck()
 	{
-		float rem=180.0f;
+		float afkTimeout=180.0f;
 		if ((Input.anyKey) || (Input.GetMouseButton (0)))
 		{
 			_lastInputTime				=Time.realtimeSinceStartup;
 			_internalAFKDisconnected=false;
 		}
-		else if (!_internalAFKDisconnected && _lastInputTime != -1.0f && _lastInputTime < Time.realtimeSinceStartup - rem)
+		else if (!_internalAFKDisconnected && _lastInputTime != -1.0f && _lastInputTime < Time.realtimeSinceStartup - afkTimeout)
 		{
 			//disconnect				
 			if (!PhotonNetwork.offlineMode)
@@ -745,7 +745,7 @@ public class GameManager : Photon.MonoBehaviour
 	
 	public void Rerespawnvehicle (GameObject vehicleToRespawn=null)
 	{
-		if ((apr == null) && (vehicleToRespawn == null))
+		if ((playerVehicle == null) && (vehicleToRespawn == null))
 		{
 			return;
 		}
@@ -753,18 +753,18 @@ public class GameManager : Photon.MonoBehaviour
 		GameObject r=vehicleToRespawn;
 		if (vehicleToRespawn == null)
 		{
-			r=apr.gameObject;
+			r=playerVehicle.gameObject;
 		}
 		
 		// Used when the scene has no spawn points.
 		Vector3 teleportPosition 		=new Vector3 (500.0f, 10.0f, 500.0f);
 		Quaternion teleportRotation 	=Quaternion.identity;
-		if (apu.Length == 0)
+		if (spawnPoints.Length == 0)
 		{
 			// It is possible the area has changed since start
-			apu = (SpawnPoint[])FindObjectsOfType (typeof(SpawnPoint));
+			spawnPoints = (SpawnPoint[])FindObjectsOfType (typeof(SpawnPoint));
 		}
-		if (apu.Length != 0)
+		if (spawnPoints.Length != 0)
 		{
 			//random spawnpoint
 			SpawnPoint teleportAt			=GetSpawnPoint ();
@@ -793,26 +793,26 @@ public class GameManager : Photon.MonoBehaviour
 	public void RespawnVehicle ()
 	{
 		//remove control from current one first
-		if (apr)
+		if (playerVehicle)
 		{
-			apr.GetComponent<PlayerController> ().RemoveControl ();
+			playerVehicle.GetComponent<PlayerController> ().RemoveControl ();
 			
 			//destory the current car (i.e. one that exploded, is flipped or fell off)
 			Debug.Log ("Destroying old car ...");
-			Destroy (apr.gameObject);
+			Destroy (playerVehicle.gameObject);
 		}
 		
 		//get random position to spawn on
 		Vector3 teleportPosition 		=new Vector3 (500.0f, 10.0f, 500.0f);
 		Quaternion teleportRotation 	=Quaternion.identity;
 		
-		if (apu == null || apu.Length == 0)
+		if (spawnPoints == null || spawnPoints.Length == 0)
 		{
 			// It is possible the area has changed since start
-			apu = (SpawnPoint[])FindObjectsOfType (typeof(SpawnPoint));
+			spawnPoints = (SpawnPoint[])FindObjectsOfType (typeof(SpawnPoint));
 		}
 		
-		if (apu.Length != 0)
+		if (spawnPoints.Length != 0)
 		{
 			//random spawnpoint
 			SpawnPoint teleportAt		=GetSpawnPoint ();
@@ -822,21 +822,21 @@ public class GameManager : Photon.MonoBehaviour
 		
 		// Expose the current view id during Instantiate so CheckMyViewID can assign it, then clear
 		// it.
-		_teleportType					=_internalCurrentViewID;
+		_instantiatingViewID			=_internalCurrentViewID;
 		
 		string carRes					=PlayerManager.A.GetCarOrTankResource (PlayerManager.A.GetSelectedCarOrTank ());
 		GameObject l					=(GameObject)Resources.Load (carRes, typeof(GameObject));
 		
 		GameObject myCar				=(GameObject)Instantiate (l, teleportPosition, teleportRotation);		
-		_teleportType					=-1;
+		_instantiatingViewID			=-1;
 
 		_myCar=myCar;
 		
 		//camera
 		AssignNewCarViewID(myCar, _internalCurrentViewID);
-		apr							=myCar.GetComponent<VehiclePhysics>();
-		Camera.main.GetComponent<FollowCamera>().SetTarget(apr.transform);
-		apr.GetComponent<PlayerController> ().AllowControl ();
+		playerVehicle					=myCar.GetComponent<VehiclePhysics>();
+		Camera.main.GetComponent<FollowCamera>().SetTarget(playerVehicle.transform);
+		playerVehicle.GetComponent<PlayerController> ().AllowControl ();
 		
 		GetComponent<EventManager> ().enabled	=true;
 	}
@@ -855,19 +855,19 @@ public class GameManager : Photon.MonoBehaviour
 	
 	public SpawnPoint GetSpawnPoint ()
 	{
-		C = 0;
+		levelType = 0;
 		
 		if (GameUtils.IsInTankMode () && PhotonNetwork.connected && PhotonNetwork.room != null)
 		{
 			if (PhotonNetwork.offlineMode)
 			{
 				//in tank mode while offline continue with stored area
-				C=_storedLevelArea;
+				levelType=_storedLevelArea;
 			}
 			else
 			{
 				// If no area is set, this client picks one and reads the property again. If it is
-				// still unset, C stays 0.
+				// still unset, levelType stays 0.
 				if (PhotonNetwork.room.customProperties["h"] == null)
 				{
 					GetNewLevelArea ();
@@ -875,7 +875,7 @@ public class GameManager : Photon.MonoBehaviour
 				
 				if (PhotonNetwork.room.customProperties["h"] != null)
 				{
-					C = (int)PhotonNetwork.room.customProperties["h"];
+					levelType = (int)PhotonNetwork.room.customProperties["h"];
 				}
 			}
 		}
@@ -883,9 +883,9 @@ public class GameManager : Photon.MonoBehaviour
 		//build a list of spawnpoints in our area		
 		List<SpawnPoint> areaSpawnPoints = new List<SpawnPoint>();
 		
-		foreach (SpawnPoint s in apu)
+		foreach (SpawnPoint s in spawnPoints)
 		{
-			if (s.spawnIndex == C)
+			if (s.spawnIndex == levelType)
 			{
 				areaSpawnPoints.Add (s);
 			}
@@ -918,7 +918,7 @@ public class GameManager : Photon.MonoBehaviour
 			return;
 		}
 		
-		if (_teleportType == -1)
+		if (_instantiatingViewID == -1)
 		{
 			if (!ShadyDealerStart.spawningDummy)
 			{
@@ -926,7 +926,7 @@ public class GameManager : Photon.MonoBehaviour
 			}
 			return;
 		}
-		AssignNewCarViewID (gameObject, _teleportType);
+		AssignNewCarViewID (gameObject, _instantiatingViewID);
 	}
 	void OnJoinedRoom ()
 	{
@@ -1077,11 +1077,11 @@ public class GameManager : Photon.MonoBehaviour
 		}
 		
 		//viewid for the next instantiate
-		_teleportType=viewID;
+		_instantiatingViewID=viewID;
 		GameObject carInstance = (GameObject)Instantiate (carPrefab, new Vector3 (0, -1000.0f, 0), Quaternion.identity);
 		//assign new viewid
 		AssignNewCarViewID (carInstance, viewID);
-		_teleportType=-1;
+		_instantiatingViewID=-1;
 		PlayerNameTextFollow nameText	=(PlayerNameTextFollow)Instantiate (GameGUI.A.playerNameText);
 		nameText.transform.parent		=GameGUI.A.playerNameText.transform.parent;
 		nameText.gameObject.SetActive (true);
@@ -1238,21 +1238,21 @@ public class GameManager : Photon.MonoBehaviour
 		
 		// The free-slot count uses the peak player count, held for 90 s, e.g. a peak of 6 gives fs
 		// = 8 - 6 = 2. Nine or more players give 0.
-		if (PhotonNetwork.playerList.Length > _internalLastMint)
+		if (PhotonNetwork.playerList.Length > _peakPlayerCount)
 		{
 			//we do it over a minute, as this determines how many slots are available in total
-			_internalLastMint	=PhotonNetwork.playerList.Length;
-			_lastMintTime	=Time.realtimeSinceStartup;
+			_peakPlayerCount	=PhotonNetwork.playerList.Length;
+			_peakTime	=Time.realtimeSinceStartup;
 		}
 		
-		if (_lastMintTime < Time.realtimeSinceStartup - 90.0f)
+		if (_peakTime < Time.realtimeSinceStartup - 90.0f)
 		{
-			_internalLastMint	=PhotonNetwork.playerList.Length;
-			_lastMintTime	=Time.realtimeSinceStartup;
+			_peakPlayerCount	=PhotonNetwork.playerList.Length;
+			_peakTime	=Time.realtimeSinceStartup;
 		}
 		
 		//now recalculate the free slots
-		int freeSlots		=8 - _internalLastMint;
+		int freeSlots		=8 - _peakPlayerCount;
 		if (freeSlots < 0)
 		{
 			freeSlots=0;
