@@ -91,7 +91,7 @@ public class Event_TankBattle : BaseEvent
 			if (helper != by)
 				Count(helper, "asistkill", 1);
 			if (helper == PhotonNetwork.player && helper != by)
-				PlayerManager.A.n++;
+				PlayerManager.A.tankAssists++;
 		}
 		attackers.Remove(victim);
 		Count(by, "kill", 1f);
@@ -106,7 +106,7 @@ public class Event_TankBattle : BaseEvent
 		else if (by == PhotonNetwork.player)
 		{
 			score++;
-			PlayerManager.A.k++;
+			PlayerManager.A.tankKills++;
 		}
 		ai = victim.GetComponent<AIPlayer>();
 		if (ai)
@@ -124,7 +124,7 @@ public class Event_TankBattle : BaseEvent
 		{
 			a--;
 			if (PlayerOf(victim) == PhotonNetwork.player)
-				PlayerManager.A.L++;
+				PlayerManager.A.tankDeaths++;
 		}
 		GameManager.A.Rerespawnvehicle(victim);
 

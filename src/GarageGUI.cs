@@ -232,12 +232,12 @@ public class GarageGUI : MonoBehaviour
     {
         float accuracy = 0;
         // Hits as a percentage of shots, 0 with no shots; 45 of 180 gives 25.
-        if (PlayerManager.A.l != 0)
-            accuracy = PlayerManager.A.tankModeHits * 100f / PlayerManager.A.l;
+        if (PlayerManager.A.tankShots != 0)
+            accuracy = PlayerManager.A.tankModeHits * 100f / PlayerManager.A.tankShots;
 
         float kd = 0;
-        if (PlayerManager.A.L != 0)
-            kd = (float)PlayerManager.A.k / (float)PlayerManager.A.L;
+        if (PlayerManager.A.tankDeaths != 0)
+            kd = (float)PlayerManager.A.tankKills / (float)PlayerManager.A.tankDeaths;
 
         var coloredNumber = Symbols.ColoredNumberStart;
         var coloredNumberEnd = Symbols.tag_color_end;
@@ -246,27 +246,27 @@ public class GarageGUI : MonoBehaviour
         var formatted = string.Format(Symbols.Sub_header_sub_header_sub_header_sub_header_sub_header_sub_header_sub_header_sub_header_sub_header_sub_header_,
             string.Empty,
             Language.Get(Symbols.Kills, Symbols.M),
-            coloredNumber + PlayerManager.A.k + coloredNumberEnd,
+            coloredNumber + PlayerManager.A.tankKills + coloredNumberEnd,
             Language.Get(Symbols.Deaths, Symbols.M),
-            coloredNumber + PlayerManager.A.L + coloredNumberEnd,
+            coloredNumber + PlayerManager.A.tankDeaths + coloredNumberEnd,
             Language.Get(Symbols.KD, Symbols.M),
             coloredNumber + kd.ToString(Symbols.zero_point_zero_zero) + coloredNumberEnd,
             Language.Get(Symbols.Assists, Symbols.M),
-            coloredNumber + PlayerManager.A.n + coloredNumberEnd,
+            coloredNumber + PlayerManager.A.tankAssists + coloredNumberEnd,
             Language.Get(Symbols.Shots_fired, Symbols.M),
-            coloredNumber + PlayerManager.A.l + coloredNumberEnd,
+            coloredNumber + PlayerManager.A.tankShots + coloredNumberEnd,
             Language.Get(Symbols.Hits, Symbols.M),
             coloredNumber + PlayerManager.A.tankModeHits + coloredNumberEnd,
             Language.Get(Symbols.Accuracy, Symbols.M),
             coloredNumber + accuracy.ToString(Symbols.zero_point_zero_zero) + Symbols.percent + coloredNumberEnd,
             Language.Get(Symbols.Collected, Symbols.M),
-            coloredNumber + PlayerManager.A.m + coloredNumberEnd,
+            coloredNumber + PlayerManager.A.tankCollected + coloredNumberEnd,
             Language.Get(Symbols.Games_played, Symbols.Level),
             coloredNumber + PlayerManager.A.tankBattleTimesEvent + coloredNumberEnd,
             Language.Get(Symbols.Play_time_lower_case, Symbols.Level),
             coloredNumber + PlayerManager.A.GetTankPlayTime() + coloredNumberEnd,
             Language.Get(Symbols.Captures, Symbols.M),
-            coloredNumber + PlayerManager.A.N + coloredNumberEnd);
+            coloredNumber + PlayerManager.A.tankCaptures + coloredNumberEnd);
 
         j.text = formatted;
     }

@@ -66,15 +66,14 @@ public class PlayerManager : MonoBehaviour
     public bool playerAllowedManualSteamPage = true;
     // Selected menu level; not saved.
     public int level;
-    // Tank lifetime stats: k kills, L deaths, n assists, l shots fired, tankModeHits hits, m collected,
-    // N captures, tankBattleTimesEvent games played.
-    public int k;
-    public int L;
-    public int n;
-    public int l;
+    // Tank lifetime stats; tankModeHits counts hits and tankBattleTimesEvent games played.
+    public int tankKills;
+    public int tankDeaths;
+    public int tankAssists;
+    public int tankShots;
     public int tankModeHits;
-    public int m;
-    public int N;
+    public int tankCollected;
+    public int tankCaptures;
     public int tankBattleTimesEvent;
     public int tankBattleTimesEventWon;
     // Room and level kept to rejoin after a disconnect; bms lists the rooms not to join again.
@@ -335,13 +334,13 @@ public class PlayerManager : MonoBehaviour
         playTimeTank = PlayerPrefs.GetFloat("playTimeTank", 0);
         isSFX = PlayerPrefs.GetInt("isSFX", 1) == 1;
         musicEnabled = PlayerPrefs.GetInt("musicEnabled", 1) == 1;
-        k = PlayerPrefs.GetInt("tankKills", 0);
-        L = PlayerPrefs.GetInt("tankDeaths", 0);
-        n = PlayerPrefs.GetInt("tankAssists", 0);
-        l = PlayerPrefs.GetInt("tankShots", 0);
+        tankKills = PlayerPrefs.GetInt("tankKills", 0);
+        tankDeaths = PlayerPrefs.GetInt("tankDeaths", 0);
+        tankAssists = PlayerPrefs.GetInt("tankAssists", 0);
+        tankShots = PlayerPrefs.GetInt("tankShots", 0);
         tankModeHits = PlayerPrefs.GetInt("tankModeHits", 0);
-        m = PlayerPrefs.GetInt("tankCollected", 0);
-        N = PlayerPrefs.GetInt("tankCaptures", 0);
+        tankCollected = PlayerPrefs.GetInt("tankCollected", 0);
+        tankCaptures = PlayerPrefs.GetInt("tankCaptures", 0);
         tankBattleTimesEvent = PlayerPrefs.GetInt("tankBattleTimesEvent", 0);
         tankBattleTimesEventWon = PlayerPrefs.GetInt("tankBattleTimesEventWon", 0);
 
@@ -408,13 +407,13 @@ public class PlayerManager : MonoBehaviour
         PlayerPrefs.SetFloat("playTimeTank", playTimeTank);
         PlayerPrefs.SetInt("isSFX", isSFX ? 1 : 0);
         PlayerPrefs.SetInt("musicEnabled", musicEnabled ? 1 : 0);
-        PlayerPrefs.SetInt("tankKills", k);
-        PlayerPrefs.SetInt("tankDeaths", L);
-        PlayerPrefs.SetInt("tankAssists", n);
-        PlayerPrefs.SetInt("tankShots", l);
+        PlayerPrefs.SetInt("tankKills", tankKills);
+        PlayerPrefs.SetInt("tankDeaths", tankDeaths);
+        PlayerPrefs.SetInt("tankAssists", tankAssists);
+        PlayerPrefs.SetInt("tankShots", tankShots);
         PlayerPrefs.SetInt("tankModeHits", tankModeHits);
-        PlayerPrefs.SetInt("tankCollected", m);
-        PlayerPrefs.SetInt("tankCaptures", N);
+        PlayerPrefs.SetInt("tankCollected", tankCollected);
+        PlayerPrefs.SetInt("tankCaptures", tankCaptures);
         PlayerPrefs.SetInt("tankBattleTimesEvent", tankBattleTimesEvent);
         PlayerPrefs.SetInt("tankBattleTimesEventWon", tankBattleTimesEventWon);
 

@@ -122,7 +122,7 @@ public class Shooter : MonoBehaviour
 		}
 
         if (GameUtils.IsLocalPlayer(enemyView, false) && GameUtils.IsInTankMode())
-            PlayerManager.A.l ++;
+            PlayerManager.A.tankShots ++;
 
         // Uses the cooldown from the last Update, so the halved value applies while the card timer
         // runs.

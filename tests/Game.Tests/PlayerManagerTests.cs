@@ -57,7 +57,7 @@ public class PlayerManagerTests
 		pm.tanksUnlocked[0] = false;
 		pm.experience = 2500;
 		pm.isSFX = false;
-		pm.k = 7;
+		pm.tankKills = 7;
 		pm.SaveInfo();
 		Object.Destroy(pm.gameObject);
 		Host.Step();
@@ -73,7 +73,7 @@ public class PlayerManagerTests
 		Assert.False(loaded.tanksUnlocked[0]);
 		Assert.Equal(2500, loaded.experience);
 		Assert.False(loaded.isSFX);
-		Assert.Equal(7, loaded.k);
+		Assert.Equal(7, loaded.tankKills);
 		Assert.True(loaded.refreshPlayerStats);
 	}
 

@@ -93,13 +93,13 @@ public class TankTests
 		Assert.NotNull(GameObject.Find("MissileLauncher(Clone)"));
 		Assert.NotNull(GameObject.Find("BossMissile(Clone)"));
 		Assert.NotNull(GameObject.Find("Explosion(Clone)"));
-		Assert.Equal(new[] { 1, 1 }, new[] { PlayerManager.A.l, PlayerManager.A.tankModeHits });
+		Assert.Equal(new[] { 1, 1 }, new[] { PlayerManager.A.tankShots, PlayerManager.A.tankModeHits });
 		Assert.Equal(20f, PhotonNetwork.player.customProperties["dmg"]);
 		Assert.False(GameGUI.A.B.enabled);
 		Assert.InRange(GameGUI.A.anw.fillAmount, 0.1f, 0.9f);
 
 		Shoot(bot);
-		Assert.Equal(1, PlayerManager.A.l);
+		Assert.Equal(1, PlayerManager.A.tankShots);
 		Run("wait 2");
 		Assert.True(GameGUI.A.B.enabled);
 		Shoot(bot);
