@@ -135,7 +135,7 @@ public class GameManager : Photon.MonoBehaviour
 		Hashtable playerProps = new Hashtable ();
 		// The skin is kept only when rejoining the room stored last time. Otherwise both the
 		// property and the stored value go back to 0.
-		if (PlayerManager.A.bmu == PhotonNetwork.room.name)
+		if (PlayerManager.A.lastRoomName == PhotonNetwork.room.name)
 		{
 			playerProps["skin"] = (float)PlayerManager.A.lastSelectedSkin;
 		}
@@ -152,8 +152,8 @@ public class GameManager : Photon.MonoBehaviour
 		// offline room.
 		if (!PhotonNetwork.offlineMode)
 		{
-			PlayerManager.A.bmu		=PhotonNetwork.room.name;
-			PlayerManager.A.bmt	=Application.loadedLevelName;
+			PlayerManager.A.lastRoomName		=PhotonNetwork.room.name;
+			PlayerManager.A.lastLevelName	=Application.loadedLevelName;
 		}
 
 		print ("CheckingIn : "+PhotonNetwork.room.name);
@@ -360,7 +360,7 @@ public class GameManager : Photon.MonoBehaviour
 	{
 		Debug.Log ("OJRF");
 		
-		PlayerManager.A.bmu		=string.Empty;
+		PlayerManager.A.lastRoomName		=string.Empty;
 		JoinGame ();
 	}
 	void OnPhotonRandomJoinFailed()
@@ -409,18 +409,18 @@ public class GameManager : Photon.MonoBehaviour
 			yield return 0;
 		}
 		
-		if (PlayerManager.A.bmu != string.Empty && PlayerManager.A.bmt != string.Empty)
+		if (PlayerManager.A.lastRoomName != string.Empty && PlayerManager.A.lastLevelName != string.Empty)
 		{
 			//room: we were playing already before we left (off) the room
-			if (PlayerManager.A.bmt == Application.loadedLevelName)
+			if (PlayerManager.A.lastLevelName == Application.loadedLevelName)
 			{
-				print ("reconnectrejoined ROOM: "+PlayerManager.A.bmu);
+				print ("reconnectrejoined ROOM: "+PlayerManager.A.lastRoomName);
 				//this is a valid room we can go to
 				int roomMinimumFreeSlots;
 				
 				if (MainMenu.baf)
 				{
-					PhotonNetwork.JoinRoom (PlayerManager.A.bmu);
+					PhotonNetwork.JoinRoom (PlayerManager.A.lastRoomName);
 					yield break;
 				}
 				else
@@ -429,7 +429,7 @@ public class GameManager : Photon.MonoBehaviour
 					for (int i=0; i<rooms.Length; i++)
 					{
 						RoomInfo rj = rooms[i];
-						if ((rj.name == PlayerManager.A.bmu) &&
+						if ((rj.name == PlayerManager.A.lastRoomName) &&
 							(((ExitGames.Client.Photon.Hashtable)rj.customProperties).ContainsKey("vv")) &&
 							(((ExitGames.Client.Photon.Hashtable)rj.customProperties)["vv"]+""==Application.loadedLevel+"")
 						    )
@@ -470,7 +470,7 @@ public class GameManager : Photon.MonoBehaviour
 				
 				if (((ExitGames.Client.Photon.Hashtable)r.customProperties).ContainsKey("vv") && 
 				    (((ExitGames.Client.Photon.Hashtable)r.customProperties)["vv"]+""==Application.loadedLevel+"") &&
-				    (r.playerCount < 8) && !PlayerManager.bms.Contains (r.name))
+				    (r.playerCount < 8) && !PlayerManager.roomsNotToJoin.Contains (r.name))
 				{
 					if (((ExitGames.Client.Photon.Hashtable)r.customProperties).ContainsKey("fs"))
 					{
@@ -977,8 +977,8 @@ public class GameManager : Photon.MonoBehaviour
 		}
 		
 		//leave this room and don't join it again
-		PlayerManager.A.bmu		=string.Empty;
-		PlayerManager.bms.Add (PhotonNetwork.room.name);
+		PlayerManager.A.lastRoomName		=string.Empty;
+		PlayerManager.roomsNotToJoin.Add (PhotonNetwork.room.name);
 		PhotonNetwork.LeaveRoom ();
 	}
 	

@@ -76,10 +76,10 @@ public class PlayerManager : MonoBehaviour
     public int tankCaptures;
     public int tankBattleTimesEvent;
     public int tankBattleTimesEventWon;
-    // Room and level kept to rejoin after a disconnect; bms lists the rooms not to join again.
-    public string bmu = string.Empty;
-    public string bmt = string.Empty;
-    public static List<string> bms = new List<string>();
+    // Room and level kept to rejoin after a disconnect; roomsNotToJoin lists the rooms not to join again.
+    public string lastRoomName = string.Empty;
+    public string lastLevelName = string.Empty;
+    public static List<string> roomsNotToJoin = new List<string>();
     public static string LeaderboardName = "XP";
     // Car stat counters: the first level takes BASE_LEVEL_POINTS, each next one LEVEL_POINTS_SCALING more.
     public static float BASE_LEVEL_POINTS = 1000f;

@@ -48,7 +48,7 @@ public class LevelTests
 			Assert.Equal("R", PhotonNetwork.room.name);
 			Assert.Equal(new object[] { 0f, PlayerManager.A.GetPlayerLevel(), PlayerManager.A.GetPlayerBattleLevel(), "R", "Level1" }, new object[] {
 				PhotonNetwork.player.customProperties["skin"], PhotonNetwork.player.customProperties["playerLevel"],
-				PhotonNetwork.player.customProperties["battleLevel"], PlayerManager.A.bmu, PlayerManager.A.bmt });
+				PhotonNetwork.player.customProperties["battleLevel"], PlayerManager.A.lastRoomName, PlayerManager.A.lastLevelName });
 
 			VehiclePhysics car = GameManager.A.apr;
 			Assert.StartsWith(PlayerManager.A.GetCarOrTankResource(PlayerManager.A.selectedCar).Substring(5), car.name);
@@ -132,7 +132,7 @@ public class LevelTests
 			Assert.Equal("M", PhotonNetwork.room.name);
 			Run("wait 16");
 			Until(() => PhotonNetwork.room != null && PhotonNetwork.room.name != "M");
-			Assert.Contains("M", PlayerManager.bms);
+			Assert.Contains("M", PlayerManager.roomsNotToJoin);
 		}
 		finally
 		{
