@@ -86,7 +86,7 @@ public class AIPlayer : MonoBehaviour
 
     void Update()
     {
-        if (EventGUI.A.akm == true)
+        if (EventGUI.A.eventOver == true)
         {
             return;
         }
@@ -229,7 +229,7 @@ public class AIPlayer : MonoBehaviour
 
     void FixedUpdate()
     {
-        if (EventGUI.A.akm == true)
+        if (EventGUI.A.eventOver == true)
         {
             return;
         }

@@ -36,8 +36,8 @@ public class EventGUI : MonoBehaviour
     public UILabel H;
     public UILabel h;
     public UILabel I;
-    public float akg;
-    public float akh;
+    public float battleLevel;
+    public float newBattleLevel;
     public UISlider aki;
     public UILabel i;
     public UILabel J;
@@ -48,7 +48,7 @@ public class EventGUI : MonoBehaviour
     public Transform akj;
     public Transform akk;
     public AudioClip akl;
-    public bool akm;
+    public bool eventOver;
 
     void Awake()
     {
@@ -115,23 +115,23 @@ public class EventGUI : MonoBehaviour
         {
             this.audio.Play();
         }
-        // The integer part of akg is the level and the fractional part is progress within it. Each
+        // The integer part of battleLevel is the level and the fractional part is progress within it. Each
         // step adds 0.005, so going from 2.3 to 3.1 takes about 160 steps. Because the test is <=,
-        // akg can end up to 0.005 above akh.
-        while (this.akg <= this.akh)
+        // battleLevel can end up to 0.005 above newBattleLevel.
+        while (this.battleLevel <= this.newBattleLevel)
         {
-            float previous = this.akg;
-            this.akg += 0.005f;
+            float previous = this.battleLevel;
+            this.battleLevel += 0.005f;
             yield return new WaitForSeconds(0.001f);
-            this.aki.sliderValue = this.akg % 1f;
+            this.aki.sliderValue = this.battleLevel % 1f;
             // Pitch rises a little on every step and is set back to 1 once the loop ends.
             this.audio.pitch += 0.001f;
-            float level = (float) Math.Floor((double) this.akg);
+            float level = (float) Math.Floor(this.battleLevel);
             this.i.text = level.ToString();
             this.J.text = (level + 1f) + string.Empty;
-            // When the fractional part drops, akg has crossed a whole number, so a level-up sound
+            // When the fractional part drops, battleLevel has crossed a whole number, so a level-up sound
             // plays once per boundary.
-            if (this.akg % 1f < previous % 1f)
+            if (this.battleLevel % 1f < previous % 1f)
             {
                 AudioManager.A.PlaySound(rd.ig());
             }
@@ -186,10 +186,10 @@ public class EventGUI : MonoBehaviour
         {
             // The slider is placed at the current progress before the animation starts, so it does
             // not jump.
-            this.aki.sliderValue = this.akg % 1f;
+            this.aki.sliderValue = this.battleLevel % 1f;
             this.AnimateProgressbar();
         }
-        this.akm = show;
+        this.eventOver = show;
         this.akf.SetActive(show);
         // The tank-battle board and the sliding scoreboard are never shown together.
         this.EnableScoreboard(!show);
@@ -268,7 +268,7 @@ public class EventGUI : MonoBehaviour
         this.g.text = assists;
         this.H.text = deaths;
         this.h.text = damage;
-        float level = (float) Math.Floor((double) this.akg);
+        float level = (float) Math.Floor(this.battleLevel);
         this.i.text = level.ToString();
         this.J.text = (level + 1f) + string.Empty;
         // This is an exact type match, so subclasses of Event_TankBattle are not matched.

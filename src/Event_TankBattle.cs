@@ -56,7 +56,7 @@ public class Event_TankBattle : BaseEvent
 		timeLeft = 180f;
 		scoreSent = false;
 		g = PlayerManager.A.GetCash();
-		EventGUI.A.akg = PlayerManager.A.GetPlayerBattleLevelFloat();
+		EventGUI.A.battleLevel = PlayerManager.A.GetPlayerBattleLevelFloat();
 		EventGUI.A.EnableTankBattleScoreboard(false);
 	}
 
@@ -135,7 +135,7 @@ public class Event_TankBattle : BaseEvent
 	public override void EventEnd(PhotonPlayer winner)
 	{
 		PlayerManager.A.experience += GetPlayerReward();
-		EventGUI.A.akh = PlayerManager.A.GetPlayerBattleLevelFloat();
+		EventGUI.A.newBattleLevel = PlayerManager.A.GetPlayerBattleLevelFloat();
 		EventGUI.A.EnableTankBattleScoreboard(true);
 	}
 

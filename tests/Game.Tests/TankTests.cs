@@ -122,13 +122,13 @@ public class TankTests
 		Assert.False(battle.enabled);
 		Assert.Equal(new object[] { 5f, 0, 0f }, new[] { PhotonNetwork.player.customProperties["kill"], PhotonNetwork.player.customProperties["death"], bot.AIPlayerRef.customProperties[rd.IG()] });
 		Assert.Equal(new[] { 5, 5 }, new[] { (int)bot.AIPlayerRef.customProperties["death"], PlayerManager.A.tankModeHits });
-		Assert.True(EventGUI.A.akm && EventGUI.A.akf.activeSelf);
+		Assert.True(EventGUI.A.eventOver && EventGUI.A.akf.activeSelf);
 		Assert.Contains("\n500\n", Run("show"));
 
 		Run("wait 10");
 		Assert.Equal(cash + 500, PlayerManager.A.GetCash());
 		Assert.Equal(500, PlayerManager.A.experience);
-		Assert.True(EventGUI.A.akg >= EventGUI.A.akh && EventGUI.A.akh > 1f);
+		Assert.True(EventGUI.A.battleLevel >= EventGUI.A.newBattleLevel && EventGUI.A.newBattleLevel > 1f);
 	}
 
 	[Fact]
