@@ -91,9 +91,9 @@ public class EventGUI : MonoBehaviour
     public void ShowFeedback(string text, Color color, float textShowTime)
     {
         FeedbackText item = new FeedbackText();
-        item.A = text;
-        item.ala = color;
-        item.alb = textShowTime;
+        item.text = text;
+        item.color = color;
+        item.showTime = textShowTime;
         this.feedbackQueue.Add(item);
         // The coroutine starts only when the queue goes from empty to one item. The running
         // routine drains the rest, so a second loop never runs at the same time.
@@ -150,9 +150,9 @@ public class EventGUI : MonoBehaviour
         {
             AudioManager.A.PlaySound(rd.qa());
             FeedbackText feedback = this.feedbackQueue[0];
-            float showTime = feedback.alb;
-            this.ajw.color = feedback.ala;
-            this.ajw.text = feedback.A;
+            float showTime = feedback.showTime;
+            this.ajw.color = feedback.color;
+            this.ajw.text = feedback.text;
             this.ajw.transform.localScale = Vector3.one * 0.0001f;
             float tweenTime = 0.25f;
             TweenScale.Begin(this.ajw.gameObject, tweenTime, Vector3.one * 75f).method = UITweener.Method.EaseOut;
@@ -426,8 +426,8 @@ public class EventGUI : MonoBehaviour
     }
     public class FeedbackText
     {
-        public string A;
-        public Color ala;
-        public float alb;
+        public string text;
+        public Color color;
+        public float showTime;
     }
 }
