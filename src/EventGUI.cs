@@ -205,7 +205,7 @@ public class EventGUI : MonoBehaviour
                 MobileGUI.instance.OnDisable();
             }
         }
-        GameGUI.apl = show;
+        GameGUI.menuOpen = show;
     }
 
     public void SetScoreTabText(string text)

@@ -50,7 +50,7 @@ public class GameGUI : MonoBehaviour
 	public Transform aow;
 	public Transform aox;
 	public GameObject aoy;
-	public static bool apl = false;
+	public static bool menuOpen = false;
 	public UIPanel apc;
 	public UISprite apd;
 	public UILabel e;
@@ -66,12 +66,12 @@ public class GameGUI : MonoBehaviour
 	public UILabel g;
 	public PlayerNameTextFollow playerNameText;
 	[System.NonSerialized]
-	public int apk;
+	public int newCarsCount;
 	void Awake ()
 	{
 		A = this;
 		// Static state outlives a scene load, so the menu flag is cleared for each new scene.
-		apl = false;
+		menuOpen = false;
 
 		if (!GameUtils.IsMobile()) {
 			DisableMobileButtons();
@@ -421,7 +421,7 @@ public class GameGUI : MonoBehaviour
 	
 	public void OpenMenu()
 	{
-		apl = true;
+		menuOpen = true;
 		aoj.gameObject.SetActive(false);
 		MobileGUI.instance.OnDisable();
 		aop.gameObject.SetActive(false);
@@ -474,7 +474,7 @@ public class GameGUI : MonoBehaviour
 
 		// The cursor and menu flag stay on while the dealer popup is still open.
 		Screen.showCursor = apc.gameObject.activeInHierarchy;
-		apl = Screen.showCursor;
+		menuOpen = Screen.showCursor;
 	}
 
 	public void CloseOptions()
@@ -518,8 +518,8 @@ public class GameGUI : MonoBehaviour
 		Screen.showCursor = true;
 		api.gameObject.SetActive(true);
 		// The badge keeps the largest count reported, not a running total.
-		apk = numNewCars > apk ? numNewCars : apk;
-		g.text = apk.ToString();
+		newCarsCount = numNewCars > newCarsCount ? numNewCars : newCarsCount;
+		g.text = newCarsCount.ToString();
 	}
 
 	public void SetShadyDealerPopup (bool active)
@@ -536,7 +536,7 @@ public class GameGUI : MonoBehaviour
 			MobileGUI.instance.OnDisable();
 
 		Screen.showCursor = active;
-		apl = Screen.showCursor;
+		menuOpen = Screen.showCursor;
 	}
 
 	void ShadyNoPressed()

@@ -586,7 +586,7 @@ public class GameManager : Photon.MonoBehaviour
 		//open escape menu
 		if ( (Input.GetKeyDown (KeyCode.Escape)) || (Input.GetButtonDown ("Back")))
 		{
-			if (!GameGUI.apl)
+			if (!GameGUI.menuOpen)
 			{
 				GameGUI.A.OpenMenu ();
 			}

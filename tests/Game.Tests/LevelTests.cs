@@ -180,7 +180,7 @@ public class LevelTests
 		Until(() => PhotonNetwork.offlineMode && PhotonNetwork.room != null);
 		Run("key Escape");
 		string menu = Run("show");
-		Assert.True(GameGUI.apl);
+		Assert.True(GameGUI.menuOpen);
 		foreach (UILabel shown in new[] { GameGUI.A.E, GameGUI.A.F, GameGUI.A.f, GameGUI.A.e })
 			Assert.Contains("\n" + shown.text + "\n", menu);
 		Run("key Escape");
