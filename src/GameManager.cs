@@ -418,7 +418,7 @@ public class GameManager : Photon.MonoBehaviour
 				//this is a valid room we can go to
 				int roomMinimumFreeSlots;
 				
-				if (MainMenu.baf)
+				if (MainMenu.joinedFriend)
 				{
 					PhotonNetwork.JoinRoom (PlayerManager.A.lastRoomName);
 					yield break;

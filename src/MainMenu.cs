@@ -9,14 +9,14 @@ public class MainMenu : MonoBehaviour {
 	public static MainMenu A;
 		
 	//These are the state system for the UI
-	public MainMenuState bad = MainMenuState.Main;
+	public MainMenuState menuState = MainMenuState.Main;
 	public PopUpState bae = PopUpState.None;
 	
-	public static bool baf = false;//If we joined a friend we need to set this true, so our leveldontdestroy doesn't load the level on destroy
+	public static bool joinedFriend = false;//If we joined a friend we need to set this true, so our leveldontdestroy doesn't load the level on destroy
 	
 	public Transform bag;
 	
-	public GameObject bah;
+	public GameObject displayVehicle;
 	
 	public GameObject[] bai;
 	
@@ -31,7 +31,7 @@ public class MainMenu : MonoBehaviour {
 	private void Awake()
 	{
 		// Reset on every menu load. Only a successful friend join sets it again.
-		baf = false;
+		joinedFriend = false;
 		
 		A = this;
 		
@@ -188,7 +188,7 @@ public class MainMenu : MonoBehaviour {
 	
 	void Update()
 	{
-		if(bad == MainMenuState.LevelSelect)
+		if(menuState == MainMenuState.LevelSelect)
 		{
 			if(Input.GetKeyDown(KeyCode.RightArrow))
 			{
@@ -203,7 +203,7 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnSwipeRight()
 	{
-		if(bad == MainMenuState.LevelSelect)
+		if(menuState == MainMenuState.LevelSelect)
 		{
 			OnPress_PrevLevel();
 		}
@@ -211,7 +211,7 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnSwipeLeft()
 	{
-		if(bad == MainMenuState.LevelSelect)
+		if(menuState == MainMenuState.LevelSelect)
 		{
 			OnPress_NextLevel();
 		}
@@ -302,11 +302,11 @@ public class MainMenu : MonoBehaviour {
 	{
 		Debug.Log("OnPress_Play");
 		
-		if(bad == MainMenuState.Main)
+		if(menuState == MainMenuState.Main)
 		{
 		if(bae == PopUpState.None)
 		{
-		bad = MainMenuState.LevelSelect;
+		menuState = MainMenuState.LevelSelect;
 		LevelSelectGUI.instance.enabled = true;
 		MainMenuGUI.instance.TransitionToLevelSelect();
 		}
@@ -644,12 +644,12 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_BackToMain()
 	{
-		if(bad == MainMenuState.LevelSelect)
+		if(menuState == MainMenuState.LevelSelect)
 		{
 		if(bae == PopUpState.None)
 		{
 		LevelSelectGUI.instance.enabled = false;
-		bad = MainMenuState.Main;
+		menuState = MainMenuState.Main;
 		MainMenuGUI.instance.TransitionBackToMain();
 		}
 		}
@@ -785,7 +785,7 @@ public class MainMenu : MonoBehaviour {
 								
 								joinedLevel = int.Parse("" + ri.customProperties["vv"]);
 								
-								baf = true;
+								joinedFriend = true;
 								
 								PhotonNetwork.JoinRoom(ri);
 								yield break;
@@ -862,8 +862,8 @@ public class MainMenu : MonoBehaviour {
 	void RespawnVehicle()
 	{
 		// Removes the previous display vehicle, so only one stays under bag.
-		if(bah)
-			Destroy(bah);
+		if(displayVehicle)
+			Destroy(displayVehicle);
 		
 		int currentVechiel = PlayerManager.A.selectedCar;
 		
@@ -872,7 +872,7 @@ public class MainMenu : MonoBehaviour {
 			currentVechiel = PlayerManager.A.selectedTank;
 		}
 		
-		bah = GameUtils.SpawnVehicle(currentVechiel, bag);
+		displayVehicle = GameUtils.SpawnVehicle(currentVechiel, bag);
 	}
 	
 	void DisableAllLevels()

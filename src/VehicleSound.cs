@@ -113,7 +113,7 @@ public class VehicleSound : Photon.MonoBehaviour {
 			if (MainMenu.A != null && Tutorial.tutorial_state != TutorialState.None ||
 			    ShopGUI.instance != null && ShopGUI.instance.isVisible ||
 			    OptionsGUI.s_Instance != null && OptionsGUI.s_Instance.bOpen ||
-			    Application.loadedLevel == 1 && MainMenu.A.bad == MainMenuState.LevelSelect){
+			    Application.loadedLevel == 1 && MainMenu.A.menuState == MainMenuState.LevelSelect){
 			    	// Nothing
 			    } else {
 						if (!GameUtils.IsMobile()) {
