@@ -43,7 +43,7 @@ public class FreeCreditsGUI : MonoBehaviour
 		// Menu state and joystick focus are restored only when scene index 1 is loaded.
 		if (Application.loadedLevel == 1)
 		{
-			MainMenu.A.bae = PopUpState.None;
+			MainMenu.A.currentPopup = PopUpState.None;
 			if (GameUtils.HasJoystick())
 			{
 				UICamera.selectedObject = MainMenuGUI.instance.backBtn;

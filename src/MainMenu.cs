@@ -10,7 +10,7 @@ public class MainMenu : MonoBehaviour {
 		
 	//These are the state system for the UI
 	public MainMenuState menuState = MainMenuState.Main;
-	public PopUpState bae = PopUpState.None;
+	public PopUpState currentPopup = PopUpState.None;
 	
 	public static bool joinedFriend = false;//If we joined a friend we need to set this true, so our leveldontdestroy doesn't load the level on destroy
 	
@@ -304,7 +304,7 @@ public class MainMenu : MonoBehaviour {
 		
 		if(menuState == MainMenuState.Main)
 		{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 		menuState = MainMenuState.LevelSelect;
 		LevelSelectGUI.instance.enabled = true;
@@ -332,7 +332,7 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_PlayLevel()
 	{
-		if(LevelManager.instance.CanPlayLevel(PlayerManager.A.level) && bae == PopUpState.None)
+		if(LevelManager.instance.CanPlayLevel(PlayerManager.A.level) && currentPopup == PopUpState.None)
 		{
 		Tutorial.NextTut();
 			
@@ -374,7 +374,7 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_Garage()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 		Tutorial.NextTut();
 		
@@ -426,7 +426,7 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_Shop()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 		Shop.instance.OpenShop();
 		}
@@ -434,17 +434,17 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_OpenOptions()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 		OptionsGUI.s_Instance.OpenOptionsPopUp();
-		bae = PopUpState.Options;
+		currentPopup = PopUpState.Options;
 		}
 	}
 	
 	public void OpenMinorPopup(string title, string text, string yes, string no)
 	{
 		// Marking a popup as open makes the other menu buttons ignore presses until it closes.
-		bae = PopUpState.Options;
+		currentPopup = PopUpState.Options;
 		
 		MainMenuGUI.instance.exitPopupHolder.gameObject.SetActive(true);
 		MainMenuGUI.instance.bbu.text = title;
@@ -456,7 +456,7 @@ public class MainMenu : MonoBehaviour {
 		MainMenuGUI.instance.bbx.text = no;
 	}
 	
-	MinorPopups currentPopup = MinorPopups.none;
+	MinorPopups minorPopup = MinorPopups.none;
 	enum MinorPopups
 	{
 		none,
@@ -467,28 +467,28 @@ public class MainMenu : MonoBehaviour {
 	
 	void ShowNoticePopup(string title, string message)
 	{
-		currentPopup = MinorPopups.message;
+		minorPopup = MinorPopups.message;
 		OpenMinorPopup(title, message, "OKAY", string.Empty);
 	}
 	
 	void AskSteamReview()
 	{
-		currentPopup = MinorPopups.review;
+		minorPopup = MinorPopups.review;
 		OpenMinorPopup(Language.Get("Before you go..."), Language.Get("Would you be kind enough to write a review for us?\nIt takes just a minute."), Language.Get("Love You !"), Language.Get("We Hate You !"));
 	}
 	
 	public void SteamStartupError()
 	{
-		currentPopup = MinorPopups.error;
+		minorPopup = MinorPopups.error;
 		OpenMinorPopup("Steam Is Closed!", "You have to have Steam running in order to play this game.", string.Empty, string.Empty);
 	}
 	
 	void OnPress_PopupNo()
 	{
-		if(currentPopup == MinorPopups.message)
+		if(minorPopup == MinorPopups.message)
 		{
 			MainMenuGUI.instance.exitPopupHolder.gameObject.SetActive(false);
-			bae = PopUpState.None;
+			currentPopup = PopUpState.None;
 			return;
 		}
 		
@@ -497,15 +497,15 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_PopupYes()
 	{
-		if(currentPopup == MinorPopups.review)
+		if(minorPopup == MinorPopups.review)
 		{
 			WriteReviewQuit();
 			return;
 		}
-		else if(currentPopup == MinorPopups.message)
+		else if(minorPopup == MinorPopups.message)
 		{
 			MainMenuGUI.instance.exitPopupHolder.gameObject.SetActive(false);
-			bae = PopUpState.None;
+			currentPopup = PopUpState.None;
 		}
 	}
 	
@@ -525,7 +525,7 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_OpenLeaderboards()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 			if(GameUtils.IsSteam())
 			{
@@ -537,13 +537,13 @@ public class MainMenu : MonoBehaviour {
 		
 		StartCoroutine(SetLeaderboards());
 		
-		bae = PopUpState.Leaderboards;
+		currentPopup = PopUpState.Leaderboards;
 		}
 	}
 
 	void OnPress_OpenMoreGames()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 		if(GameUtils.IsWeb())
 		{
@@ -562,47 +562,47 @@ public class MainMenu : MonoBehaviour {
 
 	void OnPress_OpenAchievements()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 		MainMenuGUI.instance.OpenAchievementsPopUp();
 		
 		SetAchievements();
 		
-		bae = PopUpState.Achievements;
+		currentPopup = PopUpState.Achievements;
 		}
 	}
 	
 	void OnPress_OpenCredits()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 		MainMenuGUI.instance.OpenCreditsPopUp();
 		
-		bae = PopUpState.Credits;
+		currentPopup = PopUpState.Credits;
 		}
 	}
 	
 	void OnPress_CloseLeaderboards()
 	{
-		bae = PopUpState.None;
+		currentPopup = PopUpState.None;
 		MainMenuGUI.instance.CloseLeaderboardsPopUp();
 	}
 
 	void OnPress_CloseAchievements()
 	{
-		bae = PopUpState.None;
+		currentPopup = PopUpState.None;
 		MainMenuGUI.instance.CloseAchievementsPopUp();
 	}
 	
 	void OnPress_CloseCredits()
 	{
-		bae = PopUpState.None;
+		currentPopup = PopUpState.None;
 		MainMenuGUI.instance.CloseCreditsPopUp();
 	}
 	
 	void OnPress_QuitGame()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{			
 			if(ShouldAskSteamReview())
 			{
@@ -646,7 +646,7 @@ public class MainMenu : MonoBehaviour {
 	{
 		if(menuState == MainMenuState.LevelSelect)
 		{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 		LevelSelectGUI.instance.enabled = false;
 		menuState = MainMenuState.Main;
@@ -657,7 +657,7 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_PrevLevel()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 			MainMenuGUI.instance.NextLevel();
 			
@@ -675,7 +675,7 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_NextLevel()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 			MainMenuGUI.instance.NextLevel();
 			
@@ -696,34 +696,34 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_OpenFreeCredits()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 			FreeCreditsGUI.Instance.OpenFreeCredits();
 			
-			bae = PopUpState.FreeCredits;
+			currentPopup = PopUpState.FreeCredits;
 		}
 	}
 	
 	void OnPress_CloseFreeCredits()
 	{
 		FreeCreditsGUI.Instance.CloseFreeCredits();
-		bae = PopUpState.None;
+		currentPopup = PopUpState.None;
 	}
 	
 	void OnPress_OpenFriendJoin()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 			MainMenuGUI.instance.OpenFriendJoin();
 			
-			bae = PopUpState.FriendJoin;
+			currentPopup = PopUpState.FriendJoin;
 		}
 	}
 	
 	void OnPress_CloseFriendJoin()
 	{
 		MainMenuGUI.instance.CloseFriendJoin();
-		bae = PopUpState.None;
+		currentPopup = PopUpState.None;
 	}
 	
 	IEnumerator OnPress_FriendJoin()

@@ -432,7 +432,7 @@ public class MainMenuGUI : MonoBehaviour {
 		}
 
 		// Raw axis input scrolls whichever popup is open, scaled by frame time.
-		if ( MainMenu.A.bae == PopUpState.Achievements ) {
+		if ( MainMenu.A.currentPopup == PopUpState.Achievements ) {
 
 			float scrollInput = Input.GetAxisRaw( rd.JR() );
 			if ( scrollInput != 0 ) {
@@ -441,7 +441,7 @@ public class MainMenuGUI : MonoBehaviour {
 
 		}
 
-		if ( MainMenu.A.bae == PopUpState.Credits ) {
+		if ( MainMenu.A.currentPopup == PopUpState.Credits ) {
 			
 			float scrollInput = Input.GetAxisRaw( rd.JR() );
 			if ( scrollInput != 0 ) {
@@ -452,7 +452,7 @@ public class MainMenuGUI : MonoBehaviour {
 
 		// While the credits popup is open, holding Q and pressing R wipes every saved PlayerPrefs
 		// key.
-		if ( MainMenu.A.bae == PopUpState.Credits && Input.GetKey(KeyCode.Q) && Input.GetKeyDown(KeyCode.R) ) {
+		if ( MainMenu.A.currentPopup == PopUpState.Credits && Input.GetKey(KeyCode.Q) && Input.GetKeyDown(KeyCode.R) ) {
 
 			PlayerPrefs.DeleteAll();
 			Debug.Log( rd.Jr() );

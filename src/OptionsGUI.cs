@@ -49,7 +49,7 @@ public class OptionsGUI : MonoBehaviour
 		optionsPanel.SetActive(false);
 		PlayerManager.A.SaveInfo();
 		if (MainMenu.A != null)
-			MainMenu.A.bae = PopUpState.None;
+			MainMenu.A.currentPopup = PopUpState.None;
 		if (GameGUI.A != null)
 			GameGUI.A.CloseOptions();
 	}
