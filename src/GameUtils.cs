@@ -13,10 +13,10 @@ public static class GameUtils
 	}
 
 	// Quality level: 1 once the menu measured a low frame rate (PlayerPrefs "QualityLevel"), else 0.
-	public static int b = 0;
+	public static int qualityLevel = 0;
 
 	// Scene the garage returns to when a car is chosen or the garage is left.
-	public static int a = 1;
+	public static int garageReturnLevel = 1;
 
 	// Stat levels run from 0 to this.
 	const int MAX_STAT_LEVEL = 10;
@@ -58,7 +58,7 @@ public static class GameUtils
 
 	public static bool IsLowEndDevice()
 	{
-		return b == 1;
+		return qualityLevel == 1;
 	}
 
 	/// <summary>

@@ -249,7 +249,7 @@ public class Garage : MonoBehaviour
 		if (GameUtils.IsInTankMode())
 			Application.LoadLevel(1);	
 		else
-			Application.LoadLevel(GameUtils.a);
+			Application.LoadLevel(GameUtils.garageReturnLevel);
 	}
 	
 	void OnPress_SelectCar()
@@ -368,7 +368,7 @@ public class Garage : MonoBehaviour
 	{
 		PlayerManager.A.SaveInfo();
 		GUIUtils.EnableLoadingWheel();
-		Application.LoadLevel(GameUtils.a);
+		Application.LoadLevel(GameUtils.garageReturnLevel);
 	}
 	
 	void OnPress_Unlock()

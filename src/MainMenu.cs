@@ -122,13 +122,13 @@ public class MainMenu : MonoBehaviour {
 			if( PlayerPrefs.GetInt( "QualityLevel", -1 ) != 0 )
 			{
 				PlayerPrefs.SetInt("QualityLevel", 1);
-				GameUtils.b = 1;
+				GameUtils.qualityLevel = 1;
 			}
 		}
 		else
 		{
 			PlayerPrefs.SetInt("QualityLevel", 0);
-			GameUtils.b = 0;
+			GameUtils.qualityLevel = 0;
 		}
 		
 		lastFrameCount = Time.frameCount;
