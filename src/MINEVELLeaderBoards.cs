@@ -20,7 +20,7 @@ public class MINEVELLeaderBoards : MonoBehaviour
     public int weeklyTopHighscore = 100;
 
     [NonSerialized]
-    public bool azg;
+    public bool highscoresReady;
 
     public static readonly string LEADERBOARD_WORLD = rd.Jw(), LEADERBOARD_FRIENDS = rd.JX(), LEADERBOARD_LOCAL = "LEADERBOARD_LOCAL";
 
@@ -46,7 +46,7 @@ public class MINEVELLeaderBoards : MonoBehaviour
             highscores.Add(new LeaderboardsItem { name = row.Key, score = row.Value.ToString() });
         foreach (KeyValuePair<string, int> row in LeaderboardServer.Top(weeklyTopHighscore, true))
             weeklyHighscores.Add(new LeaderboardsItem { name = row.Key, score = row.Value.ToString() });
-        azg = true;
+        highscoresReady = true;
     }
 
     public void PostHighScore(string name, int score)

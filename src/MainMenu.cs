@@ -274,8 +274,8 @@ public class MainMenu : MonoBehaviour {
 		
 		if(!leaderboardsSet)
 		{
-			// Waits for azg before filling rows. The rows are filled only once per menu instance.
-			while(!MINEVELLeaderBoards.A.azg)
+			// Waits for highscoresReady before filling rows. The rows are filled only once per menu instance.
+			while(!MINEVELLeaderBoards.A.highscoresReady)
 			{
 				yield return 0;
 			}

@@ -178,9 +178,9 @@ public class PluginJobsTests
 		boards.PostHighScore("Ann", 5000);
 		boards.PostHighScore("Bob", 7000);
 		boards.PostHighScore("Ann", 3000);
-		Assert.False(boards.azg);
+		Assert.False(boards.highscoresReady);
 		boards.RetrieveHighscores();
-		Assert.True(boards.azg);
+		Assert.True(boards.highscoresReady);
 		Assert.Equal(new[] { "Bob", "Ann" }, boards.highscores.ConvertAll(i => i.name));
 		Assert.Equal("5000", boards.weeklyHighscores[1].score);
 	}
