@@ -12,7 +12,7 @@ public partial class MINEVELSteamworks : Photon.MonoBehaviour
 	string cachedInfo;
 	string personaName;
 	string LobbyGUID = string.Empty;
-	public string B = string.Empty;
+	public string authTicket = string.Empty;
 	private string mySteamID = string.Empty;
 
 	CallResult<LeaderboardFindResult_t> m_FindLeaderboardResult;
@@ -485,11 +485,11 @@ public partial class MINEVELSteamworks : Photon.MonoBehaviour
 	
 	void OnGetAuthSessionTicketResponse(GetAuthSessionTicketResponse_t pCallback){
 		// Only the first ticketSize bytes of the 1024-byte buffer filled in Start belong to the
-		// ticket, so B holds just those, as hex.
+		// ticket, so authTicket holds just those, as hex.
 		byte[] AuthData = new byte[ticketSize];
 		for (int I = 0; I <  ticketSize; I++) {
 			AuthData[I] = authTicketData[I];
 		}
-		B = ByteArrayToString (AuthData);
+		authTicket = ByteArrayToString (AuthData);
 	}
 }
