@@ -11,7 +11,7 @@ public class Garage : MonoBehaviour
 
 	public AudioClip arm, a, B, b;
 
-	public static bool arn = false;
+	public static bool openOnNewsVan = false;
 	int savedCarIndex;
 	bool isSelecting = false;
 	
@@ -27,14 +27,14 @@ public class Garage : MonoBehaviour
 		// arrays.
 		while (!PlayerManager.A.refreshPlayerStats)
 			yield return 0;
-		// Taken before the arn override so that leaving the garage restores the car the player
+		// Taken before the openOnNewsVan override so that leaving the garage restores the car the player
 		// came in with.
 		savedCarIndex = PlayerManager.A.selectedCar;
 		// One-shot flag: it is cleared at once, so only the next garage visit opens on car index
 		// 29.
-		if (arn) 
+		if (openOnNewsVan) 
 		{
-			arn = false;
+			openOnNewsVan = false;
 			PlayerManager.A.selectedCar = 29;
 		}
 		if (GameUtils.IsInTankMode())

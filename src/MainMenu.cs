@@ -221,8 +221,8 @@ public class MainMenu : MonoBehaviour {
 	{
 		MINEVELAnalyticsLayer.TrackEvent("Button", "Van", "Van");			
 
-		// Garage.arn is set before the garage fade starts.
-		Garage.arn = true;
+		// Garage.openOnNewsVan is set before the garage fade starts.
+		Garage.openOnNewsVan = true;
 		OnPress_Garage();
 	}
 	
