@@ -72,7 +72,7 @@ public class EventGUI : MonoBehaviour
         }
         // A virtual height of 1536 is scaled by aspect ratio, and 1000 units are reserved beside
         // the event text. At 1920x1080 this gives 1536 * 1.778 ≈ 2731, so the line width is 1731.
-        float virtualWidth = 1536f * (((float) Screen.width) / ((float) Screen.height));
+        float virtualWidth = GUIUtils.GUI_HEIGHT * (((float) Screen.width) / ((float) Screen.height));
         float lineWidth = virtualWidth - 1000f;
         this.e.lineWidth = (int) lineWidth;
     }

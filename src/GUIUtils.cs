@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 public class GUIUtils : MonoBehaviour {
-	public const float GUI_WIDTH = 1536;
+	public const float GUI_HEIGHT = 1536;
 
 	public static GUIUtils instance;
 
@@ -81,9 +81,9 @@ public class GUIUtils : MonoBehaviour {
 	/// </summary>
 	public static float GetGUIWidth()
 	{
-		// Scales GUI_WIDTH by the aspect ratio. A 1920x1080 screen gives about 1.778 * 1536 ≈
+		// Scales GUI_HEIGHT by the aspect ratio. A 1920x1080 screen gives about 1.778 * 1536 ≈
 		// 2730.7.
-		return (((float)(Screen.width)/(float)Screen.height) * GUI_WIDTH);
+		return (((float)(Screen.width)/(float)Screen.height) * GUI_HEIGHT);
 	}
 
 	/// <summary>
