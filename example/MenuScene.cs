@@ -22,8 +22,8 @@ public static partial class Scenes
 		menu.bag = Obj(null, "VehicleHolder").transform;
 		menu.bak = Obj(null, "NewCarTween");
 		Transform levels = Obj(null, "Levels").transform;
-		menu.bai = new GameObject[GameInfo.A];
-		for (int i = 0; i < GameInfo.A; i++)
+		menu.bai = new GameObject[GameInfo.numLevels];
+		for (int i = 0; i < GameInfo.numLevels; i++)
 			menu.bai[i] = Obj(levels, "Level" + i);
 
 		MainMenuGUI gui = Add<MainMenuGUI>(null, "UI Root");
@@ -67,8 +67,8 @@ public static partial class Scenes
 		// The tutorial leads through the pulsing garage and play buttons: the menu's other buttons are hidden meanwhile.
 		gui.objectsToHideOnTutorial = new[] { buttons.gameObject, gui.exitGameHolder, gui.free_credits_open, gui.join_friend_open,
 			arrows.gameObject, gui.backBtn };
-		gui.levelControlObjs = new Transform[GameInfo.A];
-		for (int i = 0; i < GameInfo.A; i++)
+		gui.levelControlObjs = new Transform[GameInfo.numLevels];
+		for (int i = 0; i < GameInfo.numLevels; i++)
 			gui.levelControlObjs[i] = Label(select, "LevelPanel" + i, "Level " + (i + 1)).transform;
 		LevelSelectGUI levelSelect = Add<LevelSelectGUI>(select, "LevelSelectGUI");
 		levelSelect.progressLabel = Label(levelSelect.transform, "Progress");
@@ -139,7 +139,7 @@ public static partial class Scenes
 		foreach (string store in new[] { "Amazon", "Google", "iPhone" })
 			Button(Obj(badges.transform, "Badge" + store).transform, badges, "OnPress_" + store);
 
-		Fill(gui, main, "levelControlObjs=" + GameInfo.A);
+		Fill(gui, main, "levelControlObjs=" + GameInfo.numLevels);
 	}
 
 	// The free credits offers; with no close target the close button closes the panel itself.

@@ -5,5 +5,5 @@ public class GameInfo : MonoBehaviour
 	/// <summary>
 	/// Static, so one value shared everywhere and not serialized.
 	/// </summary>
-	public static int A = 5;
+	public static int numLevels = 5;
 }

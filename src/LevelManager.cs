@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Progress on each of the GameInfo.A levels and the play stats it is told to add. A level has
+/// Progress on each of the GameInfo.numLevels levels and the play stats it is told to add. A level has
 /// three goals: its gaps found, events won and score (cash earned there). A level is complete when
 /// all three are met, and each level after the first can be played once the one before it is
 /// complete. Loaded in Awake and saved with the profile (PlayerManager.SavePrefs calls SaveStuff).
@@ -28,14 +28,14 @@ public class LevelManager : MonoBehaviour
 	/// </summary>
 	public int B
 	{
-		get { return GameUtils.AreWeInGame() ? Mathf.Min(Application.loadedLevel - 3, GameInfo.A - 1) : -1; }
+		get { return GameUtils.AreWeInGame() ? Mathf.Min(Application.loadedLevel - 3, GameInfo.numLevels - 1) : -1; }
 	}
 
 	void Awake()
 	{
 		instance = this;
 
-		int levels = GameInfo.A;
+		int levels = GameInfo.numLevels;
 		axm = new int[levels];
 		axn = new int[levels];
 		axs = new int[levels];

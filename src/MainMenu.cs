@@ -663,10 +663,10 @@ public class MainMenu : MonoBehaviour {
 			
 			PlayerManager.A.level--;
 			
-			// Wraps to the last level, so with GameInfo.A = 5, going back from 0 selects 4.
+			// Wraps to the last level, so with GameInfo.numLevels = 5, going back from 0 selects 4.
 			if(PlayerManager.A.level < 0)
 			{
-				PlayerManager.A.level = GameInfo.A - 1;
+				PlayerManager.A.level = GameInfo.numLevels - 1;
 			}
 			
 			MainMenuGUI.instance.SelectLevel(PlayerManager.A.level, false);
@@ -680,8 +680,8 @@ public class MainMenu : MonoBehaviour {
 			MainMenuGUI.instance.NextLevel();
 			
 			PlayerManager.A.level++;
-			// Wraps to the first level, so with GameInfo.A = 5, going forward from 4 selects 0.
-			PlayerManager.A.level %= GameInfo.A;
+			// Wraps to the first level, so with GameInfo.numLevels = 5, going forward from 4 selects 0.
+			PlayerManager.A.level %= GameInfo.numLevels;
 				
 			MainMenuGUI.instance.SelectLevel(PlayerManager.A.level, true);
 		}
@@ -853,7 +853,7 @@ public class MainMenu : MonoBehaviour {
 	{
 		DisableAllLevels();
 		
-		// bai is indexed by the selected level, so it must hold at least GameInfo.A entries.
+		// bai is indexed by the selected level, so it must hold at least GameInfo.numLevels entries.
 		bai[PlayerManager.A.level].SetActive(true);
 		
 		RespawnVehicle();
