@@ -105,10 +105,10 @@ public class EventGUI : MonoBehaviour
 
     public void AnimateProgressbar()
     {
-        base.StartCoroutine(this.Do());
+        base.StartCoroutine(this.ProgressbarRoutine());
     }
 
-    private IEnumerator Do()
+    private IEnumerator ProgressbarRoutine()
     {
         yield return new WaitForSeconds(1f);
         if (PlayerManager.A.isSFX)
