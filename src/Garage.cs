@@ -195,19 +195,19 @@ public class Garage : MonoBehaviour
 		carInfo.unlocked = PlayerManager.A.tanksUnlocked[PlayerManager.A.selectedTank];
 		carInfo.price = PlayerManager.A.cashLimitMax;
 		
-		int bas = currentVehicle.GetComponent<TankStatsModifier>().weight;
-		int stelf = currentVehicle.GetComponent<TankStatsModifier>().fireRate;
-		int dist = currentVehicle.GetComponent<TankStatsModifier>().firePower;
+		int weight = currentVehicle.GetComponent<TankStatsModifier>().weight;
+		int fireRate = currentVehicle.GetComponent<TankStatsModifier>().fireRate;
+		int firePower = currentVehicle.GetComponent<TankStatsModifier>().firePower;
 		
-		int armor = currentVehicle.GetComponent<VehicleStatsModifier>().topSpeedLevel;
-		int speed = currentVehicle.GetComponent<VehicleStatsModifier>().accelerationLevel;
-		int accel = currentVehicle.GetComponent<VehicleStatsModifier>().boostLevel;
-		int cool = currentVehicle.GetComponent<VehicleStatsModifier>().handlingLevel;
+		int topSpeed = currentVehicle.GetComponent<VehicleStatsModifier>().topSpeedLevel;
+		int acceleration = currentVehicle.GetComponent<VehicleStatsModifier>().accelerationLevel;
+		int boost = currentVehicle.GetComponent<VehicleStatsModifier>().boostLevel;
+		int handling = currentVehicle.GetComponent<VehicleStatsModifier>().handlingLevel;
 		
 		int maxBas = PlayerManager.A.tanksTimeTotal[PlayerManager.A.selectedTank];
 		int maxStelf = PlayerManager.A.tanksTimeLeft[PlayerManager.A.selectedTank];
 		
-		GarageGUI.A.SetTankStats(bas,stelf,dist,armor,speed,accel,cool, maxBas, maxStelf);
+		GarageGUI.A.SetTankStats(weight,fireRate,firePower,topSpeed,acceleration,boost,handling, maxBas, maxStelf);
 		
 		string vehicleName = GameUtils.GetTankName(PlayerManager.A.selectedTank);
 		GarageGUI.A.SetVehicleName((PlayerManager.A.selectedTank+1) + rd.LJ() + vehicleName);
