@@ -36,8 +36,8 @@ public class EventGUI : MonoBehaviour
     public UILabel H;
     public UILabel h;
     public UILabel I;
-    public float akg;
-    public float akh;
+    public float battleLevel;
+    public float newBattleLevel;
     public UISlider aki;
     public UILabel i;
     public UILabel J;
@@ -48,7 +48,7 @@ public class EventGUI : MonoBehaviour
     public Transform akj;
     public Transform akk;
     public AudioClip akl;
-    public bool akm;
+    public bool eventOver;
 
     void Awake()
     {
@@ -72,7 +72,7 @@ public class EventGUI : MonoBehaviour
         }
         // A virtual height of 1536 is scaled by aspect ratio, and 1000 units are reserved beside
         // the event text. At 1920x1080 this gives 1536 * 1.778 ≈ 2731, so the line width is 1731.
-        float virtualWidth = 1536f * (((float) Screen.width) / ((float) Screen.height));
+        float virtualWidth = GUIUtils.GUI_HEIGHT * (((float) Screen.width) / ((float) Screen.height));
         float lineWidth = virtualWidth - 1000f;
         this.e.lineWidth = (int) lineWidth;
     }
@@ -91,9 +91,9 @@ public class EventGUI : MonoBehaviour
     public void ShowFeedback(string text, Color color, float textShowTime)
     {
         FeedbackText item = new FeedbackText();
-        item.A = text;
-        item.ala = color;
-        item.alb = textShowTime;
+        item.text = text;
+        item.color = color;
+        item.showTime = textShowTime;
         this.feedbackQueue.Add(item);
         // The coroutine starts only when the queue goes from empty to one item. The running
         // routine drains the rest, so a second loop never runs at the same time.
@@ -105,33 +105,33 @@ public class EventGUI : MonoBehaviour
 
     public void AnimateProgressbar()
     {
-        base.StartCoroutine(this.Do());
+        base.StartCoroutine(this.ProgressbarRoutine());
     }
 
-    private IEnumerator Do()
+    private IEnumerator ProgressbarRoutine()
     {
         yield return new WaitForSeconds(1f);
         if (PlayerManager.A.isSFX)
         {
             this.audio.Play();
         }
-        // The integer part of akg is the level and the fractional part is progress within it. Each
+        // The integer part of battleLevel is the level and the fractional part is progress within it. Each
         // step adds 0.005, so going from 2.3 to 3.1 takes about 160 steps. Because the test is <=,
-        // akg can end up to 0.005 above akh.
-        while (this.akg <= this.akh)
+        // battleLevel can end up to 0.005 above newBattleLevel.
+        while (this.battleLevel <= this.newBattleLevel)
         {
-            float previous = this.akg;
-            this.akg += 0.005f;
+            float previous = this.battleLevel;
+            this.battleLevel += 0.005f;
             yield return new WaitForSeconds(0.001f);
-            this.aki.sliderValue = this.akg % 1f;
+            this.aki.sliderValue = this.battleLevel % 1f;
             // Pitch rises a little on every step and is set back to 1 once the loop ends.
             this.audio.pitch += 0.001f;
-            float level = (float) Math.Floor((double) this.akg);
+            float level = (float) Math.Floor(this.battleLevel);
             this.i.text = level.ToString();
             this.J.text = (level + 1f) + string.Empty;
-            // When the fractional part drops, akg has crossed a whole number, so a level-up sound
+            // When the fractional part drops, battleLevel has crossed a whole number, so a level-up sound
             // plays once per boundary.
-            if (this.akg % 1f < previous % 1f)
+            if (this.battleLevel % 1f < previous % 1f)
             {
                 AudioManager.A.PlaySound(rd.ig());
             }
@@ -150,9 +150,9 @@ public class EventGUI : MonoBehaviour
         {
             AudioManager.A.PlaySound(rd.qa());
             FeedbackText feedback = this.feedbackQueue[0];
-            float showTime = feedback.alb;
-            this.ajw.color = feedback.ala;
-            this.ajw.text = feedback.A;
+            float showTime = feedback.showTime;
+            this.ajw.color = feedback.color;
+            this.ajw.text = feedback.text;
             this.ajw.transform.localScale = Vector3.one * 0.0001f;
             float tweenTime = 0.25f;
             TweenScale.Begin(this.ajw.gameObject, tweenTime, Vector3.one * 75f).method = UITweener.Method.EaseOut;
@@ -186,10 +186,10 @@ public class EventGUI : MonoBehaviour
         {
             // The slider is placed at the current progress before the animation starts, so it does
             // not jump.
-            this.aki.sliderValue = this.akg % 1f;
+            this.aki.sliderValue = this.battleLevel % 1f;
             this.AnimateProgressbar();
         }
-        this.akm = show;
+        this.eventOver = show;
         this.akf.SetActive(show);
         // The tank-battle board and the sliding scoreboard are never shown together.
         this.EnableScoreboard(!show);
@@ -205,7 +205,7 @@ public class EventGUI : MonoBehaviour
                 MobileGUI.instance.OnDisable();
             }
         }
-        GameGUI.apl = show;
+        GameGUI.menuOpen = show;
     }
 
     public void SetScoreTabText(string text)
@@ -268,7 +268,7 @@ public class EventGUI : MonoBehaviour
         this.g.text = assists;
         this.H.text = deaths;
         this.h.text = damage;
-        float level = (float) Math.Floor((double) this.akg);
+        float level = (float) Math.Floor(this.battleLevel);
         this.i.text = level.ToString();
         this.J.text = (level + 1f) + string.Empty;
         // This is an exact type match, so subclasses of Event_TankBattle are not matched.
@@ -426,8 +426,8 @@ public class EventGUI : MonoBehaviour
     }
     public class FeedbackText
     {
-        public string A;
-        public Color ala;
-        public float alb;
+        public string text;
+        public Color color;
+        public float showTime;
     }
 }

@@ -56,7 +56,7 @@ public class Event_TankBattle : BaseEvent
 		timeLeft = 180f;
 		scoreSent = false;
 		cashAtStart = PlayerManager.A.GetCash();
-		EventGUI.A.akg = PlayerManager.A.GetPlayerBattleLevelFloat();
+		EventGUI.A.battleLevel = PlayerManager.A.GetPlayerBattleLevelFloat();
 		EventGUI.A.EnableTankBattleScoreboard(false);
 	}
 
@@ -91,7 +91,7 @@ public class Event_TankBattle : BaseEvent
 			if (helper != by)
 				Count(helper, "asistkill", 1);
 			if (helper == PhotonNetwork.player && helper != by)
-				PlayerManager.A.n++;
+				PlayerManager.A.tankAssists++;
 		}
 		attackers.Remove(victim);
 		Count(by, "kill", 1f);
@@ -106,7 +106,7 @@ public class Event_TankBattle : BaseEvent
 		else if (by == PhotonNetwork.player)
 		{
 			score++;
-			PlayerManager.A.k++;
+			PlayerManager.A.tankKills++;
 		}
 		ai = victim.GetComponent<AIPlayer>();
 		if (ai)
@@ -124,7 +124,7 @@ public class Event_TankBattle : BaseEvent
 		{
 			playerTanksLeft--;
 			if (PlayerOf(victim) == PhotonNetwork.player)
-				PlayerManager.A.L++;
+				PlayerManager.A.tankDeaths++;
 		}
 		GameManager.A.Rerespawnvehicle(victim);
 
@@ -135,7 +135,7 @@ public class Event_TankBattle : BaseEvent
 	public override void EventEnd(PhotonPlayer winner)
 	{
 		PlayerManager.A.experience += GetPlayerReward();
-		EventGUI.A.akh = PlayerManager.A.GetPlayerBattleLevelFloat();
+		EventGUI.A.newBattleLevel = PlayerManager.A.GetPlayerBattleLevelFloat();
 		EventGUI.A.EnableTankBattleScoreboard(true);
 	}
 

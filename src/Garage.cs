@@ -11,7 +11,7 @@ public class Garage : MonoBehaviour
 
 	public AudioClip arm, a, B, b;
 
-	public static bool arn = false;
+	public static bool openOnNewsVan = false;
 	int savedCarIndex;
 	bool isSelecting = false;
 	
@@ -27,14 +27,14 @@ public class Garage : MonoBehaviour
 		// arrays.
 		while (!PlayerManager.A.refreshPlayerStats)
 			yield return 0;
-		// Taken before the arn override so that leaving the garage restores the car the player
+		// Taken before the openOnNewsVan override so that leaving the garage restores the car the player
 		// came in with.
 		savedCarIndex = PlayerManager.A.selectedCar;
 		// One-shot flag: it is cleared at once, so only the next garage visit opens on car index
 		// 29.
-		if (arn) 
+		if (openOnNewsVan) 
 		{
-			arn = false;
+			openOnNewsVan = false;
 			PlayerManager.A.selectedCar = 29;
 		}
 		if (GameUtils.IsInTankMode())
@@ -195,19 +195,19 @@ public class Garage : MonoBehaviour
 		carInfo.unlocked = PlayerManager.A.tanksUnlocked[PlayerManager.A.selectedTank];
 		carInfo.price = PlayerManager.A.cashLimitMax;
 		
-		int bas = currentVehicle.GetComponent<TankStatsModifier>().weight;
-		int stelf = currentVehicle.GetComponent<TankStatsModifier>().fireRate;
-		int dist = currentVehicle.GetComponent<TankStatsModifier>().firePower;
+		int weight = currentVehicle.GetComponent<TankStatsModifier>().weight;
+		int fireRate = currentVehicle.GetComponent<TankStatsModifier>().fireRate;
+		int firePower = currentVehicle.GetComponent<TankStatsModifier>().firePower;
 		
-		int armor = currentVehicle.GetComponent<VehicleStatsModifier>().topSpeedLevel;
-		int speed = currentVehicle.GetComponent<VehicleStatsModifier>().accelerationLevel;
-		int accel = currentVehicle.GetComponent<VehicleStatsModifier>().boostLevel;
-		int cool = currentVehicle.GetComponent<VehicleStatsModifier>().handlingLevel;
+		int topSpeed = currentVehicle.GetComponent<VehicleStatsModifier>().topSpeedLevel;
+		int acceleration = currentVehicle.GetComponent<VehicleStatsModifier>().accelerationLevel;
+		int boost = currentVehicle.GetComponent<VehicleStatsModifier>().boostLevel;
+		int handling = currentVehicle.GetComponent<VehicleStatsModifier>().handlingLevel;
 		
 		int maxBas = PlayerManager.A.tanksTimeTotal[PlayerManager.A.selectedTank];
 		int maxStelf = PlayerManager.A.tanksTimeLeft[PlayerManager.A.selectedTank];
 		
-		GarageGUI.A.SetTankStats(bas,stelf,dist,armor,speed,accel,cool, maxBas, maxStelf);
+		GarageGUI.A.SetTankStats(weight,fireRate,firePower,topSpeed,acceleration,boost,handling, maxBas, maxStelf);
 		
 		string vehicleName = GameUtils.GetTankName(PlayerManager.A.selectedTank);
 		GarageGUI.A.SetVehicleName((PlayerManager.A.selectedTank+1) + rd.LJ() + vehicleName);
@@ -249,7 +249,7 @@ public class Garage : MonoBehaviour
 		if (GameUtils.IsInTankMode())
 			Application.LoadLevel(1);	
 		else
-			Application.LoadLevel(GameUtils.a);
+			Application.LoadLevel(GameUtils.garageReturnLevel);
 	}
 	
 	void OnPress_SelectCar()
@@ -368,7 +368,7 @@ public class Garage : MonoBehaviour
 	{
 		PlayerManager.A.SaveInfo();
 		GUIUtils.EnableLoadingWheel();
-		Application.LoadLevel(GameUtils.a);
+		Application.LoadLevel(GameUtils.garageReturnLevel);
 	}
 	
 	void OnPress_Unlock()

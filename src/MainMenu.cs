@@ -9,14 +9,14 @@ public class MainMenu : MonoBehaviour {
 	public static MainMenu A;
 		
 	//These are the state system for the UI
-	public MainMenuState bad = MainMenuState.Main;
-	public PopUpState bae = PopUpState.None;
+	public MainMenuState menuState = MainMenuState.Main;
+	public PopUpState currentPopup = PopUpState.None;
 	
-	public static bool baf = false;//If we joined a friend we need to set this true, so our leveldontdestroy doesn't load the level on destroy
+	public static bool joinedFriend = false;//If we joined a friend we need to set this true, so our leveldontdestroy doesn't load the level on destroy
 	
 	public Transform bag;
 	
-	public GameObject bah;
+	public GameObject displayVehicle;
 	
 	public GameObject[] bai;
 	
@@ -31,7 +31,7 @@ public class MainMenu : MonoBehaviour {
 	private void Awake()
 	{
 		// Reset on every menu load. Only a successful friend join sets it again.
-		baf = false;
+		joinedFriend = false;
 		
 		A = this;
 		
@@ -122,13 +122,13 @@ public class MainMenu : MonoBehaviour {
 			if( PlayerPrefs.GetInt( "QualityLevel", -1 ) != 0 )
 			{
 				PlayerPrefs.SetInt("QualityLevel", 1);
-				GameUtils.b = 1;
+				GameUtils.qualityLevel = 1;
 			}
 		}
 		else
 		{
 			PlayerPrefs.SetInt("QualityLevel", 0);
-			GameUtils.b = 0;
+			GameUtils.qualityLevel = 0;
 		}
 		
 		lastFrameCount = Time.frameCount;
@@ -188,7 +188,7 @@ public class MainMenu : MonoBehaviour {
 	
 	void Update()
 	{
-		if(bad == MainMenuState.LevelSelect)
+		if(menuState == MainMenuState.LevelSelect)
 		{
 			if(Input.GetKeyDown(KeyCode.RightArrow))
 			{
@@ -203,7 +203,7 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnSwipeRight()
 	{
-		if(bad == MainMenuState.LevelSelect)
+		if(menuState == MainMenuState.LevelSelect)
 		{
 			OnPress_PrevLevel();
 		}
@@ -211,7 +211,7 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnSwipeLeft()
 	{
-		if(bad == MainMenuState.LevelSelect)
+		if(menuState == MainMenuState.LevelSelect)
 		{
 			OnPress_NextLevel();
 		}
@@ -221,8 +221,8 @@ public class MainMenu : MonoBehaviour {
 	{
 		MINEVELAnalyticsLayer.TrackEvent("Button", "Van", "Van");			
 
-		// Garage.arn is set before the garage fade starts.
-		Garage.arn = true;
+		// Garage.openOnNewsVan is set before the garage fade starts.
+		Garage.openOnNewsVan = true;
 		OnPress_Garage();
 	}
 	
@@ -274,8 +274,8 @@ public class MainMenu : MonoBehaviour {
 		
 		if(!leaderboardsSet)
 		{
-			// Waits for azg before filling rows. The rows are filled only once per menu instance.
-			while(!MINEVELLeaderBoards.A.azg)
+			// Waits for highscoresReady before filling rows. The rows are filled only once per menu instance.
+			while(!MINEVELLeaderBoards.A.highscoresReady)
 			{
 				yield return 0;
 			}
@@ -302,11 +302,11 @@ public class MainMenu : MonoBehaviour {
 	{
 		Debug.Log("OnPress_Play");
 		
-		if(bad == MainMenuState.Main)
+		if(menuState == MainMenuState.Main)
 		{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
-		bad = MainMenuState.LevelSelect;
+		menuState = MainMenuState.LevelSelect;
 		LevelSelectGUI.instance.enabled = true;
 		MainMenuGUI.instance.TransitionToLevelSelect();
 		}
@@ -332,7 +332,7 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_PlayLevel()
 	{
-		if(LevelManager.instance.CanPlayLevel(PlayerManager.A.level) && bae == PopUpState.None)
+		if(LevelManager.instance.CanPlayLevel(PlayerManager.A.level) && currentPopup == PopUpState.None)
 		{
 		Tutorial.NextTut();
 			
@@ -374,7 +374,7 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_Garage()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 		Tutorial.NextTut();
 		
@@ -426,7 +426,7 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_Shop()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 		Shop.instance.OpenShop();
 		}
@@ -434,17 +434,17 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_OpenOptions()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 		OptionsGUI.s_Instance.OpenOptionsPopUp();
-		bae = PopUpState.Options;
+		currentPopup = PopUpState.Options;
 		}
 	}
 	
 	public void OpenMinorPopup(string title, string text, string yes, string no)
 	{
 		// Marking a popup as open makes the other menu buttons ignore presses until it closes.
-		bae = PopUpState.Options;
+		currentPopup = PopUpState.Options;
 		
 		MainMenuGUI.instance.exitPopupHolder.gameObject.SetActive(true);
 		MainMenuGUI.instance.bbu.text = title;
@@ -456,7 +456,7 @@ public class MainMenu : MonoBehaviour {
 		MainMenuGUI.instance.bbx.text = no;
 	}
 	
-	MinorPopups currentPopup = MinorPopups.none;
+	MinorPopups minorPopup = MinorPopups.none;
 	enum MinorPopups
 	{
 		none,
@@ -467,28 +467,28 @@ public class MainMenu : MonoBehaviour {
 	
 	void ShowNoticePopup(string title, string message)
 	{
-		currentPopup = MinorPopups.message;
+		minorPopup = MinorPopups.message;
 		OpenMinorPopup(title, message, "OKAY", string.Empty);
 	}
 	
 	void AskSteamReview()
 	{
-		currentPopup = MinorPopups.review;
+		minorPopup = MinorPopups.review;
 		OpenMinorPopup(Language.Get("Before you go..."), Language.Get("Would you be kind enough to write a review for us?\nIt takes just a minute."), Language.Get("Love You !"), Language.Get("We Hate You !"));
 	}
 	
 	public void SteamStartupError()
 	{
-		currentPopup = MinorPopups.error;
+		minorPopup = MinorPopups.error;
 		OpenMinorPopup("Steam Is Closed!", "You have to have Steam running in order to play this game.", string.Empty, string.Empty);
 	}
 	
 	void OnPress_PopupNo()
 	{
-		if(currentPopup == MinorPopups.message)
+		if(minorPopup == MinorPopups.message)
 		{
 			MainMenuGUI.instance.exitPopupHolder.gameObject.SetActive(false);
-			bae = PopUpState.None;
+			currentPopup = PopUpState.None;
 			return;
 		}
 		
@@ -497,15 +497,15 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_PopupYes()
 	{
-		if(currentPopup == MinorPopups.review)
+		if(minorPopup == MinorPopups.review)
 		{
 			WriteReviewQuit();
 			return;
 		}
-		else if(currentPopup == MinorPopups.message)
+		else if(minorPopup == MinorPopups.message)
 		{
 			MainMenuGUI.instance.exitPopupHolder.gameObject.SetActive(false);
-			bae = PopUpState.None;
+			currentPopup = PopUpState.None;
 		}
 	}
 	
@@ -525,7 +525,7 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_OpenLeaderboards()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 			if(GameUtils.IsSteam())
 			{
@@ -537,13 +537,13 @@ public class MainMenu : MonoBehaviour {
 		
 		StartCoroutine(SetLeaderboards());
 		
-		bae = PopUpState.Leaderboards;
+		currentPopup = PopUpState.Leaderboards;
 		}
 	}
 
 	void OnPress_OpenMoreGames()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 		if(GameUtils.IsWeb())
 		{
@@ -562,47 +562,47 @@ public class MainMenu : MonoBehaviour {
 
 	void OnPress_OpenAchievements()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 		MainMenuGUI.instance.OpenAchievementsPopUp();
 		
 		SetAchievements();
 		
-		bae = PopUpState.Achievements;
+		currentPopup = PopUpState.Achievements;
 		}
 	}
 	
 	void OnPress_OpenCredits()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 		MainMenuGUI.instance.OpenCreditsPopUp();
 		
-		bae = PopUpState.Credits;
+		currentPopup = PopUpState.Credits;
 		}
 	}
 	
 	void OnPress_CloseLeaderboards()
 	{
-		bae = PopUpState.None;
+		currentPopup = PopUpState.None;
 		MainMenuGUI.instance.CloseLeaderboardsPopUp();
 	}
 
 	void OnPress_CloseAchievements()
 	{
-		bae = PopUpState.None;
+		currentPopup = PopUpState.None;
 		MainMenuGUI.instance.CloseAchievementsPopUp();
 	}
 	
 	void OnPress_CloseCredits()
 	{
-		bae = PopUpState.None;
+		currentPopup = PopUpState.None;
 		MainMenuGUI.instance.CloseCreditsPopUp();
 	}
 	
 	void OnPress_QuitGame()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{			
 			if(ShouldAskSteamReview())
 			{
@@ -644,12 +644,12 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_BackToMain()
 	{
-		if(bad == MainMenuState.LevelSelect)
+		if(menuState == MainMenuState.LevelSelect)
 		{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 		LevelSelectGUI.instance.enabled = false;
-		bad = MainMenuState.Main;
+		menuState = MainMenuState.Main;
 		MainMenuGUI.instance.TransitionBackToMain();
 		}
 		}
@@ -657,16 +657,16 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_PrevLevel()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 			MainMenuGUI.instance.NextLevel();
 			
 			PlayerManager.A.level--;
 			
-			// Wraps to the last level, so with GameInfo.A = 5, going back from 0 selects 4.
+			// Wraps to the last level, so with GameInfo.numLevels = 5, going back from 0 selects 4.
 			if(PlayerManager.A.level < 0)
 			{
-				PlayerManager.A.level = GameInfo.A - 1;
+				PlayerManager.A.level = GameInfo.numLevels - 1;
 			}
 			
 			MainMenuGUI.instance.SelectLevel(PlayerManager.A.level, false);
@@ -675,13 +675,13 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_NextLevel()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 			MainMenuGUI.instance.NextLevel();
 			
 			PlayerManager.A.level++;
-			// Wraps to the first level, so with GameInfo.A = 5, going forward from 4 selects 0.
-			PlayerManager.A.level %= GameInfo.A;
+			// Wraps to the first level, so with GameInfo.numLevels = 5, going forward from 4 selects 0.
+			PlayerManager.A.level %= GameInfo.numLevels;
 				
 			MainMenuGUI.instance.SelectLevel(PlayerManager.A.level, true);
 		}
@@ -696,34 +696,34 @@ public class MainMenu : MonoBehaviour {
 	
 	void OnPress_OpenFreeCredits()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 			FreeCreditsGUI.Instance.OpenFreeCredits();
 			
-			bae = PopUpState.FreeCredits;
+			currentPopup = PopUpState.FreeCredits;
 		}
 	}
 	
 	void OnPress_CloseFreeCredits()
 	{
 		FreeCreditsGUI.Instance.CloseFreeCredits();
-		bae = PopUpState.None;
+		currentPopup = PopUpState.None;
 	}
 	
 	void OnPress_OpenFriendJoin()
 	{
-		if(bae == PopUpState.None)
+		if(currentPopup == PopUpState.None)
 		{
 			MainMenuGUI.instance.OpenFriendJoin();
 			
-			bae = PopUpState.FriendJoin;
+			currentPopup = PopUpState.FriendJoin;
 		}
 	}
 	
 	void OnPress_CloseFriendJoin()
 	{
 		MainMenuGUI.instance.CloseFriendJoin();
-		bae = PopUpState.None;
+		currentPopup = PopUpState.None;
 	}
 	
 	IEnumerator OnPress_FriendJoin()
@@ -785,7 +785,7 @@ public class MainMenu : MonoBehaviour {
 								
 								joinedLevel = int.Parse("" + ri.customProperties["vv"]);
 								
-								baf = true;
+								joinedFriend = true;
 								
 								PhotonNetwork.JoinRoom(ri);
 								yield break;
@@ -853,7 +853,7 @@ public class MainMenu : MonoBehaviour {
 	{
 		DisableAllLevels();
 		
-		// bai is indexed by the selected level, so it must hold at least GameInfo.A entries.
+		// bai is indexed by the selected level, so it must hold at least GameInfo.numLevels entries.
 		bai[PlayerManager.A.level].SetActive(true);
 		
 		RespawnVehicle();
@@ -862,8 +862,8 @@ public class MainMenu : MonoBehaviour {
 	void RespawnVehicle()
 	{
 		// Removes the previous display vehicle, so only one stays under bag.
-		if(bah)
-			Destroy(bah);
+		if(displayVehicle)
+			Destroy(displayVehicle);
 		
 		int currentVechiel = PlayerManager.A.selectedCar;
 		
@@ -872,7 +872,7 @@ public class MainMenu : MonoBehaviour {
 			currentVechiel = PlayerManager.A.selectedTank;
 		}
 		
-		bah = GameUtils.SpawnVehicle(currentVechiel, bag);
+		displayVehicle = GameUtils.SpawnVehicle(currentVechiel, bag);
 	}
 	
 	void DisableAllLevels()

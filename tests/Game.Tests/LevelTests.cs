@@ -48,7 +48,7 @@ public class LevelTests
 			Assert.Equal("R", PhotonNetwork.room.name);
 			Assert.Equal(new object[] { 0f, PlayerManager.A.GetPlayerLevel(), PlayerManager.A.GetPlayerBattleLevel(), "R", "Level1" }, new object[] {
 				PhotonNetwork.player.customProperties["skin"], PhotonNetwork.player.customProperties["playerLevel"],
-				PhotonNetwork.player.customProperties["battleLevel"], PlayerManager.A.bmu, PlayerManager.A.bmt });
+				PhotonNetwork.player.customProperties["battleLevel"], PlayerManager.A.lastRoomName, PlayerManager.A.lastLevelName });
 
 			VehiclePhysics car = GameManager.A.playerVehicle;
 			Assert.StartsWith(PlayerManager.A.GetCarOrTankResource(PlayerManager.A.selectedCar).Substring(5), car.name);
@@ -132,7 +132,7 @@ public class LevelTests
 			Assert.Equal("M", PhotonNetwork.room.name);
 			Run("wait 16");
 			Until(() => PhotonNetwork.room != null && PhotonNetwork.room.name != "M");
-			Assert.Contains("M", PlayerManager.bms);
+			Assert.Contains("M", PlayerManager.roomsNotToJoin);
 		}
 		finally
 		{
@@ -180,7 +180,7 @@ public class LevelTests
 		Until(() => PhotonNetwork.offlineMode && PhotonNetwork.room != null);
 		Run("key Escape");
 		string menu = Run("show");
-		Assert.True(GameGUI.apl);
+		Assert.True(GameGUI.menuOpen);
 		foreach (UILabel shown in new[] { GameGUI.A.E, GameGUI.A.F, GameGUI.A.f, GameGUI.A.e })
 			Assert.Contains("\n" + shown.text + "\n", menu);
 		Run("key Escape");
