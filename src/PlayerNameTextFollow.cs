@@ -78,7 +78,7 @@ public class PlayerNameTextFollow : MonoBehaviour
             labelComponent.enabled = true;
         }
         // The height is fixed at 1536 GUI units, and the width comes from GUIUtils.
-        transform.localPosition = new Vector3((viewportPoint.x * GUIUtils.GetGUIWidth()), (viewportPoint.y * 1536.0f), 0) + PositionOffset;
+        transform.localPosition = new Vector3((viewportPoint.x * GUIUtils.GetGUIWidth()), (viewportPoint.y * GUIUtils.GUI_HEIGHT), 0) + PositionOffset;
 
         Vector3 diff = cam.transform.position - w2sPoint;
         // Fully opaque at 25 units or closer and invisible beyond 750. Scale shrinks from fontSize
